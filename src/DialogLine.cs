@@ -1,0 +1,58 @@
+using System.Collections;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using I2.Loc;
+
+public class DialogLine : MonoBehaviour
+{
+    public TextMeshProUGUI nameText;
+    public TextMeshProUGUI dialogContent;
+    public int skipCharNumber = 3;
+
+    public IEnumerator updateLine(TextAlignmentOptions align, string name, string content)
+    {
+        string translationName = LocalizationManager.GetTermTranslation(name);
+        nameText.alignment = align;
+        nameText.text = translationName;
+
+        yield return null;
+        string translationContent = LocalizationManager.GetTermTranslation(content);
+
+        if (align == TextAlignmentOptions.BottomLeft)
+        {
+            dialogContent.alignment = TextAlignmentOptions.BaselineLeft;
+        }
+        else if (align == TextAlignmentOptions.BottomRight)
+        {
+            dialogContent.alignment = TextAlignmentOptions.BaselineRight;
+        }
+        else
+        {
+            dialogContent.alignment = align;
+        }
+
+        dialogContent.text = translationContent;
+    }
+
+    private IEnumerator ShowText(Text text, string textStr)
+    {
+        string orgText = textStr;
+        int lenght = orgText.Length;
+        int index = 0;
+        string curString = string.Empty;
+        text.text = curString;
+        int index1 = 0;
+        while (index < lenght)
+        {
+            text.text += orgText[index++];
+            if (index1 >= skipCharNumber)
+            {
+                index1 = 0;
+                yield return null;
+            }
+            index1++;
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Security;
+using Mono.Xml;
+
+public class PlistReader
+{
+    private PlistReader()
+    {
+    }
+
+    /// <summary>
+    /// The content must be plist XML; a version other than "1.0" makes the result null.
+    /// </summary>
+    public static Dictionary<string, PlistValue> loadFile(string content)
+    {
+        SecurityParser doc = new SecurityParser();
+        doc.LoadXml(content);
+        return loadFile(doc);
+    }
+
+    private static string getVersion(SecurityParser doc)
+    {
+        SecurityElement xml = doc.ToXml();
+        if (xml != null)
+        {
+            return xml.Attribute("version");
+        }
+
+        return null;
+    }
+    /// <summary>
+    /// Converts one plist element recursively; unknown tags give a PlistValue of type NONE rather
+    /// than null.
+    /// </summary>
+    private static PlistValue readDict(SecurityElement elementNode)
+    {
+        PlistValue v = new PlistValue();
+        string s = elementNode.Tag;
+        switch (s.ToLower())
+        {
+            case "dict":
+                Dictionary<string, PlistValue> dict = new Dictionary<string, PlistValue>();
+                int i = 0;
+                // Dict children are read as alternating key and value elements, so an odd child
+                // count would index past the end.
+                while (i < elementNode.Children.Count)
+                {
+                    SecurityElement k = elementNode.Children[i++] as SecurityElement;
+                    SecurityElement v2 = elementNode.Children[i++] as SecurityElement;
+                    PlistValue v2v = readDict(v2);
+                    string kk = k.Text;
+                    // A non-key tag in a key position aborts the whole parse by returning null up
+                    // the call chain.
+                    if (k.Tag != "key")
+                    {
+                        return null;
+                    }
+                    dict.Add(kk, v2v);
+                }
+                v.setValue(dict);
+                break;
+            case "array":
+                List<PlistValue> arrList = new List<PlistValue>();
+                foreach (SecurityElement i2 in elementNode.Children)
+                {
+                    PlistValue t = readDict(i2);
+                    arrList.Add(t);
+                }
+                v.setValue(arrList);
+                break;
+            case "true":
+                v.setValue(true);
+                break;
+            case "false":
+                v.setValue(false);
+                break;
+            // Integers, dates and data are all kept as raw strings; asInt or asFloat parse them
+            // when needed.
+            case "integer":
+                string v3 = elementNode.Text;
+                v.setValue(v3);
+                break;
+            case "string":
+                string vs = elementNode.Text;
+                v.setValue(vs);
+                break;
+            case "date":
+                string vd = elementNode.Text;
+                v.setValue(vd);
+                break;
+            case "data":
+                string vdd = elementNode.Text;
+                v.setValue(vdd);
+                break;
+            default:
+                break;
+        }
+
+        return v;
+    }
+
+    private static Dictionary<string, PlistValue> loadFile(SecurityParser doc)
+    {
+        string version = getVersion(doc);
+        if (version != "1.0")
+        {
+            Debug.LogError("wrong plist file");
+            return null;
+        }
+
+        // Only the first top-level dict is read, so a root array or scalar gives no result.
+        SecurityElement rootElement = doc.ToXml().SearchForChildByTag("dict");
+        PlistValue root = readDict(rootElement);
+        if (root != null)
+        {
+            return root.asPlistMap();
+        }
+
+        return null;
+
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class PlotDialogCutScene : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

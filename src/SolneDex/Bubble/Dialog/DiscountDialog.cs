@@ -1,0 +1,150 @@
+using SolneDex.Bubble.Audio;
+using UnityEngine;
+using TMPro;
+
+namespace SolneDex.Bubble.Dialog
+{
+    public class DiscountDialog : Dialog
+    {
+        public override DialogType.Type dialogType
+        {
+            get { return DialogType.Type.DiscountDialog; }
+        }
+
+        public TextMeshProUGUI buyCoinCountText;
+        public TextMeshProUGUI saveMoneyText;
+        public TextMeshProUGUI curPriceText;
+        private GoogleProductTemplate curProduct;
+
+        private DiscountDialogInfo discountDialogInfo;
+
+        internal override void onAttachedToWindow()
+        {
+            base.onAttachedToWindow();
+            discountDialogInfo = dialogInfo as DiscountDialogInfo;
+            int productIdx = discountDialogInfo.discountItem.skuIndex;
+            var products = SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.Products;
+            if (products == null || products.Count == 0 || productIdx >= products.Count)
+            {
+                Debug.Log("can not found sku product by index!");
+            }
+            curProduct = products[productIdx];
+
+            AndroidInAppPurchaseManager.ActionProductConsumed += OnProductConsumed;
+            AndroidInAppPurchaseManager.ActionProductPurchased += OnProductPurchased;
+        }
+
+        internal override void onDetachedFromWindow()
+        {
+            AndroidInAppPurchaseManager.ActionProductConsumed -= OnProductConsumed;
+            AndroidInAppPurchaseManager.ActionProductPurchased -= OnProductPurchased;
+        }
+
+        internal override void OnLayout()
+        {
+            updateDialogUI(discountDialogInfo.discountItem);
+        }
+
+        private void updateDialogUI(DiscountBillingItem saleItem)
+        {
+            int count = saleItem.buyCount;
+            buyCoinCountText.text = string.Format("{0}Coins", count);
+
+            string saveMoney = saleItem.saveNumber;
+            saveMoneyText.text = saveMoney;
+
+            string curPrice = saleItem.price;
+            curPriceText.text = curPrice;
+        }
+
+        public void Close()
+        {
+            SingletonMonoBehavior<AudioManager>.Instance.
+    PlaySound(SfxSoundType.Sfx_Generic_Button_1);
+            if (discountDialogInfo.IsFromPush)
+            {
+                UnLimitedHealthDialogInfo info = new UnLimitedHealthDialogInfo();
+                Message<OnShowDialogUIEvent>.obtain(new OnShowDialogUIEvent(info)).sendToTarget();
+            }
+            dismiss(true);
+        }
+
+        public void onBuyNowClicked()
+        {
+            SingletonMonoBehavior<AudioManager>.Instance.
+    PlaySound(SfxSoundType.Sfx_Generic_Button_1);
+            if (AndroidBillingManager.isInited)
+            {
+                AndroidBillingManager.purchase(curProduct.SKU);
+            }
+            else
+            {
+                closeAndSendFailMsg();
+            }
+        }
+
+        private void closeAndSendFailMsg()
+        {
+        }
+
+        private void closeAndSendOkMsg()
+        {
+            OnDialogResultEvent dialogResult = new OnDialogResultEvent();
+            dialogResult.type = dialogType;
+            dialogResult.resultCode = -1;
+            dialogResult.data = null;
+            Message<OnDialogResultEvent>.obtain(dialogResult).sendToTarget();
+            dismiss(true);
+        }
+
+        private void OnProcessingPurchasedProduct(GooglePurchaseTemplate purchase)
+        {
+            if (purchase.SKU == curProduct.SKU)
+            {
+                AndroidBillingManager.consume(curProduct.SKU);
+            }
+        }
+
+        private void OnProductPurchased(BillingResult result)
+        {
+            if (result.isSuccess)
+            {
+                OnProcessingPurchasedProduct(result.purchase);
+            }
+            else
+            {
+                closeAndSendFailMsg();
+            }
+        }
+
+        private void OnProductConsumed(BillingResult result)
+        {
+            if (result.isSuccess)
+            {
+                OnProcessingConsumeProduct(result.purchase);
+            }
+            else
+            {
+                closeAndSendFailMsg();
+            }
+        }
+
+        private void OnProcessingConsumeProduct(GooglePurchaseTemplate purchase)
+        {
+            if (purchase.SKU == curProduct.SKU)
+            {
+                string priceStr = discountDialogInfo.discountItem.price;
+                int count = discountDialogInfo.discountItem.buyCount;
+                InventoryItemType.Name name = discountDialogInfo.discountItem.type;
+                PlayerInventory inventory = UserProfileManager.Instance.GetPlayer().m_inventory;
+                inventory.AddItem(name, count);
+
+                PlayerProfile profile = UserProfileManager.Instance.GetPlayer();
+                profile.ConsumeMoney(float.Parse(priceStr));
+
+                AN_GameAnalytics.UserPay(double.Parse(priceStr), count, 1);
+                closeAndSendOkMsg();
+            }
+        }
+    }
+}
