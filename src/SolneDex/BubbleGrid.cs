@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using SolneDex.Bubble.Play;
 
 namespace SolneDex
 {

@@ -27,9 +27,8 @@ namespace SolneDex
         public IEnumerator SetupGameService(List<SystemService> services)
         {
             
-            // Subtracting priorities overflows when one is int.MinValue, which GameDataService
-            // uses; a large positive priority would then sort before it.
-            services.Sort((left,right)=>left.InitPriority - right.InitPriority);
+            // Lowest priority first; GameDataService uses int.MinValue to come first.
+            services.Sort((left,right)=>left.InitPriority.CompareTo(right.InitPriority));
             foreach (var s in services)
             {
                 s.Init(EventDispatcher);

@@ -1,6 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using UnityEngine;
+using SolneDex.Bubble.Play;
 
 namespace SolneDex.Bubble {
     /// <summary>

@@ -91,7 +91,7 @@ public class BubbleEntityFactory : SystemService
                 {
                     switch (eType)
                     {
-                        case EntityType.Type.Invalid:
+                        case EntityType.Type.None:
                         // Never reached for BubbleRender, which the first branch already handles.
                         case EntityType.Type.BubbleRender:
                             UnityEngine.Debug.LogErrorFormat("Invalid prefab in pool, define {0} in EntityType first", poolName);

@@ -125,7 +125,7 @@ namespace SolneDex.Bubble
             void updatePlayerInforUI(FacebookUserInfo infor)
             {
                 // Only the logged-in user's own entry refreshes the head image.
-                if (infor.id == FB.UserId)
+                if (infor.id == global::FB.UserId)
                 {
                     FBUserDataInfor playerInfor = facebookManager.getDefaultPlayerInfor();
                     fbLoginPanel.updateHeadImage(playerInfor);

@@ -795,7 +795,7 @@ namespace SolneDex.Bubble
             }
             else
             {
-                bool success = sceneManager.LoadScene(SceneInfo.Type.MainMenu, null, 0.25f);
+                sceneManager.LoadScene(SceneInfo.Type.MainMenu, null, 0.25f);
             }
         }
 

@@ -75,7 +75,7 @@ namespace SolneDex.Bubble
 		private void updatePlayerInforUI (FacebookUserInfo infor)
 		{
 			// Only the local user's image is applied; loads for friends' profiles are ignored.
-			if (infor.id == FB.UserId) {
+			if (infor.id == global::FB.UserId) {
 				FBUserDataInfor defaultInfor = _facebookManager.getDefaultPlayerInfor ();
 				Sprite sprite = null;
 				// A cached default-player sprite wins over the freshly loaded image when one

@@ -11,6 +11,7 @@ namespace SolneDex.Core {
             LuckyRoll = 1,
             Discount = 2
         }
+        public enum LocalPushType { Type_LuckyRoll = (int)PushType.LuckyRoll, Type_Promotion = (int)PushType.Discount }
 
 
         public static readonly int MAX_HEALTH = 5;

@@ -579,7 +579,7 @@ namespace SolneDex.Bubble.Play
                     GetNeighborItem(curBubble, neighbors, false, true);
 
                     // Neighbours are shuffled so the spread direction is random.
-                    Util.Shuffle(neighbors);
+                    Dest.Math.Util.Shuffle(neighbors);
 
                     for (int i = 0; i < neighbors.Count; i++)
                     {

@@ -359,7 +359,7 @@ namespace SolneDex.Bubble.Play{
 		}
 		public BubbleLogicEntity InstanceBubbleAmmo(BubbleType.Type bubbleType)
 		{
-			return _playScene.gameLevel.SpawnBubbleAmmo(bubbleType);
+			return _playScene.gameLevel.SpawnBubbleAmmo(bubbleType, BubbleColor.Color.None);
 		}
 		public BubbleLogicEntity InstanceTopAmmoInQueue()
 		{

@@ -1,5 +1,6 @@
 using System;
 using DG.Tweening;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -33,7 +34,7 @@ namespace SolneDex.Bubble.Play
 
         void OnPlayResultChanged( OnPlayResultChangedEvent e )
         {
-            if ( e.result == GameResult.Win )
+            if ( e.result == GameState.Win )
             {
                 _rotater.transform.DOLocalRotate( Vector3.zero, 0.2f );
             }

@@ -1,6 +1,7 @@
 namespace SolneDex.Bubble.Play
 {
 	using UnityEngine;
+	using Spine.Unity;
 
     /// <summary>
     /// Renders the frog bubble with a Spine skeleton whose skin follows the logic's state. Reports

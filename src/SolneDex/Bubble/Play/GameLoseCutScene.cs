@@ -354,7 +354,7 @@ namespace SolneDex.Bubble.Play
                 {
                     yield return null;
                 }
-                playScene.Publish<OnGameExitEvent>();
+                playScene.Publish(new OnGameExitEvent());
                 playScene.gameLevel.DestroyAllBubbles();
                 BubbleEntityFactory prefabFactory = BubbleEntityFactory.Instance;
                 while (prefabFactory.GetDespawnCount() > 0)

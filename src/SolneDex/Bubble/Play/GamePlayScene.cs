@@ -229,7 +229,7 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         private void OnCutSceneFinish(OnCutSceneFinishEvent e)
         {
-            if (e.cutScene.type == CutSceneType.Enter)
+            if (e.cutScene.type == PlaySceneCutSceneManager.CutSceneType.OnGameStart)
             {
                 IsPlayerCanPlay = true;
                 this.Publish(new OnPlayerCanPlayEvent());
@@ -360,7 +360,7 @@ namespace SolneDex.Bubble.Play
                 {"levelName", PlaySceneSettings.Instance.levelIndex.ToString()}
             };
 
-            Analytics.CustomEvent(eventName, eventPara);
+            UnityEngine.Analytics.Analytics.CustomEvent(eventName, eventPara);
 
 
             base.OnFinishSetupScene();

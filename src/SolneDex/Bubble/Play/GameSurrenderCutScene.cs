@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using SolneDex.Bubble.Dialog;
+using SolneDex.Bubble.Audio;
 
 namespace SolneDex.Bubble.Play
 {
@@ -182,7 +183,7 @@ namespace SolneDex.Bubble.Play
                             {
                                 _quitLevel = true;
                             }
-                        }, blockSurrender: true)
+                        }, isGameMode: true)
                     });
                     // Set by the gift callback directly, or after the rate dialog closes when the
                     // player has not rated yet.
@@ -194,7 +195,7 @@ namespace SolneDex.Bubble.Play
 
             Publish(new OnShowDialogUIEvent
             {
-                dialogInfo = new LoseDialogInfo(levelToStart: PlaySceneSettings.Instance.levelIndex, isSimpleDialog: false)
+                dialogInfo = new LoseDialogInfo(level: PlaySceneSettings.Instance.levelIndex, isSimple: false)
             });
             if (!noAd)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using SolneDex.Bubble.Audio;
 
 namespace SolneDex.Bubble.Play
 {
@@ -143,8 +144,8 @@ namespace SolneDex.Bubble.Play
             OnEvent<SolneDex.Bubble.Dialog.OnDialogResultEvent>().Subscribe(OnDialogResult);
             Publish(new OnShowDialogUIEvent
             {
-                dialogInfo = new SolneDex.Bubble.Dialog.WinDialogInfo(levelToStart: PlaySceneSettings.Instance.levelIndex, star: playScene.playSceneUI.uiProgressBar.GetNumStarReached(),
-                score: playScene.scoreManager.Score, camera: camera, isSimpleDialog: isSimpleDialog)
+                dialogInfo = new SolneDex.Bubble.Dialog.WinDialogInfo(level: PlaySceneSettings.Instance.levelIndex, star: playScene.playSceneUI.uiProgressBar.GetNumStarReached(),
+                score: playScene.scoreManager.Score, camera: camera, isSimple: isSimpleDialog)
             });
             if(!noAd)
             {

@@ -177,7 +177,7 @@ namespace SolneDex.Bubble.Play
             updateHangRequestTime = Mathf.Min(delay, updateHangRequestTime);
             updateHangRequestNextTime = Mathf.Max(delay, updateHangRequestNextTime);
         }
-        public void RequestUpdateLevelScroll(float delay)
+        public void RequestUpdateLevelScroll(float delay = 0f)
         {
             // Requests are dropped entirely in levels that cannot scroll.
             if (!PlaySceneSettings.Instance.IsLevelCanScroll)

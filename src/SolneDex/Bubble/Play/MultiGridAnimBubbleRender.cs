@@ -1,6 +1,7 @@
 namespace SolneDex.Bubble.Play
 {
 	using UnityEngine;
+	using Spine.Unity;
 
 	/// <summary>
 	/// Base for bubbles spanning several grid cells: a grid sprite plus an optional Spine animation

@@ -180,7 +180,7 @@ namespace SolneDex.Bubble.Play
         void OnGameStart(OnGameStartEvent e)
         {
             this.uiProgressBar.ResetProgress();
-            this.uiLabelScore.SetScore(0, animated: true);
+            this.uiLabelScore.SetScore(0, anim: true);
         }
 
         void OnLevelLoaded(OnLevelLoadedEvent e)
@@ -543,7 +543,7 @@ namespace SolneDex.Bubble.Play
 
         public void UpdateBubbleScore()
         {
-            uiLabelScore.SetScore(playScene.scoreManager.Score, animated: true);
+            uiLabelScore.SetScore(playScene.scoreManager.Score, anim: true);
             // Progress is in raw score units, the same scale as the starLevel thresholds.
             uiProgressBar.ProgressValue = playScene.scoreManager.Score;
         }

@@ -1,0 +1,56 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace BubbleHost
+{
+    /// <summary>
+    /// The input commands, one a line: what a player's touch would deliver.
+    /// </summary>
+    public static class Commands
+    {
+        public const float SettleSeconds = 1f;
+
+        public static void Run(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#"))
+            {
+                return;
+            }
+            switch (parts[0])
+            {
+                case "wait":
+                    StandIn.RunSeconds(Number(parts, 1));
+                    return;
+                case "click":
+                    string name = string.Join(" ", parts, 1, parts.Length - 1);
+                    GameObject target = GameObject.Find(name);
+                    if (target == null || !StandInInput.Click(target))
+                    {
+                        Console.WriteLine("no clickable object named " + name);
+                    }
+                    break;
+                case "down":
+                    StandInInput.PointerDown(new Vector2(Number(parts, 1), Number(parts, 2)));
+                    break;
+                case "drag":
+                    StandInInput.PointerDrag(new Vector2(Number(parts, 1), Number(parts, 2)));
+                    break;
+                case "up":
+                    StandInInput.PointerUp(new Vector2(Number(parts, 1), Number(parts, 2)));
+                    break;
+                default:
+                    Console.WriteLine("unknown command " + parts[0]);
+                    return;
+            }
+            StandIn.RunSeconds(SettleSeconds);
+        }
+
+        private static float Number(string[] parts, int index)
+        {
+            return index < parts.Length ? float.Parse(parts[index], CultureInfo.InvariantCulture) : 0f;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Published when the last open dialog is closed.
+/// </summary>
+public struct OnAllDialogDismissedEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Asks the current scene to go back.
+/// </summary>
+public struct OnGoBackEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Published by the play scene UI when its layout is done.
+/// </summary>
+public struct OnSceneLayoutFinishEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Published by the menu scene when it starts setting up its UI.
+/// </summary>
+public struct OnSetupSceneUIEvent
+{
+}

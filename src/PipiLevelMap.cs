@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// One segment of the level map; its background points back to it through MapBackground.levelMap.
+/// </summary>
+public class PipiLevelMap : MonoBehaviour
+{
+}

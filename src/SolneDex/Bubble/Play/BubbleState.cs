@@ -1,0 +1,8 @@
+namespace SolneDex.Bubble.Play
+{
+    public enum BubbleState
+    {
+        None = 0,
+        Ammo,
+    }
+}

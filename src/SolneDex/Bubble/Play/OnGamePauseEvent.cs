@@ -1,0 +1,9 @@
+namespace SolneDex.Bubble.Play
+{
+    /// <summary>
+    /// Play is paused.
+    /// </summary>
+    public struct OnGamePauseEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolneDex.Bubble.Play
+{
+    /// <summary>
+    /// Play runs again.
+    /// </summary>
+    public struct OnGameResumeEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolneDex.Bubble.Play
+{
+    /// <summary>
+    /// Every bubble of the level is on the board.
+    /// </summary>
+    public struct OnLevelLoadedEvent
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+namespace SolneDex.Bubble.Play
+{
+    /// <summary>
+    /// Multi-cell windmill; its chain is the ring of cells it moves along.
+    /// </summary>
+    public class WindMillBubbleLogic : BubbleLogicEntity
+    {
+        LinkedListNode<WindMillBubbleLogic> _windmillListNode;
+
+        public List<Vector2Int> m_chain { get; private set; }
+
+        /// <summary>
+        /// Node in BubbleTracker.ActiveWindmillBubbleList.
+        /// </summary>
+        public LinkedListNode<WindMillBubbleLogic> m_windmillListNode
+        {
+            get { return _windmillListNode ??= new LinkedListNode<WindMillBubbleLogic>(this); }
+        }
+
+        public void SetChain(List<Vector2Int> chain)
+        {
+            m_chain = chain;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.Analytics (Unity Analytics service): accepts custom events and sends nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult
+    {
+        Ok,
+        NotInitialized,
+        AnalyticsDisabled,
+        TooManyItems,
+        SizeLimitReached,
+        TooManyRequests,
+        InvalidData,
+        UnsupportedPlatform
+    }
+
+    public static class Analytics
+    {
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            return AnalyticsResult.Ok;
+        }
+    }
+}
