@@ -33,12 +33,15 @@ namespace BubbleHost
                     }
                     break;
                 case "down":
+                    StandIn.SetPointer(true, new Vector2(Number(parts, 1), Number(parts, 2)));
                     StandInInput.PointerDown(new Vector2(Number(parts, 1), Number(parts, 2)));
                     break;
                 case "drag":
+                    StandIn.SetPointer(true, new Vector2(Number(parts, 1), Number(parts, 2)));
                     StandInInput.PointerDrag(new Vector2(Number(parts, 1), Number(parts, 2)));
                     break;
                 case "up":
+                    StandIn.SetPointer(false, new Vector2(Number(parts, 1), Number(parts, 2)));
                     StandInInput.PointerUp(new Vector2(Number(parts, 1), Number(parts, 2)));
                     break;
                 default:

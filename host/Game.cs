@@ -13,6 +13,7 @@ namespace BubbleHost
 
         public static void Start(string persistentDataPath)
         {
+            ProcessStatics.Restore();
             StandIn.Reset();
             Directory.CreateDirectory(persistentDataPath);
             StandIn.PersistentDataPath = persistentDataPath;
@@ -21,6 +22,10 @@ namespace BubbleHost
             KernelSceneBuilder.Register();
             MainMenuSceneBuilder.Register();
             Prefabs.Register();
+            GamePlaySceneBuilder.Register();
+            ExtraDialogPrefabs.Register();
+            LevelSceneBuilder.Register();
+            DialogPrefabs.Register();
             StandIn.LoadScene("MainMenuScene");
             StandIn.RunSeconds(StartSeconds);
         }

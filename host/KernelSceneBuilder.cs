@@ -67,6 +67,8 @@ namespace BubbleHost
             listener.SetActive(true);
             pools.SetActive(true);
             app.SetActive(true);
+            BubblePools.Register();
+            ExtraDialogPrefabs.AddPushProxy();
         }
     }
 }

@@ -26,6 +26,7 @@ namespace BubbleHost
             camera.enabled = false;
             SpriteRenderer background = Wire.Add<SpriteRenderer>(Wire.Go("Background", root));
             GameObject eventSystem = Wire.Go("EventSystem", root);
+            Wire.Add<UnityEngine.EventSystems.EventSystem>(eventSystem);
 
             GameObject canvas = Wire.Go("Canvas", root);
             GameObject content = Wire.Go("Content", canvas, active: false);

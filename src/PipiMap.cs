@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -72,8 +71,17 @@ public class PipiMap : MonoBehaviour
         _contentPos = pos;
     }
 
+    /// <summary>
+    /// Destroys the map objects that scrolling has switched off.
+    /// </summary>
     public void deleteUnVisibleObj()
     {
-        throw new NotImplementedException();
+        foreach (Transform child in GetComponentsInChildren<Transform>(true))
+        {
+            if (child != null && child != transform && !child.gameObject.activeSelf)
+            {
+                DestroyImmediate(child.gameObject);
+            }
+        }
     }
 }

@@ -491,7 +491,9 @@ namespace UnityEngine
                     if (xs && ys) continue;
                     bool trigger = x.collider.isTrigger || y.collider.isTrigger;
                     bool xd = !xs && x.body.IsDynamic, yd = !ys && y.body.IsDynamic;
-                    if (!trigger && !xd && !yd) continue;
+                    // Contacts, trigger ones too, need a dynamic body or a kinematic one with full kinematic contacts.
+                    bool xc = xd || (!xs && x.body.useFullKinematicContacts), yc = yd || (!ys && y.body.useFullKinematicContacts);
+                    if (!xc && !yc) continue;
                     if (GetIgnoreLayerCollision(x.collider.gameObject.layer, y.collider.gameObject.layer)) continue;
                     if (!Touch(x.shape, y.shape, out Vector2 n, out float depth, out Vector2 point)) continue;
 

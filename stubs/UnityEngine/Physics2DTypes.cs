@@ -102,6 +102,8 @@ namespace UnityEngine
 
         /// <summary>When false the body and every collider attached to it take no part in physics or queries.</summary>
         public bool simulated { get; set; } = true;
+        /// <summary>A kinematic body that also gets contacts with kinematic and static colliders (set in the scene).</summary>
+        public bool useFullKinematicContacts { get; set; }
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1f;

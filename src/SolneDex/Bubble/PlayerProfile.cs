@@ -275,9 +275,7 @@ namespace SolneDex.Bubble
                 PlayerInventory inv = m_inventory;
 
                 inv.SetItem(InventoryItemType.Name.Coin, 25);
-                // This goes through SetItem, so it writes the stored heart key rather than profile
-                // health.
-                inv.SetItem(InventoryItemType.Name.Heart, 5);
+                RestoreHealth(5);
                 inv.SetItem(InventoryItemType.Name.FireBubble, 3);
                 inv.SetItem(InventoryItemType.Name.RainbowBuble, 3);
                 inv.SetItem(InventoryItemType.Name.LavaBubble, 3);

@@ -5,8 +5,8 @@ using SolneDex.Bubble.Audio;
 namespace SolneDex.Bubble.Dialog
 {
     /// <summary>
-    /// Lists the reward-stars milestones, one row cloned from the template per milestone; a
-    /// claimed row removes its milestone from the list.
+    /// Lists the reward-stars milestones not yet claimed, one row cloned from the template per
+    /// milestone; a claimed row removes its milestone from the list.
     /// </summary>
     public class ChallengeDialog : Dialog
     {
@@ -36,6 +36,10 @@ namespace SolneDex.Bubble.Dialog
             _items.Clear();
             foreach (var setting in _info.settingList)
             {
+                if (setting.requestStars <= _info.receivedStars)
+                {
+                    continue;
+                }
                 UIChallengeListItem item = _itemTemplate.Clone();
                 item.UpdateUI(this, setting, _info.totalStars);
                 _items.Add(item);

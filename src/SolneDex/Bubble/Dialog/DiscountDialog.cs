@@ -85,6 +85,7 @@ namespace SolneDex.Bubble.Dialog
 
         private void closeAndSendFailMsg()
         {
+            Message<OnShowDialogUIEvent>.obtain(new OnShowDialogUIEvent(new FailToBuyDialogInfo())).sendToTarget();
         }
 
         private void closeAndSendOkMsg()
@@ -133,16 +134,15 @@ namespace SolneDex.Bubble.Dialog
         {
             if (purchase.SKU == curProduct.SKU)
             {
-                string priceStr = discountDialogInfo.discountItem.price;
                 int count = discountDialogInfo.discountItem.buyCount;
                 InventoryItemType.Name name = discountDialogInfo.discountItem.type;
                 PlayerInventory inventory = UserProfileManager.Instance.GetPlayer().m_inventory;
                 inventory.AddItem(name, count);
 
                 PlayerProfile profile = UserProfileManager.Instance.GetPlayer();
-                profile.ConsumeMoney(float.Parse(priceStr));
+                profile.ConsumeMoney(curProduct.Price);
 
-                AN_GameAnalytics.UserPay(double.Parse(priceStr), count, 1);
+                AN_GameAnalytics.UserPay(curProduct.Price, count, 1);
                 closeAndSendOkMsg();
             }
         }

@@ -73,6 +73,7 @@ namespace SolneDex.Bubble.Dialog
 
         internal void closeAndSendFailMsg()
         {
+            Message<OnShowDialogUIEvent>.obtain(new OnShowDialogUIEvent(new FailToBuyDialogInfo())).sendToTarget();
         }
     }
 }

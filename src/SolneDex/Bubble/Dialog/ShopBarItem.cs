@@ -132,7 +132,7 @@ namespace SolneDex.Bubble.Dialog
                 var i_manager = profile.m_inventory;
                 i_manager.AddItem(shopInfo.type, shopInfo.buyCount);
                
-                AN_GameAnalytics.UserPay(double.Parse(shopInfo.price), shopInfo.buyCount);
+                AN_GameAnalytics.UserPay(curProduct.Price, shopInfo.buyCount);
                 if (isUnlimited)
                 {
                     profile.RestoreHealth(LocalPushManager.MAX_HEALTH);

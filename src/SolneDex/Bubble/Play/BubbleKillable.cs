@@ -1,5 +1,3 @@
-using System;
-
 namespace SolneDex.Bubble.Play
 {
     /// <summary>
@@ -24,14 +22,34 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         public BubbleHitType killedReason { get; private set; }
 
+        /// <summary>
+        /// The bubble counts as dead at once and leaves the board after the delay.
+        /// </summary>
         public void kill(BubbleHitType hitType, float delay = 0.0f)
         {
-            throw new NotImplementedException();
+            if (!_owner.m_isAlive)
+            {
+                return;
+            }
+            killedReason = hitType;
+            _owner.m_isAlive = false;
+            _owner.DestroyBubble(delay, 0.1f);
         }
 
+        /// <summary>
+        /// One life less; the last one kills the bubble. Invincible bubbles take no damage.
+        /// </summary>
         public void takeDamage(BubbleLogicEntity source, BubbleHitType hitType, float delay)
         {
-            throw new NotImplementedException();
+            if (!_owner.m_isAlive || IsInvincible)
+            {
+                return;
+            }
+            _owner.m_health--;
+            if (_owner.m_health <= 0)
+            {
+                kill(hitType, delay);
+            }
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,8 +9,21 @@ namespace SolneDex.Bubble.Play
     /// </summary>
     public class BubbleLogicEntity : EntityBase
     {
+        const int TimerDestroy = 1;
+
         [SerializeField]
         BubbleType.Type _bubbleType;
+
+        /// <summary>
+        /// Speed of a fired bubble, world units per second.
+        /// </summary>
+        [SerializeField]
+        float _shootSpeed = 15f;
+
+        TimerInfo _timer;
+        float _destroyDespawnDelay;
+        bool _isShooting;
+        bool _shotPending;
 
         LinkedListNode<BubbleLogicEntity> _listNode;
         LinkedListNode<BubbleLogicEntity> _renderListNode;
@@ -54,7 +66,7 @@ namespace SolneDex.Bubble.Play
         public BubbleKillable m_killable { get; private set; }
 
         public int m_playerBubbleID { get; protected set; }
-        public int m_health { get; protected set; }
+        public int m_health { get; internal set; }
 
         /// <summary>
         /// BubbleAttrType flags: 1 ice, 2 cloud cover.
@@ -64,7 +76,7 @@ namespace SolneDex.Bubble.Play
         public BubbleSpawnReason m_spawnReason { get; protected set; }
         public BubbleState m_currectState { get; protected set; }
         public Visibility m_visibility { get; protected set; }
-        public bool m_isAlive { get; protected set; }
+        public bool m_isAlive { get; internal set; }
         public bool m_isAttachedToGrid { get; protected set; }
 
         public bool IsAttachedAndVisible
@@ -100,6 +112,8 @@ namespace SolneDex.Bubble.Play
         {
             base.Awake();
             m_cachedTransform = transform;
+            _timer = new TimerInfo { logic = this };
+            _timer.node = new LinkedListNode<TimerInfo>(_timer);
         }
 
         public override void OnSpawn()
@@ -116,6 +130,10 @@ namespace SolneDex.Bubble.Play
             m_visibility = Visibility.Invisible;
             m_isAlive = true;
             m_isAttachedToGrid = false;
+            _isShooting = false;
+            _shotPending = false;
+            m_cachedTransform.localScale = Vector3.one;
+            m_cachedTransform.localRotation = Quaternion.identity;
         }
 
         public void SetColor(BubbleColor.Color color)
@@ -164,77 +182,385 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         public void UpdateVisibility(Visibility visibility, bool despawnRender = false)
         {
-            throw new NotImplementedException();
+            m_visibility = visibility;
+            if (visibility == Visibility.Visible)
+            {
+                if (m_bubbleActor == null)
+                {
+                    SpawnRender();
+                }
+                m_bubbleActor.gameObject.SetActive(true);
+                if (m_isAttachedToGrid)
+                {
+                    PlaceOnGrid(m_bubbleDef.hexPoint);
+                }
+            }
+            else if (m_bubbleActor != null)
+            {
+                if (despawnRender)
+                {
+                    ReleaseRender();
+                    if (m_isAttachedToGrid)
+                    {
+                        m_cachedTransform.SetParent(m_playScene.bubbleMananger.m_disableBubbleHolderTr, false);
+                    }
+                }
+                else
+                {
+                    m_bubbleActor.gameObject.SetActive(false);
+                }
+            }
         }
 
+        /// <summary>
+        /// Each state has its own physics layer and body mode: ammo rests in a slot without
+        /// physics, an attached bubble is a fixed obstacle, a hanging bubble falls.
+        /// </summary>
         public void TriggerState(BubbleState state, bool force)
         {
-            throw new NotImplementedException();
+            if (m_currectState == state && !force)
+            {
+                return;
+            }
+            m_currectState = state;
+            SetFreeBody(state == BubbleState.Hang);
+            ApplyLayer();
+        }
+
+        /// <summary>
+        /// A bubble in flight or falling moves on a body of its own; otherwise it has none, so on
+        /// the board its collider belongs to the level's body and turns on and off with it.
+        /// </summary>
+        Rigidbody2D SetFreeBody(bool free, float gravityScale = 1f)
+        {
+            Rigidbody2D body = GetComponent<Rigidbody2D>();
+            if (!free)
+            {
+                if (body != null)
+                {
+                    DestroyImmediate(body);
+                }
+                return null;
+            }
+            if (body == null)
+            {
+                body = gameObject.AddComponent<Rigidbody2D>();
+            }
+            body.isKinematic = false;
+            body.simulated = true;
+            body.gravityScale = gravityScale;
+            body.velocity = Vector2.zero;
+            return body;
         }
 
         public void SetGridPosition(HexPoint p)
         {
-            throw new NotImplementedException();
+            m_isAttachedToGrid = true;
+            TriggerState(BubbleState.Attached, false);
+            PlaceOnGrid(p);
+            if (m_bubbleActor != null && m_renderListNode.List == null)
+            {
+                m_playScene.bubbleMananger.AddToRenderList(this);
+            }
         }
 
         public virtual void OnPrePlayerBubbleAttachToGrid(BubbleLogicEntity hitBubble)
         {
-            throw new NotImplementedException();
+            _isShooting = false;
+            m_cachedTransform.localScale = Vector3.one;
         }
 
+        /// <summary>
+        /// The landed bubble is shown on its cell.
+        /// </summary>
         public virtual void OnPostPlayerBubbleAttachToGrid(BubbleLogicEntity hitBubble)
         {
-            throw new NotImplementedException();
+            UpdateVisibility(Visibility.Visible);
         }
 
+        /// <summary>
+        /// Neighbours are pushed away from a bubble that attaches and pulled towards the gap of
+        /// one that leaves.
+        /// </summary>
         public void NotifyNeighbor(bool isDetach)
         {
-            throw new NotImplementedException();
+            var neighbors = ListPool<BubbleLogicEntity>.Get();
+            m_playScene.bubbleFinder.GetNeighborItem(this, neighbors, true, true);
+            foreach (var neighbor in neighbors)
+            {
+                if (!neighbor.Data.canShakeByHit)
+                {
+                    continue;
+                }
+                Vector2 dir = (neighbor.m_cachedTransform.position - m_cachedTransform.position).normalized;
+                neighbor.m_bubbleActor.Shake(isDetach ? -dir : dir);
+            }
+            neighbors.Clear();
+            ListPool<BubbleLogicEntity>.Release(neighbors);
         }
 
         public virtual void OnHitByPlayerBubble(BubbleLogicEntity bubbleAmmo)
         {
-            throw new NotImplementedException();
+            if (m_bubbleActor != null && Data.canShakeByHit)
+            {
+                Vector2 dir = (m_cachedTransform.position - bubbleAmmo.m_cachedTransform.position).normalized;
+                m_bubbleActor.Shake(dir * 2f);
+            }
         }
 
+        /// <summary>
+        /// Bubbles with more than one life lose one when a player bubble attaches next to them.
+        /// </summary>
         public virtual void OnPlayerBubbleAttached(BubbleLogicEntity bubbleAmmo)
         {
-            throw new NotImplementedException();
+            if (Data.defaultHealth > 1)
+            {
+                m_killable.takeDamage(bubbleAmmo, BubbleHitType.HitByPlayer, 0f);
+            }
         }
 
+        /// <summary>
+        /// A plain player bubble matches its colour; the shot ends when the match is resolved.
+        /// </summary>
         public virtual void TriggerPlayerBubbleEffect(List<BubbleHitResult> hitResults, BubbleLogicEntity hitBubble)
         {
-            throw new NotImplementedException();
+            bool damaged = false;
+            foreach (var result in hitResults)
+            {
+                damaged |= result.IsDamgedByHit;
+            }
+            var match = LMMatchAction.Create(this, 3);
+            match.OnPreMatchEvent += () => m_playScene.Publish(new OnPlayerBubblePreMatchEvent
+            {
+                hitResults = hitResults, bubble = this, hasTargetDamaged = damaged,
+                hasMatch = match.HasMatch, matchResult = match.m_matchList
+            });
+            match.onEventComplete += () =>
+            {
+                m_playScene.Publish(new OnPlayerBubblePostMatchEvent
+                {
+                    hitResults = hitResults, bubble = this, hasTargetDamaged = damaged,
+                    hasMatch = match.HasMatch, matchResult = match.m_matchList
+                });
+                FinishShot();
+            };
+            m_playScene.levelModifyManager.PerformAction(match);
         }
 
         public virtual void OnBubbleLoadToSlot(BubbleSlotName slot)
         {
-            throw new NotImplementedException();
+            m_cachedTransform.localRotation = Quaternion.identity;
+            if (m_bubbleActor != null)
+            {
+                m_bubbleActor.transform.localPosition = Vector3.zero;
+            }
         }
 
+        /// <summary>
+        /// Launches the ammo along the direction; it flies on the physics body until it touches
+        /// the board or a wall it cannot bounce off.
+        /// </summary>
         public void Shoot(Vector2 direction)
         {
-            throw new NotImplementedException();
+            _isShooting = true;
+            _shotPending = true;
+            Rigidbody2D body = SetFreeBody(true, 0f);
+            GetComponent<CollisionInfo>().shootBubble(direction.normalized * _shootSpeed * body.mass);
         }
 
+        void OnCollisionEnter2D(Collision2D collision)
+        {
+            if (!_isShooting || m_currectState != BubbleState.Ammo)
+            {
+                return;
+            }
+            var proxy = collision.collider.GetComponent<EntityColliderProxy>();
+            if (proxy == null)
+            {
+                return;
+            }
+            BubbleLogicEntity hitBubble = null;
+            if (proxy.entityType == EntityType.Type.BubbleRender)
+            {
+                hitBubble = (proxy.Entity as BubbleRender).m_logicDef;
+                if (hitBubble == null || !hitBubble.m_isAttachedToGrid)
+                {
+                    return;
+                }
+            }
+            else if (proxy.entityType == EntityType.Type.Wall)
+            {
+                WallEntity wall = (proxy as WallColliderProxy).wallEntity;
+                SingletonMonoBehavior<Audio.AudioManager>.Instance.PlaySound(wall.bounceSoundType, gameObject);
+                if (wall.m_canBounce)
+                {
+                    return;
+                }
+            }
+            else
+            {
+                return;
+            }
+            Land(collision, hitBubble);
+        }
+
+        /// <summary>
+        /// Puts the ammo back where it first touched, snaps it to the cell there (or the nearest
+        /// free cell around it) and attaches it.
+        /// </summary>
+        void Land(Collision2D collision, BubbleLogicEntity hitBubble)
+        {
+            Vector2 velocity = -collision.relativeVelocity;
+            ContactPoint2D contact = collision.GetContact(0);
+            Vector2 center = contact.point + contact.normal * m_bubbleActor.m_bubbleRadius;
+            m_cachedTransform.position = new Vector3(center.x, center.y, m_cachedTransform.position.z);
+            SetFreeBody(false);
+
+            var level = m_playScene.gameLevel;
+            HexPoint p = level.levelData.GetLevelItemInfo(level.WorldPositionToCubic(center)) == null
+                ? level.GetPerfectPositionForNewBubble(m_bubbleActor, hitBubble != null ? hitBubble.m_bubbleActor : null)
+                : NearestFreeCell(center);
+            if (p == HexPoint.INVALID || !m_playScene.bubbleMananger.AttachPlayerBubbleToGrid(this, p, hitBubble, velocity))
+            {
+                DestroyBubble(0f, 0.1f);
+            }
+        }
+
+        HexPoint NearestFreeCell(Vector2 worldPos)
+        {
+            var level = m_playScene.gameLevel;
+            HexPoint from = level.WorldPositionToCubic(worldPos);
+            HexPoint best = HexPoint.INVALID;
+            float bestDistance = float.MaxValue;
+            foreach (var dir in HexPoint.MainDirections)
+            {
+                HexPoint p = from + dir;
+                float distance = (level.CubicToWorldPosition(p) - worldPos).sqrMagnitude;
+                if (level.levelData.GetLevelItemInfo(p) == null && distance < bestDistance)
+                {
+                    best = p;
+                    bestDistance = distance;
+                }
+            }
+            return best;
+        }
+
+        /// <summary>
+        /// Cut off from the board: the bubble leaves the grid and falls under gravity.
+        /// </summary>
         public void Hang()
         {
-            throw new NotImplementedException();
+            if (!m_isAttachedToGrid)
+            {
+                return;
+            }
+            m_playScene.bubbleMananger.DetachBubbleFromLevel(this);
+            m_isAttachedToGrid = false;
+            m_cachedTransform.SetParent(m_playScene.levelTransform.hangRoot.transform, true);
+            TriggerState(BubbleState.Hang, false);
+            GetComponent<Rigidbody2D>().velocity = new Vector2(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(0f, 1f));
         }
 
         public void DestroyBubble(float delay = 0.0f, float despawnDelay = 0.0f)
         {
-            throw new NotImplementedException();
+            if (delay > 0f)
+            {
+                _destroyDespawnDelay = despawnDelay;
+                m_playScene.bubbleTimerManager.AddTimer(_timer, delay, TimerDestroy);
+                return;
+            }
+            m_playScene.bubbleMananger.DestroyBubble(this, despawnDelay);
         }
 
         public virtual void OnBubbleDestroy()
         {
-            throw new NotImplementedException();
+            m_isAlive = false;
+            m_isAttachedToGrid = false;
+            SetFreeBody(false);
+            FinishShot();
         }
 
         public virtual void OnTimerUp(int arg)
         {
-            throw new NotImplementedException();
+            if (arg == TimerDestroy)
+            {
+                DestroyBubble(0f, _destroyDespawnDelay);
+            }
+        }
+
+        public override void OnDespawn()
+        {
+            if (_timer.node.List != null)
+            {
+                _timer.node.List.Remove(_timer.node);
+            }
+            ReleaseRender();
+            base.OnDespawn();
+        }
+
+        void FinishShot()
+        {
+            if (!_shotPending)
+            {
+                return;
+            }
+            _shotPending = false;
+            _isShooting = false;
+            m_playScene.Publish(new OnShootBubbleEvent { bubbleLogic = this, isFinished = true });
+        }
+
+        void SpawnRender()
+        {
+            BubbleRender render = m_playScene.prefabFactory.SpawnBubbleRender(m_bubbleType);
+            render.transform.SetParent(m_cachedTransform, false);
+            render.transform.localPosition = Vector3.zero;
+            m_bubbleActor = render;
+            render.AttachLogic(this);
+            render.UpdateRadius(m_playScene.gameLevel.bubbleCellRadius);
+            ApplyLayer();
+            if (m_isAttachedToGrid && m_renderListNode.List == null)
+            {
+                m_playScene.bubbleMananger.AddToRenderList(this);
+            }
+        }
+
+        void ReleaseRender()
+        {
+            if (m_bubbleActor == null)
+            {
+                return;
+            }
+            if (m_renderListNode.List != null)
+            {
+                m_renderListNode.List.Remove(m_renderListNode);
+            }
+            BubbleRender render = m_bubbleActor;
+            m_bubbleActor = null;
+            render.DetachLogic();
+            render.Despawn();
+        }
+
+        void PlaceOnGrid(HexPoint p)
+        {
+            var level = m_playScene.gameLevel;
+            m_cachedTransform.SetParent(m_playScene.levelTransform.bubblesObjectTr, false);
+            Vector2 local = level.CubicToBubblesObjectPosition(p);
+            m_cachedTransform.localPosition = new Vector3(local.x, local.y, 0f);
+            m_cachedTransform.localRotation = Quaternion.identity;
+        }
+
+        void ApplyLayer()
+        {
+            if (m_bubbleActor == null)
+            {
+                return;
+            }
+            int layer = m_currectState == BubbleState.Attached ? BubbleLayer.m_attachedLayerIndex
+                : m_currectState == BubbleState.Hang ? BubbleLayer.m_hangLayerIndex : BubbleLayer.m_ammoLayerIndex;
+            foreach (var t in m_bubbleActor.GetComponentsInChildren<Transform>(true))
+            {
+                t.gameObject.layer = layer;
+            }
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace SolneDex.Bubble.Play
@@ -12,7 +11,12 @@ namespace SolneDex.Bubble.Play
         [SerializeField]
         protected GameObject rootObject;
 
+        const float ShakeStiffness = 300f;
+        const float ShakeDamping = 20f;
+
         protected BubbleLogicEntity _logicDef;
+        Vector2 _shakeOffset;
+        Vector2 _shakeVelocity;
         protected GamePlayScene m_playScene;
 
         public override EntityType.Type entityType
@@ -55,6 +59,8 @@ namespace SolneDex.Bubble.Play
         {
             base.OnSpawn();
             m_playScene = GamePlayScene.Instance;
+            _shakeOffset = _shakeVelocity = Vector2.zero;
+            rootObject.transform.localPosition = Vector3.zero;
             OnBubbleSetup();
         }
 
@@ -94,7 +100,25 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         public virtual void Tick(float dt)
         {
-            throw new NotImplementedException();
+            if (_shakeOffset == Vector2.zero && _shakeVelocity == Vector2.zero)
+            {
+                return;
+            }
+            _shakeVelocity += (-_shakeOffset * ShakeStiffness - _shakeVelocity * ShakeDamping) * dt;
+            _shakeOffset += _shakeVelocity * dt;
+            if (_shakeOffset.sqrMagnitude < 1e-6f && _shakeVelocity.sqrMagnitude < 1e-4f)
+            {
+                _shakeOffset = _shakeVelocity = Vector2.zero;
+            }
+            rootObject.transform.localPosition = new Vector3(_shakeOffset.x, _shakeOffset.y, rootObject.transform.localPosition.z);
+        }
+
+        /// <summary>
+        /// Knocks the bubble off its cell centre; Tick springs it back.
+        /// </summary>
+        public void Shake(Vector2 impulse)
+        {
+            _shakeVelocity += impulse;
         }
     }
 }

@@ -1,4 +1,4 @@
-using System;
+using DG.Tweening;
 using UnityEngine;
 using SolneDex.Bubble.Widget;
 
@@ -9,6 +9,9 @@ namespace SolneDex.Bubble.Play
     /// </summary>
     public class GetStarBubbleVisualEffect : BubbleVisualEffect
     {
+        [SerializeField]
+        float _flyTime = 0.8f;
+
         public Vector3 m_fromPosition;
         public Vector3 m_targetPosition;
         public StarProgressBarStar m_targetStar;
@@ -18,9 +21,17 @@ namespace SolneDex.Bubble.Play
             get { return EntityType.Type.VisualEffect_Get_Star; }
         }
 
+        /// <summary>
+        /// Completes and returns to the pool when the star arrives.
+        /// </summary>
         public override void TriggerEffect()
         {
-            throw new NotImplementedException();
+            transform.position = m_fromPosition;
+            transform.DOPath(new[] { m_fromPosition, m_targetPosition }, _flyTime).OnComplete(() =>
+            {
+                OnComplete();
+                Despawn();
+            });
         }
     }
 }

@@ -1,5 +1,5 @@
-using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace SolneDex.Bubble.Play
 {
@@ -10,6 +10,12 @@ namespace SolneDex.Bubble.Play
     public class PlaySceneSettings
     {
         private static PlaySceneSettings _instance;
+
+        private static readonly Color[] RealColors =
+        {
+            Color.red, new Color(1f, 0.92f, 0.016f), Color.green, Color.blue, new Color(0.6f, 0.2f, 0.8f),
+            new Color(1f, 0.5f, 0f), Color.cyan, new Color(1f, 0f, 1f)
+        };
 
         private readonly List<PreGameBoosterType> _boosters = new List<PreGameBoosterType>();
 
@@ -60,9 +66,18 @@ namespace SolneDex.Bubble.Play
             _boosters.Clear();
         }
 
+        /// <summary>
+        /// The colour each bubble colour is drawn in (the aim line takes it); null for None and
+        /// NULL.
+        /// </summary>
         public BubbleColorMap getBubbleColorInfo(BubbleColor.Color color)
         {
-            throw new NotImplementedException();
+            int index = (int)color - 1;
+            if (index < 0 || index >= RealColors.Length)
+            {
+                return null;
+            }
+            return new BubbleColorMap { bubbleColor = color, realColor = RealColors[index] };
         }
     }
 }

@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using BubbleHost;
+using SolneDex;
+using SolneDex.Bubble;
+using SolneDex.Bubble.Play;
+using UnityEngine;
+using Xunit;
+
+namespace Bubble.Tests
+{
+    /// <summary>
+    /// GamePlayScene: level load per mode, aiming, shooting, flight, landing and swapping (jobs 6
+    /// and 7), and the hex geometry and snap rule they rest on.
+    /// </summary>
+    public class GamePlayTests
+    {
+        /// <summary>
+        /// Opens the level the way the level map does, then waits for the intro to end.
+        /// </summary>
+        private static GamePlayScene OpenLevel(int level)
+        {
+            Game.Start(TestData.NewFolder());
+            SceneManagerService.Instance.LoadScene(SceneInfo.Type.GamePlay, new PlaySceneEntrySettings { LevelIndex = level });
+            StandIn.RunSeconds(5);
+            return GamePlayScene.Instance;
+        }
+
+        [Theory]
+        [InlineData(1, LevelDefinition.GameMode.CLASSIC, typeof(CollectionGameTarget), 42, BubbleType.Type.GhostBubble, 0)]
+        [InlineData(3, LevelDefinition.GameMode.HIT, typeof(HitGameTarget), 42, BubbleType.Type.DragonShieldBubble, 2)]
+        [InlineData(4, LevelDefinition.GameMode.SAVE, typeof(SaveAnimalGameTarget), 40, BubbleType.Type.Grid3AnimBubble, 1)]
+        [InlineData(5, LevelDefinition.GameMode.WHEEL, typeof(SaveGhostGameTarget), 53, BubbleType.Type.GhostBubble, 1)]
+        public void OpeningALevelBuildsTheBoardOfItsModeReadyToShoot(int level, LevelDefinition.GameMode mode, System.Type target,
+            int bubbles, BubbleType.Type type, int count)
+        {
+            GamePlayScene scene = OpenLevel(level);
+
+            Assert.True(scene.IsPlayerCanPlay);
+            Assert.Equal(mode, scene.gameMode.mode);
+            Assert.IsType(target, scene.gameMode.m_gamePlayTarget);
+            Assert.Equal(bubbles, scene.gameLevel.m_bubbleLists.Count);
+            Assert.Equal(count, scene.bubbleTracker.GetCount(type));
+            Assert.Equal(30, scene.bubbleShooter.GetBubbleQueueCount());
+            Assert.NotNull(scene.bubbleShooter.GetBubbleAmmoInSlot(BubbleSlotName.First));
+            Assert.NotNull(scene.bubbleShooter.GetBubbleAmmoInSlot(BubbleSlotName.Second));
+            Assert.True(scene.CanPlayerShoot());
+        }
+
+        [Fact]
+        public void DraggingAimsAndReleasingShootsABubbleThatSticksToTheBoardAndTheNextOneCanBeSwapped()
+        {
+            GamePlayScene scene = OpenLevel(1);
+            BubbleShooterManager shooter = scene.bubbleShooter;
+            var shots = new List<OnShootBubbleEvent>();
+            var attached = new List<OnPlayerBubbleAttachedEvent>();
+            scene.OnEvent<OnShootBubbleEvent>().Subscribe(e => shots.Add(e));
+            scene.OnEvent<OnPlayerBubbleAttachedEvent>().Subscribe(e => attached.Add(e));
+            BubbleLogicEntity first = shooter.GetBubbleAmmoInSlot(BubbleSlotName.First);
+            BubbleLogicEntity second = shooter.GetBubbleAmmoInSlot(BubbleSlotName.Second);
+
+            Commands.Run("down 194 192");
+            Commands.Run("up 194 192");
+            Assert.Same(second, shooter.GetBubbleAmmoInSlot(BubbleSlotName.First));
+            Assert.Same(first, shooter.GetBubbleAmmoInSlot(BubbleSlotName.Second));
+
+            Commands.Run("down 60 537");
+            Assert.NotEmpty(scene.GetComponentInChildren<ShooterIndicatorDrawer>().m_dots);
+            Assert.Equal(45f, shooter.m_bubbleTurret.m_shooterAngle, 0);
+            Commands.Run("up 60 537");
+
+            Assert.Equal(new[] { false, true }, shots.ConvertAll(e => e.isFinished));
+            Assert.All(shots, e => Assert.Same(second, e.bubbleLogic));
+            OnPlayerBubbleAttachedEvent landing = Assert.Single(attached);
+            Assert.Same(second, landing.bubbleAmmo);
+            Assert.True(landing.velocity.x > 0f, "the bubble bounced off the left wall");
+            Assert.Equal(29, shooter.GetBubbleQueueCount());
+            Assert.Same(first, shooter.GetBubbleAmmoInSlot(BubbleSlotName.First));
+            Assert.NotNull(shooter.GetBubbleAmmoInSlot(BubbleSlotName.Second));
+            Assert.Empty(scene.GetComponentInChildren<ShooterIndicatorDrawer>().m_dots);
+        }
+
+        [Fact]
+        public void TheSnapTakesTheFreeCellUnderTheBubbleAndRefusesATakenOne()
+        {
+            GamePlayScene scene = OpenLevel(1);
+            GameLevel level = scene.gameLevel;
+            BubbleRender ammo = scene.bubbleShooter.GetBubbleAmmoInSlot(BubbleSlotName.First).m_bubbleActor;
+            HexPoint free = GameUtil.OffsetPointToHexPoint(5, -6);
+            HexPoint taken = GameUtil.OffsetPointToHexPoint(5, -1);
+
+            ammo.transform.position = level.CubicToWorldPosition(free) + new Vector2(0.2f, -0.15f);
+            Assert.Equal(free, level.GetPerfectPositionForNewBubble(ammo, null));
+            ammo.transform.position = level.CubicToWorldPosition(taken);
+            Assert.Equal(HexPoint.INVALID, level.GetPerfectPositionForNewBubble(ammo, null));
+        }
+
+        [Theory]
+        [InlineData(0, 0)]
+        [InlineData(10, 0)]
+        [InlineData(0, -1)]
+        [InlineData(9, -1)]
+        [InlineData(4, -2)]
+        [InlineData(7, -7)]
+        [InlineData(3, 5)]
+        public void OffsetAndHexPointsConvertBothWays(int x, int y)
+        {
+            HexPoint hex = GameUtil.OffsetPointToHexPoint(x, y);
+
+            Assert.Equal(y, hex.Y);
+            Assert.Equal(new Vector2Int(x, y), GameUtil.HexPointToOffsetPoint(hex));
+        }
+
+        [Theory]
+        [InlineData(4, 0)]
+        [InlineData(4, -1)]
+        [InlineData(0, -3)]
+        public void TheSixNeighboursAreTheSixNearestCellsOneCellApart(int x, int y)
+        {
+            var map = new HexMap();
+            map.updateDimension(new Vector2(1f, 1.15f));
+            HexPoint cell = GameUtil.OffsetPointToHexPoint(x, y);
+            Vector2 centre = map[cell];
+
+            foreach (HexPoint direction in HexPoint.MainDirections)
+            {
+                HexPoint neighbour = cell + direction;
+                Assert.Equal(1, neighbour.DistanceFrom(cell));
+                Assert.InRange((map[neighbour] - centre).magnitude, 0.99f, 1.01f);
+                Assert.Equal(neighbour, map[Vector2.Lerp(centre, map[neighbour], 0.6f)]);
+            }
+            Assert.Equal(cell, map[centre + new Vector2(0.3f, 0.3f)]);
+        }
+
+        [Theory]
+        [InlineData(0, true)]
+        [InlineData(-1, false)]
+        [InlineData(-2, true)]
+        [InlineData(-5, false)]
+        public void LongRowsHoldAnEleventhColumnInsideTheFrame(int y, bool longRow)
+        {
+            var map = new HexMap();
+            map.updateDimension(new Vector2(1f, 1.15f));
+            map.TranslateX(-5f);
+            float rightEdge = map[GameUtil.OffsetPointToHexPoint(10, y)].x + 0.5f;
+
+            Assert.Equal(longRow, GameUtil.IsLongRow(y));
+            Assert.Equal(longRow, rightEdge <= 5.5f + 1e-4f);
+            Assert.Equal(-5f + (longRow ? 0f : 0.5f), map[GameUtil.OffsetPointToHexPoint(0, y)].x, 4);
+        }
+    }
+}
