@@ -73,6 +73,30 @@ namespace BubbleHost
                 Wire.Add<GetStarBubbleVisualEffect>(go);
                 return go;
             });
+            Pool("VisualEffect_Award10", () =>
+            {
+                GameObject go = Wire.Go("VisualEffect_Award10");
+                SpriteRenderer ten = Wire.Add<SpriteRenderer>(Wire.Go("Ten", go));
+                ten.sprite = Art.Sprite(1.5f, 1f);
+                Wire.Add<Award10BubbleVisualEffect>(go, "_spriteRender_10", ten, "_speed", 8f, "_speedVariant", 1f);
+                return go;
+            });
+            Pool("AwardEffect", () =>
+            {
+                GameObject go = Wire.Go("AwardEffect");
+                Wire.Add<SpriteRenderer>(go).sprite = Art.Sprite(0.5f, 0.5f);
+                Animation animation = Wire.Add<Animation>(go);
+                animation.clip = new AnimationClip("Main", 1f, WrapMode.Loop);
+                Wire.Add<AwardEffectEntity>(go, "_speed", 1f, "m_animation", animation);
+                return go;
+            });
+            Pool("AlphaPlane", () =>
+            {
+                GameObject go = Wire.Go("AlphaPlane");
+                Wire.Add<AlphaPlane>(go, "color", new Color(0f, 0f, 0f, 0.4f), "_material", new Material(),
+                    "_meshRender", Wire.Add<MeshRenderer>(go), "_meshFilter", Wire.Add<MeshFilter>(go));
+                return go;
+            });
             Pool("PointForce", () =>
             {
                 GameObject go = Wire.Go("PointForce");

@@ -6,7 +6,8 @@ using UnityEngine.EventSystems;
 namespace BubbleHost
 {
     /// <summary>
-    /// The input commands, one a line: what a player's touch would deliver.
+    /// The input commands, one a line: what a player's touch would deliver ("push type": the app
+    /// comes to the front from a tapped notification of that LocalPushManager.PushType).
     /// </summary>
     public static class Commands
     {
@@ -31,6 +32,11 @@ namespace BubbleHost
                     {
                         Console.WriteLine("no clickable object named " + name);
                     }
+                    break;
+                case "push":
+                    GamePushReceiver.DeliverPushForTest((int)Number(parts, 1));
+                    StandIn.RunFrames(2);
+                    StandIn.SendApplicationFocus(true);
                     break;
                 case "down":
                     StandIn.SetPointer(true, new Vector2(Number(parts, 1), Number(parts, 2)));

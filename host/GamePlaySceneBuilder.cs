@@ -41,6 +41,7 @@ namespace BubbleHost
             Physics2D.IgnoreLayerCollision(BubbleLayer.m_hangLayerIndex, BubbleLayer.m_ammoLayerIndex);
             Physics2D.IgnoreLayerCollision(BubbleLayer.m_hangLayerIndex, BubbleLayer.m_hangLayerIndex);
             Physics2D.IgnoreLayerCollision(BubbleLayer.m_ammoLayerIndex, BubbleLayer.m_ammoLayerIndex);
+            Physics2D.queriesHitTriggers = false;
 
             GameObject root = Wire.Go("GamePlayScene", active: false);
             GameObject eventSystem = Wire.Go("EventSystem", root);
@@ -66,8 +67,9 @@ namespace BubbleHost
                 "_rightTransRender", Wire.Add<SpriteRenderer>(Wire.Go("RightTrans", backgroundGo)));
             EnvColliderManager env = BuildWalls(translate);
             BuildBuckets(root);
-            BubbleShooterManager shooter = BuildShooter(root, services, out PipiActorAnimatorEntity pipi);
+            BubbleShooterManager shooter = BuildShooter(root, out PipiActorAnimatorEntity pipi);
             GameObject canvas = BuildUi(root, out TopBar topBar, out PlaySceneInventory inventory);
+            LevelSceneBuilder.DialogLayer(root);
 
             GameLevel gameLevel = Wire.Add<GameLevel>(services);
             BubbleManager bubbleManager = Wire.Add<BubbleManager>(services, "_disableBubbleHolderTr", disabledHolder);
@@ -205,7 +207,7 @@ namespace BubbleHost
         /// EventTrigger wired to its pointer methods, a 1.2-unit Spine body) and the turret slot;
         /// the loader mascot beside it holds the second slot.
         /// </summary>
-        private static BubbleShooterManager BuildShooter(GameObject root, GameObject services, out PipiActorAnimatorEntity pipi)
+        private static BubbleShooterManager BuildShooter(GameObject root, out PipiActorAnimatorEntity pipi)
         {
             GameObject shooterGo = Wire.Go("BubbleShooter", root);
             GameObject indicatorGo = Wire.Go("ShooterIndicator", shooterGo);

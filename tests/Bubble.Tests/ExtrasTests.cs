@@ -1,9 +1,11 @@
 using System.Linq;
+using System.Reflection;
 using BubbleHost;
 using SolneDex;
 using SolneDex.Bubble;
 using SolneDex.Bubble.Audio;
 using SolneDex.Bubble.Dialog;
+using SolneDex.Bubble.Play;
 using SolneDex.Core;
 using TMPro;
 using UnityEngine;
@@ -253,6 +255,31 @@ namespace Bubble.Tests
             {
                 Assert.False(Player().m_inventory.IsItemLock(InventoryItemType.Name.BombBubble));
             }
+        }
+
+        [Fact]
+        public void ALevelNamingAPlotAndATutorialShowsTheStoryThenTheTutorialThenTheLevelTutorial()
+        {
+            OpenMap();
+            Commands.Run("click level1");
+            // The level just read for the start dialog names story 1 and tutorial 1, as its file would.
+            var loader = typeof(LevelManagerService).GetField("mLevelLoader", BindingFlags.NonPublic | BindingFlags.Instance);
+            LevelDefinition level = ((LevelLoaderBin)loader.GetValue(LevelManagerService.Instance)).levelDefinition;
+            level.plotDialogId = 1;
+            level.tutorialDialogId = 1;
+            Commands.Run("click StartPlay");
+            Commands.Run("wait 5");
+            Assert.Equal(DialogType.Type.PlotDialog, TopDialog());
+            Assert.Equal("plot1-1-content", Text("Content"));
+            Commands.Run("wait 3");
+
+            Commands.Run("click PlotPanel");
+            Assert.Equal(DialogType.Type.Tutorials, TopDialog());
+            Assert.Equal("tutorial.1", Text("Description"));
+            Commands.Run("click TutorialPlayButton");
+            Commands.Run("wait 1");
+            Assert.Equal(DialogType.Type.None, TopDialog());
+            Assert.True(Object.FindObjectOfType<FirstStartTutorial>().m_running);
         }
 
         [Fact]

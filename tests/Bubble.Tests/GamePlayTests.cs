@@ -80,6 +80,36 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void ThreeOfAColourPopAndABubbleCutOffFromTheBoardFallsIntoABucketAndScores()
+        {
+            GamePlayScene scene = OpenLevel(1);
+            LevelData board = scene.gameLevel.levelData;
+            BubbleColor.Color colour = board.GetLevelItemInfo(0, -3).m_bubbleLogic.m_bubbleColor;
+            Assert.Equal(colour, board.GetLevelItemInfo(1, -3).m_bubbleLogic.m_bubbleColor);
+            BubbleColor.Color other = colour == BubbleColor.Color.Color1 ? BubbleColor.Color.Color2 : BubbleColor.Color.Color1;
+
+            Land(scene, other, 1, -5);
+            Land(scene, colour, 1, -4);
+            StandIn.RunSeconds(4);
+
+            Assert.Null(board.GetLevelItemInfo(0, -3));
+            Assert.Null(board.GetLevelItemInfo(1, -3));
+            Assert.Null(board.GetLevelItemInfo(1, -4));
+            Assert.Null(board.GetLevelItemInfo(1, -5));
+            Assert.Equal(38, scene.gameLevel.m_bubbleLists.Count);
+            Assert.Equal(1, scene.comboTracker.ComboCount);
+            Assert.True(scene.scoreManager.Score >= 10, "the bucket scored the catch");
+            Assert.Equal(0, scene.levelTransform.hangRoot.transform.childCount);
+        }
+
+        private static void Land(GamePlayScene scene, BubbleColor.Color colour, int x, int y)
+        {
+            BubbleLogicEntity ammo = scene.bubbleShooter.InstanceBubbleAmmo(new BubbleTypeColor(BubbleType.Type.RegularBubble, colour));
+            Assert.True(scene.bubbleMananger.AttachPlayerBubbleToGrid(ammo, GameUtil.OffsetPointToHexPoint(x, y), null, Vector2.up));
+            StandIn.RunFrames(2);
+        }
+
+        [Fact]
         public void TheSnapTakesTheFreeCellUnderTheBubbleAndRefusesATakenOne()
         {
             GamePlayScene scene = OpenLevel(1);
