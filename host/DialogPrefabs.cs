@@ -167,7 +167,7 @@ namespace BubbleHost
         /// Replenishment (buy hearts, boosters or the revive pack): title, description, image,
         /// count, price in coins or money, "ReplenishBuy" and "ReplenishClose".
         /// </summary>
-        private static GameObject Replenishment(DialogType.Type type)
+        internal static GameObject Replenishment(DialogType.Type type)
         {
             GameObject go = Root(DialogType.TypeToName(type));
             DialogReplenishment dialog = Wire.Add<DialogReplenishment>(go, "ReplenishmentType", type);

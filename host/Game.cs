@@ -26,6 +26,7 @@ namespace BubbleHost
             ExtraDialogPrefabs.Register();
             LevelSceneBuilder.Register();
             DialogPrefabs.Register();
+            ResultDialogPrefabs.Register();
             StandIn.LoadScene("MainMenuScene");
             StandIn.RunSeconds(StartSeconds);
         }

@@ -69,6 +69,7 @@ namespace BubbleHost
             app.SetActive(true);
             BubblePools.Register();
             ExtraDialogPrefabs.AddPushProxy();
+            ResultDialogPrefabs.AddKernelParts();
         }
     }
 }

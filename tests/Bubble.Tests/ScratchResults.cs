@@ -34,6 +34,12 @@ namespace Bubble.Tests
             o.WriteLine("state " + scene.gameMode.m_curGameState);
             StandIn.RunSeconds(15);
             o.WriteLine("state " + scene.gameMode.m_curGameState + " dialogs " + Object.FindObjectOfType<SolneDex.Bubble.Dialog.DialogManager>().getVisibleDialogType());
+            o.WriteLine("score " + scene.scoreManager.Score + " queue " + scene.bubbleShooter.GetBubbleQueueCount() + " stars " + scene.playSceneUI.uiProgressBar.GetNumStarReached() + " hearts " + UserProfileManager.Instance.GetPlayer().GetHealthCount());
+            Commands.Run("click WinContinue");
+            StandIn.RunSeconds(10);
+            var lm = LevelManagerService.Instance;
+            o.WriteLine("scene " + SceneManagerService.Instance.m_currentScene + " stars1 " + lm.getLevelStatus(1).stars + " best " + lm.getLevelStatus(1).bestScore + " lock2 " + lm.getLevelStatus(2).isLocked + " last " + lm.getLastUnlockLevel() + " dialogs " + Object.FindObjectOfType<SolneDex.Bubble.Dialog.DialogManager>().getVisibleDialogType());
+            o.WriteLine(System.IO.File.ReadAllText(System.IO.Directory.GetFiles(Application.persistentDataPath, "LevelUserInfo*", System.IO.SearchOption.AllDirectories)[0]));
         }
     }
 }
