@@ -15,12 +15,12 @@ namespace BubbleHost
     {
         public static void Register()
         {
-            Logic<BubbleLogicEntity>(BubbleType.Type.RegularBubble);
+            Logic<TroubledBaseBubbleLogic>(BubbleType.Type.RegularBubble);
             Logic<DragonShieldBubbleLogic>(BubbleType.Type.DragonShieldBubble);
             Logic<BubbleLogicEntity>(BubbleType.Type.GhostBubble);
-            Logic<BubbleLogicEntity>(BubbleType.Type.Grid1AnimBubble);
-            Logic<BubbleLogicEntity>(BubbleType.Type.Grid3AnimBubble);
-            Logic<BubbleLogicEntity>(BubbleType.Type.Grid6AnimBubble);
+            Logic<MultiGridAnimBubbleLogic>(BubbleType.Type.Grid1AnimBubble);
+            Logic<MultiGridAnimBubbleLogic>(BubbleType.Type.Grid3AnimBubble);
+            Logic<MultiGridAnimBubbleLogic>(BubbleType.Type.Grid6AnimBubble);
 
             Pool("RegularBubbleRender", () => Render<RegularBubbleRender>("RegularBubbleRender", (go, root) => new object[]
             {
@@ -109,15 +109,17 @@ namespace BubbleHost
                 Wire.Add<DragonActorEntity>(go, "skeletonAnimation", Wire.Add<SkeletonAnimation>(go));
                 return go;
             });
+            SpecialBubblePrefabs.Register();
+            BoosterPrefabs.Register();
         }
 
-        private static void Pool(string name, Func<GameObject> build)
+        internal static void Pool(string name, Func<GameObject> build)
         {
             StandIn.RegisterPrefab("Pools/" + name, build);
             FastPoolManager.CreatePool(Resources.Load<GameObject>("Pools/" + name));
         }
 
-        private static void Logic<T>(BubbleType.Type type) where T : BubbleLogicEntity
+        internal static void Logic<T>(BubbleType.Type type) where T : BubbleLogicEntity
         {
             Pool(type + "Logic", () =>
             {
@@ -132,7 +134,7 @@ namespace BubbleHost
         /// The render object with its scaled root, which carries the collider and the proxy that
         /// leads from the collider to the render.
         /// </summary>
-        private static GameObject Render<T>(string name, Func<GameObject, GameObject, object[]> fields) where T : BubbleRender
+        internal static GameObject Render<T>(string name, Func<GameObject, GameObject, object[]> fields) where T : BubbleRender
         {
             GameObject go = Wire.Go(name);
             GameObject root = Wire.Go("Root", go);
@@ -154,7 +156,7 @@ namespace BubbleHost
             };
         }
 
-        private static SpriteRenderer Sprite(GameObject parent, string name, bool active = true)
+        internal static SpriteRenderer Sprite(GameObject parent, string name, bool active = true)
         {
             SpriteRenderer sprite = Wire.Add<SpriteRenderer>(Wire.Go(name, parent, active: active));
             sprite.sprite = Art.Sprite();

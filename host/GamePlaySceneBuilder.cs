@@ -70,6 +70,7 @@ namespace BubbleHost
             BubbleShooterManager shooter = BuildShooter(root, out PipiActorAnimatorEntity pipi);
             GameObject canvas = BuildUi(root, out TopBar topBar, out PlaySceneInventory inventory);
             LevelSceneBuilder.DialogLayer(root);
+            LevelSceneBuilder.StatusBars(root, out _);
 
             GameLevel gameLevel = Wire.Add<GameLevel>(services);
             BubbleManager bubbleManager = Wire.Add<BubbleManager>(services, "_disableBubbleHolderTr", disabledHolder);
@@ -101,6 +102,7 @@ namespace BubbleHost
             GameObject friends = Wire.Go("PipiFriendManager", root);
             GameObject touch = Wire.Go("FriendTouch", friends, active: false);
             Wire.Add<PipiFriendManager>(friends, "_haloParticle", Wire.Add<ParticleSystem>(Wire.Go("Halo", friends)), "_touchGameobject", touch);
+            BoosterPrefabs.FriendPlaces(friends, touch);
 
             GameObject cutScenes = Wire.Go("CutScenes", root);
             PlaySceneCutSceneManager cutSceneManager = Wire.Add<PlaySceneCutSceneManager>(cutScenes);

@@ -9,12 +9,12 @@ namespace BubbleHost
 {
     /// <summary>
     /// levelScene: the scene root with its camera and event system, the level game with the map
-    /// (six level buttons "level1".."level6" tagged LevelItem, the avatar, the scroller), the story
+    /// (ten level buttons "level1".."level10" tagged LevelItem, the avatar, the scroller), the story
     /// canvas, the status bars and the dialog layer.
     /// </summary>
     public static class LevelSceneBuilder
     {
-        public const int LevelCount = 6;
+        public const int LevelCount = 10;
         public const float LevelSpacing = 1.6f;
 
         public static void Register()
@@ -166,7 +166,7 @@ namespace BubbleHost
         /// The status bars: the top bar (hearts, refill countdown, coins, unlimited timer) and the
         /// two side bars under their shared root animation, and the bottom bar with the menu button.
         /// </summary>
-        private static StatusBarManager StatusBars(GameObject root, out RectTransform topBarRect)
+        internal static StatusBarManager StatusBars(GameObject root, out RectTransform topBarRect)
         {
             GameObject canvas = NewCanvas("StatusBarCanvas", root, 10);
             canvas.tag = "StatusbarManager";

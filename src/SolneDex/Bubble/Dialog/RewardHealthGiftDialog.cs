@@ -49,6 +49,10 @@ namespace SolneDex.Bubble.Dialog
             eventInfo.resultCode = 0;
             eventInfo.data = null;
             Message<OnDialogResultEvent>.obtain(eventInfo).sendToTarget();
+            if (rewardHealthGiftDialogInfo.eventAction != null)
+            {
+                rewardHealthGiftDialogInfo.eventAction(0, null);
+            }
 
             dismiss(true);
         }
@@ -73,6 +77,7 @@ namespace SolneDex.Bubble.Dialog
             if(rewardHealthGiftDialogInfo.eventAction != null)
             {
                 rewardHealthGiftDialogInfo.eventAction(-1, null);
+                rewardHealthGiftDialogInfo.eventAction = null;
             }
             Close();
         }

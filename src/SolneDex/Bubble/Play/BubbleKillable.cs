@@ -23,11 +23,12 @@ namespace SolneDex.Bubble.Play
         public BubbleHitType killedReason { get; private set; }
 
         /// <summary>
-        /// The bubble counts as dead at once and leaves the board after the delay.
+        /// The bubble counts as dead at once and leaves the board after the delay. Invincible
+        /// bubbles survive.
         /// </summary>
         public void kill(BubbleHitType hitType, float delay = 0.0f)
         {
-            if (!_owner.m_isAlive)
+            if (!_owner.m_isAlive || IsInvincible)
             {
                 return;
             }

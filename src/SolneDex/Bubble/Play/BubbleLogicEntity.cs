@@ -347,6 +347,20 @@ namespace SolneDex.Bubble.Play
             m_playScene.levelModifyManager.PerformAction(match);
         }
 
+        /// <summary>
+        /// The pre- or post-match event of a shot whose effect is not a colour match.
+        /// </summary>
+        protected void PublishMatchEvent(bool post, List<BubbleHitResult> hitResults, bool hasMatch, List<BubbleLogicEntity> matchResult)
+        {
+            bool damaged = hitResults.Exists(r => r.IsDamgedByHit);
+            if (post)
+            {
+                m_playScene.Publish(new OnPlayerBubblePostMatchEvent { hitResults = hitResults, bubble = this, hasTargetDamaged = damaged, hasMatch = hasMatch, matchResult = matchResult });
+                return;
+            }
+            m_playScene.Publish(new OnPlayerBubblePreMatchEvent { hitResults = hitResults, bubble = this, hasTargetDamaged = damaged, hasMatch = hasMatch, matchResult = matchResult });
+        }
+
         public virtual void OnBubbleLoadToSlot(BubbleSlotName slot)
         {
             m_cachedTransform.localRotation = Quaternion.identity;
@@ -360,10 +374,11 @@ namespace SolneDex.Bubble.Play
         /// Launches the ammo along the direction; it flies on the physics body until it touches
         /// the board or a wall it cannot bounce off.
         /// </summary>
-        public void Shoot(Vector2 direction)
+        public virtual void Shoot(Vector2 direction)
         {
             _isShooting = true;
             _shotPending = true;
+            m_playerBubbleID = ++PlayerActor.Instance.playerBubblleID;
             Rigidbody2D body = SetFreeBody(true, 0f);
             GetComponent<CollisionInfo>().shootBubble(direction.normalized * _shootSpeed * body.mass);
         }
@@ -448,7 +463,7 @@ namespace SolneDex.Bubble.Play
         /// <summary>
         /// Cut off from the board: the bubble leaves the grid and falls under gravity.
         /// </summary>
-        public void Hang()
+        public virtual void Hang()
         {
             if (!m_isAttachedToGrid)
             {

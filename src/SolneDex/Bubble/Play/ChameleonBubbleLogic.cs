@@ -17,6 +17,22 @@ namespace SolneDex.Bubble.Play
             get { return _chameleonListNode ??= new LinkedListNode<ChameleonBubbleLogic>(this); }
         }
 
+        public override void OnSpawn()
+        {
+            base.OnSpawn();
+            if (m_chameleonListNode.List != null)
+            {
+                m_chameleonListNode.List.Remove(m_chameleonListNode);
+            }
+            m_playScene.bubbleTracker.AddChemeleonBubble(this);
+        }
+
+        public override void OnBubbleDestroy()
+        {
+            m_playScene.bubbleTracker.RemoveChemeleonBubble(this);
+            base.OnBubbleDestroy();
+        }
+
         public void RandomColor()
         {
             SetColor(m_playScene.randomBubbleManager.getRandomColor());

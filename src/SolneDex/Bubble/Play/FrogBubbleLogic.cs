@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace SolneDex.Bubble.Play
@@ -33,7 +32,31 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         public bool TriggerNextState()
         {
-            throw new NotImplementedException();
+            bool trigger = curState == State.Purple;
+            curState = trigger ? State.Start : curState + 1;
+            FrogBubbleRender render = m_bubbleActor as FrogBubbleRender;
+            if (render != null)
+            {
+                render.UpdateNewSkin();
+            }
+            return trigger;
+        }
+
+        public override void OnSpawn()
+        {
+            base.OnSpawn();
+            curState = State.Start;
+            if (m_frogListNode.List != null)
+            {
+                m_frogListNode.List.Remove(m_frogListNode);
+            }
+            m_playScene.bubbleTracker.AddFrogBubble(this);
+        }
+
+        public override void OnBubbleDestroy()
+        {
+            m_playScene.bubbleTracker.RemoveFrogBubble(this);
+            base.OnBubbleDestroy();
         }
     }
 }

@@ -13,6 +13,22 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         public LinkedListNode<TroubledBaseBubbleLogic> IceListNode { get; set; }
 
+        public override void OnSpawn()
+        {
+            base.OnSpawn();
+            if (IceListNode != null && IceListNode.List != null)
+            {
+                IceListNode.List.Remove(IceListNode);
+            }
+            IceListNode = null;
+        }
+
+        public override void OnBubbleDestroy()
+        {
+            m_playScene.bubbleTracker.RemoveIceBubble(this);
+            base.OnBubbleDestroy();
+        }
+
         public override void AddAttr(BubbleAttrType attr)
         {
             base.AddAttr(attr);

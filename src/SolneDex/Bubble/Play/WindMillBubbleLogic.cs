@@ -19,6 +19,22 @@ namespace SolneDex.Bubble.Play
             get { return _windmillListNode ??= new LinkedListNode<WindMillBubbleLogic>(this); }
         }
 
+        public override void OnSpawn()
+        {
+            base.OnSpawn();
+            if (m_windmillListNode.List != null)
+            {
+                m_windmillListNode.List.Remove(m_windmillListNode);
+            }
+            m_playScene.bubbleTracker.AddWinmillBubble(this);
+        }
+
+        public override void OnBubbleDestroy()
+        {
+            m_playScene.bubbleTracker.RemoveWindmillBubble(this);
+            base.OnBubbleDestroy();
+        }
+
         public void SetChain(List<Vector2Int> chain)
         {
             m_chain = chain;

@@ -51,6 +51,12 @@ namespace SolneDex.Bubble.Play
 		}
 
 		//------------------------------------
+		protected override void OnAttachLogic()
+		{
+			base.OnAttachLogic();
+			UpdateRender();
+		}
+
 		protected override void OnDetachLogic()
 		{
 			base.OnDetachLogic();

@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using BubbleHost;
+using SolneDex;
+using SolneDex.Bubble;
+using SolneDex.Bubble.Play;
+using UnityEngine;
+using Xunit;
+
+namespace Bubble.Tests
+{
+    /// <summary>
+    /// The board's special bubbles (job 9) and the match and hang rules they rest on.
+    /// </summary>
+    public class SpecialBubbleTests
+    {
+        private static GamePlayScene OpenLevel(int level)
+        {
+            Game.Start(TestData.NewFolder());
+            SceneManagerService.Instance.LoadScene(SceneInfo.Type.GamePlay, new PlaySceneEntrySettings { LevelIndex = level });
+            StandIn.RunSeconds(5);
+            return GamePlayScene.Instance;
+        }
+
+        /// <summary>
+        /// A bubble of a colour the board lacks, shot straight up, lands under the special bubble
+        /// at the bottom of the middle column.
+        /// </summary>
+        [Theory]
+        [InlineData(7, -6, BubbleType.Type.Award3Bubble, 0, 32)]
+        [InlineData(8, -6, BubbleType.Type.WoodBubble, 1, 29)]
+        [InlineData(9, -4, BubbleType.Type.DragonShieldBubble, 0, 29)]
+        public void AShotLandingNextToASpecialBubbleSetsItOff(int level, int row, BubbleType.Type type, int health, int queue)
+        {
+            GamePlayScene scene = OpenLevel(level);
+            LevelData board = scene.gameLevel.levelData;
+            Assert.Equal(type, board.GetLevelItemInfo(5, row).m_bubbleLogic.m_bubbleType);
+            int count = scene.bubbleTracker.GetCount(type);
+            BubbleColor.Color absent = BubbleColor.Color.Color1;
+            while (scene.bubbleTracker.GetCount(new BubbleTypeColor(BubbleType.Type.RegularBubble, absent)) > 0)
+            {
+                absent++;
+            }
+            scene.bubbleShooter.GetBubbleAmmoInSlot(BubbleSlotName.First).SetColor(absent);
+
+            Commands.Run("down 360 900");
+            Commands.Run("up 360 900");
+            StandIn.RunSeconds(3);
+
+            BubbleItem left = board.GetLevelItemInfo(5, row);
+            Assert.Equal(health, left == null ? 0 : left.m_bubbleLogic.m_health);
+            Assert.Equal(health > 0 ? count : count - 1, scene.bubbleTracker.GetCount(type));
+            Assert.Equal(queue, scene.bubbleShooter.GetBubbleQueueCount());
+        }
+    
+        /// <summary>
+        /// Three bubbles in a row below the board of level 1, apart from it: the one at the end
+        /// starts the search, the middle one decides how far it goes.
+        /// </summary>
+        [Theory]
+        [InlineData(BubbleType.Type.RegularBubble, BubbleType.Type.RegularBubble, 0u, 3)]
+        [InlineData(BubbleType.Type.RegularBubble, BubbleType.Type.RegularBubble, 1u, 1)]
+        [InlineData(BubbleType.Type.RegularBubble, BubbleType.Type.RegularBubble, 2u, 3)]
+        [InlineData(BubbleType.Type.RegularBubble, BubbleType.Type.ChameleonBubble, 0u, 3)]
+        [InlineData(BubbleType.Type.RainbowBubble, BubbleType.Type.RegularBubble, 0u, 3)]
+        [InlineData(BubbleType.Type.RegularBubble, BubbleType.Type.Grid1AnimBubble, 0u, 1)]
+        public void AMatchTakesSameColouredRegularAndChameleonBubblesButNeitherIceNorGroups(BubbleType.Type start,
+            BubbleType.Type middle, uint attr, int matched)
+        {
+            GamePlayScene scene = OpenLevel(1);
+            BubbleColor.Color colour = BubbleColor.Color.Color2;
+            BubbleLogicEntity from = Spawn(scene, 5, -6, start, start == BubbleType.Type.RainbowBubble ? BubbleColor.Color.None : colour);
+            Spawn(scene, 4, -6, middle, colour).AddAttr((BubbleAttrType)attr);
+            Spawn(scene, 3, -6, BubbleType.Type.RegularBubble, colour);
+            var match = new List<BubbleLogicEntity>();
+
+            Assert.True(scene.bubbleFinder.FindMatchBubble(from, match));
+            Assert.Equal(matched, match.Count);
+        }
+
+        /// <summary>
+        /// A bubble hangs from a bubble below the board of level 1; the check keeps what an anchor
+        /// holds and drops the rest, a group bubble as a whole, saved.
+        /// </summary>
+        [Theory]
+        [InlineData(BubbleType.Type.DragonShieldBubble, true, false)]
+        [InlineData(BubbleType.Type.DragonShieldBubble, false, true)]
+        [InlineData(BubbleType.Type.Grid3AnimBubble, false, true)]
+        public void OnlyBubblesJoinedToTheTopOrToAnAnchorStayOnTheBoard(BubbleType.Type type, bool anchor, bool falls)
+        {
+            GamePlayScene scene = OpenLevel(1);
+            BubbleLogicEntity holder = Spawn(scene, 5, -6, type, BubbleColor.Color.None);
+            BubbleLogicEntity hanging = Spawn(scene, 6, -6, BubbleType.Type.RegularBubble, BubbleColor.Color.Color1);
+            if (anchor)
+            {
+                scene.bubbleFinder.AddHangSearchPoint(holder.m_bubbleDef);
+            }
+
+            scene.bubbleFinder.UpdateHangBubble();
+
+            Assert.Equal(falls, !holder.m_isAttachedToGrid);
+            Assert.Equal(falls, !hanging.m_isAttachedToGrid);
+            Assert.NotNull(scene.gameLevel.levelData.GetLevelItemInfo(5, 0));
+            var animal = holder.m_bubbleActor as MultiGridAnimBubbleRender;
+            Assert.True(animal == null || !animal.ShowGridBubble);
+        }
+
+        private static BubbleLogicEntity Spawn(GamePlayScene scene, int x, int y, BubbleType.Type type, BubbleColor.Color colour)
+        {
+            return scene.gameLevel.SpawnVisibleBubbleAtGrid(GameUtil.OffsetPointToHexPoint(x, y), type, colour);
+        }
+    }
+}
