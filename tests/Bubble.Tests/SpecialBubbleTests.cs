@@ -51,7 +51,7 @@ namespace Bubble.Tests
             Assert.Equal(health > 0 ? count : count - 1, scene.bubbleTracker.GetCount(type));
             Assert.Equal(queue, scene.bubbleShooter.GetBubbleQueueCount());
         }
-    
+
         /// <summary>
         /// Three bubbles in a row below the board of level 1, apart from it: the one at the end
         /// starts the search, the middle one decides how far it goes.
