@@ -17,7 +17,7 @@ namespace BubbleHost
         {
             Logic<TroubledBaseBubbleLogic>(BubbleType.Type.RegularBubble);
             Logic<DragonShieldBubbleLogic>(BubbleType.Type.DragonShieldBubble);
-            Logic<BubbleLogicEntity>(BubbleType.Type.GhostBubble);
+            Logic<GhostBubbleLogic>(BubbleType.Type.GhostBubble);
             Logic<MultiGridAnimBubbleLogic>(BubbleType.Type.Grid1AnimBubble);
             Logic<MultiGridAnimBubbleLogic>(BubbleType.Type.Grid3AnimBubble);
             Logic<MultiGridAnimBubbleLogic>(BubbleType.Type.Grid6AnimBubble);

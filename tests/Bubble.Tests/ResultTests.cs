@@ -18,18 +18,22 @@ namespace Bubble.Tests
     /// </summary>
     public class ResultTests
     {
-        private static void OpenMap(string folder)
+        private static void OpenMap(string folder, int lastOpenLevel = 1)
         {
             Game.Start(folder);
+            for (int level = 2; level <= lastOpenLevel; level++)
+            {
+                LevelManagerService.Instance.unlockLevel(level);
+            }
             Commands.Run("click PlayButton");
             Commands.Run("wait 2");
             Commands.Run("click StoryLineDone");
             Commands.Run("click LoginFacebookClose");
         }
 
-        private static GamePlayScene PlayLevel1()
+        private static GamePlayScene PlayLevel(int level = 1)
         {
-            Commands.Run("click level1");
+            Commands.Run("click level" + level);
             Commands.Run("click StartPlay");
             Commands.Run("wait 6");
             Assert.True(GamePlayScene.Instance.IsPlayerCanPlay);
@@ -76,18 +80,20 @@ namespace Bubble.Tests
         }
 
         /// <summary>
-        /// Lands a bubble of the lowest bubble's colour under it, as a shot would: pairs pop and
-        /// singles become pairs, so the board is worked away upwards until the roof opens.
+        /// Lands a bubble of the lowest plain bubble's colour in a free cell under it, as a shot
+        /// would: pairs pop and singles become pairs, so the board is worked away upwards until
+        /// the roof opens or the ghost is freed.
         /// </summary>
         private static void ClearTheRoof(GamePlayScene scene)
         {
-            for (int i = 0; i < 40 && !scene.gameMode.m_gamePlayTarget.isTargetAcquired; i++)
+            for (int i = 0; i < 60 && !scene.gameMode.m_gamePlayTarget.isTargetAcquired; i++)
             {
-                BubbleLogicEntity lowest = scene.gameLevel.m_bubbleLists.Where(b => b.m_isAttachedToGrid)
+                BubbleLogicEntity lowest = scene.gameLevel.m_bubbleLists.Where(b => b.m_isAttachedToGrid && b.m_bubbleType == BubbleType.Type.RegularBubble)
                     .OrderBy(b => b.m_bubbleDef.hexPoint.Y).First();
-                Vector2Int cell = GameUtil.HexPointToOffsetPoint(lowest.m_bubbleDef.hexPoint);
+                HexPoint under = new[] { HexPoint.SouthWest, HexPoint.SouthEast }.Select(d => lowest.m_bubbleDef.hexPoint + d)
+                    .First(p => scene.gameLevel.levelData.GetLevelItemInfo(p) == null);
                 BubbleLogicEntity ammo = scene.bubbleShooter.InstanceBubbleAmmo(lowest.m_typeColor);
-                scene.bubbleMananger.AttachPlayerBubbleToGrid(ammo, GameUtil.OffsetPointToHexPoint(cell.x, cell.y - 1), null, Vector2.up);
+                scene.bubbleMananger.AttachPlayerBubbleToGrid(ammo, under, null, Vector2.up);
                 StandIn.RunSeconds(2);
             }
         }
@@ -97,7 +103,7 @@ namespace Bubble.Tests
         {
             string folder = TestData.NewFolder();
             OpenMap(folder);
-            GamePlayScene scene = PlayLevel1();
+            GamePlayScene scene = PlayLevel();
 
             ClearTheRoof(scene);
             Assert.Equal(GameState.Win, scene.gameMode.m_curGameState);
@@ -124,6 +130,25 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void FreeingTheGhostWinsTheWheelLevelThroughTheWinDialogBackToTheMap()
+        {
+            OpenMap(TestData.NewFolder(), 5);
+            GamePlayScene scene = PlayLevel(5);
+
+            ClearTheRoof(scene);
+            Assert.Equal(GameState.Win, scene.gameMode.m_curGameState);
+            Assert.Equal(0, scene.bubbleTracker.GetCount(BubbleType.Type.GhostBubble));
+            RunUntil(() => TopDialog() == DialogType.Type.Win, 30);
+            Assert.Equal("LEVEL 5", Text("WinTitle"));
+            int score = scene.scoreManager.Score;
+            Commands.Run("click WinContinue");
+            Commands.Run("wait 8");
+
+            Assert.IsType<LevelScene>(SceneManagerService.Instance.m_currentScene);
+            Assert.Equal(score, Level(5).bestScore);
+        }
+
+        [Fact]
         public void OutOfBubblesTheRefillRevivesWithALavaAndFourBubblesAndRefusingItShowsTheLoseDialogWhoseQuitLeavesToTheMap()
         {
             OpenMap(TestData.NewFolder());
@@ -131,7 +156,7 @@ namespace Bubble.Tests
             AndroidInAppPurchaseManager.NextPurchaseSucceedsForTest = true;
             Commands.Run("click ShopBar1");
             Commands.Run("click ShopCloseButton");
-            GamePlayScene scene = PlayLevel1();
+            GamePlayScene scene = PlayLevel();
             float landed = 0f, lost = 0f;
             scene.OnEvent<OnShootBubbleEvent>().Subscribe(e => landed = e.isFinished ? StandIn.Now : landed);
             scene.OnEvent<OnPlayResultChangedEvent>().Subscribe(e => lost = e.result == GameState.Lose ? StandIn.Now : lost);
@@ -163,7 +188,7 @@ namespace Bubble.Tests
         public void BackDuringPlayAsksToQuitAndQuittingLosesTheLevelWhoseRetryCostsAHeartAndReloadsIt()
         {
             OpenMap(TestData.NewFolder());
-            GamePlayScene scene = PlayLevel1();
+            GamePlayScene scene = PlayLevel();
             Commands.Run("down 300 500");
             Commands.Run("up 300 500");
 
@@ -191,7 +216,7 @@ namespace Bubble.Tests
         public void WithoutHeartsClosingTheHeartGiftGoesOnToTheLoseDialogAndRetryOffersHearts()
         {
             OpenMap(TestData.NewFolder());
-            GamePlayScene scene = PlayLevel1();
+            GamePlayScene scene = PlayLevel();
             Player().ConsumeHealth(4);
 
             Commands.Run("click MenuBackButton");
@@ -214,7 +239,7 @@ namespace Bubble.Tests
         public void TheOutOfAmmoGuardStandsDownWhileBubblesAreLeft()
         {
             OpenMap(TestData.NewFolder());
-            GamePlayScene scene = PlayLevel1();
+            GamePlayScene scene = PlayLevel();
 
             scene.gameMode.OnOutOfBubbleAmmo();
             Commands.Run("wait 3");
