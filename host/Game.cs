@@ -29,6 +29,7 @@ namespace BubbleHost
             ResultDialogPrefabs.Register();
             StandIn.LoadScene("MainMenuScene");
             StandIn.RunSeconds(StartSeconds);
+            StandIn.SendApplicationFocus(true);
         }
 
         public static void Stop()

@@ -274,7 +274,7 @@ namespace SolneDex.Bubble.Play
 		{
 			Publish<SystemBarCmdCtrMenuBtn> (new SystemBarCmdCtrMenuBtn (false));
 			Publish<SystemBarCmdLockMenuBtn> (new SystemBarCmdLockMenuBtn (true));
-			foreach (var bubble in m_shootingBubbleList) 
+			foreach (var bubble in m_shootingBubbleList.ToArray()) 
 			{
 				// Destroying a bubble leads to a finished shoot event, which removes it from this
 				// list. The loop below depends on that removal or it never ends.

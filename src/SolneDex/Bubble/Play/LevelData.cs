@@ -27,6 +27,13 @@ namespace SolneDex.Bubble.Play
 
         public event Action<BubbleItem> onRemoveItemEvent;
 
+        public override void Reset()
+        {
+            base.Reset();
+            onAddItemEvent = null;
+            onRemoveItemEvent = null;
+        }
+
         public BubbleItem GetLevelItemInfo(HexPoint point)
         {
             return GetGrid(point);
