@@ -14,7 +14,7 @@ namespace BubbleHost
     /// </summary>
     public static class LevelSceneBuilder
     {
-        public const int LevelCount = 10;
+        public const int LevelCount = 11;
         public const float LevelSpacing = 1.6f;
 
         public static void Register()

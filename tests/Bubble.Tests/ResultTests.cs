@@ -213,6 +213,44 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void ASecondLevelInTheSameGameLoadsItsBoardAndItsRetryReloadsIt()
+        {
+            OpenMap(TestData.NewFolder());
+            PlayLevel();
+            Commands.Run("click MenuBackButton");
+            Commands.Run("click QuitLevelQuit");
+            Commands.Run("click LoseQuit");
+            Commands.Run("wait 6");
+            GamePlayScene scene = PlayLevel();
+            Assert.Equal(42, scene.gameLevel.m_bubbleLists.Count);
+
+            Commands.Run("click MenuBackButton");
+            Commands.Run("click QuitLevelQuit");
+            Commands.Run("click LoseRetry");
+            Commands.Run("wait 6");
+
+            Assert.Equal(GameState.Playing, scene.gameMode.m_curGameState);
+            Assert.Equal(42, scene.gameLevel.m_bubbleLists.Count);
+        }
+
+        [Fact]
+        public void WinningWhileABubbleFliesDestroysItAndShowsTheWinDialog()
+        {
+            OpenMap(TestData.NewFolder(), 3);
+            GamePlayScene scene = PlayLevel(3);
+            Commands.Run("down 360 900");
+            StandIn.SetPointer(false, new Vector2(360, 900));
+            UnityEngine.EventSystems.StandInInput.PointerUp(new Vector2(360, 900));
+            StandIn.Step();
+            Assert.NotEmpty(scene.gameMode.m_shootingBubbleList);
+
+            scene.Publish(new OnGameTargetComplete { target = scene.gameMode.m_gamePlayTarget });
+
+            RunUntil(() => TopDialog() == DialogType.Type.Win, 30);
+            Assert.Empty(scene.gameMode.m_shootingBubbleList);
+        }
+
+        [Fact]
         public void WithoutHeartsClosingTheHeartGiftGoesOnToTheLoseDialogAndRetryOffersHearts()
         {
             OpenMap(TestData.NewFolder());
