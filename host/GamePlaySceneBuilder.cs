@@ -349,6 +349,13 @@ namespace BubbleHost
             {
                 Wire.Add<RectTransform>(t.gameObject);
             }
+            ((RectTransform)barUp.transform).anchoredPosition = new Vector2(0f, 590f);
+            ((RectTransform)barDown.transform).anchoredPosition = new Vector2(0f, -590f);
+            float[] slotX = { -310f, -210f, -110f, 210f, 310f };
+            for (int i = 0; i < items.Length; i++)
+            {
+                ((RectTransform)inventoryGo.transform.GetChild(i)).anchoredPosition = new Vector2(slotX[i], 0f);
+            }
             foreach (Graphic graphic in canvasGo.GetComponentsInChildren<Graphic>(true))
             {
                 graphic.raycastTarget = graphic.GetComponent<Button>() != null;

@@ -200,6 +200,7 @@ namespace BubbleHost
             ExtraDialogPrefabs.AddSideItems(left.gameObject, right.gameObject);
 
             GameObject bottomRoot = DialogPrefabs.Ui("BottomRoot", canvas);
+            bottomRoot.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -490f);
             GameObject bottomGo = DialogPrefabs.Ui("BottomBar", bottomRoot);
             GameObject menuGo = DialogPrefabs.Ui("MenuRoot", bottomGo);
             MenuButtonAnim menuAnim = Wire.Add<MenuButtonAnim>(menuGo, "animation", DialogPrefabs.Clips(menuGo, 0.3f, "MenuOpen"));

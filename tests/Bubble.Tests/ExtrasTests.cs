@@ -253,7 +253,7 @@ namespace Bubble.Tests
             }
             else
             {
-                Assert.False(Player().m_inventory.IsItemLock(InventoryItemType.Name.BombBubble));
+                Assert.False(Player().m_inventory.IsItemLock(InventoryItemType.Name.RainbowBuble));
             }
         }
 
