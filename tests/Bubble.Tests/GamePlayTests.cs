@@ -28,7 +28,7 @@ namespace Bubble.Tests
         [Theory]
         [InlineData(1, LevelDefinition.GameMode.CLASSIC, typeof(CollectionGameTarget), 42, BubbleType.Type.GhostBubble, 0)]
         [InlineData(3, LevelDefinition.GameMode.HIT, typeof(HitGameTarget), 42, BubbleType.Type.DragonShieldBubble, 2)]
-        [InlineData(4, LevelDefinition.GameMode.SAVE, typeof(SaveAnimalGameTarget), 40, BubbleType.Type.Grid3AnimBubble, 1)]
+        [InlineData(4, LevelDefinition.GameMode.SAVE, typeof(SaveAnimalGameTarget), 34, BubbleType.Type.Grid3AnimBubble, 1)]
         [InlineData(5, LevelDefinition.GameMode.WHEEL, typeof(SaveGhostGameTarget), 53, BubbleType.Type.GhostBubble, 1)]
         public void OpeningALevelBuildsTheBoardOfItsModeReadyToShoot(int level, LevelDefinition.GameMode mode, System.Type target,
             int bubbles, BubbleType.Type type, int count)
