@@ -42,15 +42,6 @@ namespace Bubble.Tests
             return GamePlayScene.Instance;
         }
 
-        private static GamePlayScene Open(int level, System.Action beforeLevel = null)
-        {
-            Game.Start(TestData.NewFolder());
-            beforeLevel?.Invoke();
-            SceneManagerService.Instance.LoadScene(SceneInfo.Type.GamePlay, new PlaySceneEntrySettings { LevelIndex = level });
-            StandIn.RunSeconds(5);
-            return GamePlayScene.Instance;
-        }
-
         private static PlayerInventory Inventory()
         {
             return UserProfileManager.Instance.GetPlayer().m_inventory;
@@ -147,7 +138,7 @@ namespace Bubble.Tests
         [InlineData(6, PipiFriendType.Joey)]
         public void InSuperModeATapOnTheHelperFriendUsesItsSkillOnce(int level, PipiFriendType friend)
         {
-            GamePlayScene scene = Open(level, () => PipiFriendHelper.Unlock(friend));
+            GamePlayScene scene = TestData.OpenLevel(level, () => PipiFriendHelper.Unlock(friend));
             Assert.Equal(friend, Object.FindObjectOfType<PipiHelperEntity>().m_helperName);
             Assert.Null(GameObject.Find("FriendTouch"));
             for (int i = 0; i < scene.comboTracker.SuperModeCount; i++)
@@ -176,7 +167,7 @@ namespace Bubble.Tests
         [InlineData(BubbleType.Type.LavaBubble, true, false, "5,-3", "")]
         public void EachSpecialClearsItsShapeAndScoresAsACombo(BubbleType.Type type, bool shot, bool frozen, string gone, string kept)
         {
-            GamePlayScene scene = Open(1);
+            GamePlayScene scene = TestData.OpenLevel(1);
             if (shot)
             {
                 Land(scene, type, BubbleColor.Color.None, 5, -4, At(scene, 5, -3));
@@ -202,7 +193,7 @@ namespace Bubble.Tests
         [InlineData(true)]
         public void ARainbowMatchesNeighboursOfAnyColourButNotFrozenOnes(bool frozen)
         {
-            GamePlayScene scene = Open(1);
+            GamePlayScene scene = TestData.OpenLevel(1);
             foreach (BubbleLogicEntity bubble in scene.gameLevel.m_bubbleLists)
             {
                 Recolour(bubble, BubbleColor.Color.Color3);
@@ -224,7 +215,7 @@ namespace Bubble.Tests
         [Fact]
         public void AnInvincibleGhostSurvivesABombBesideIt()
         {
-            GamePlayScene scene = Open(5);
+            GamePlayScene scene = TestData.OpenLevel(5);
             BubbleLogicEntity ghost = scene.gameLevel.m_bubbleLists.First(b => b.m_bubbleType == BubbleType.Type.GhostBubble);
             HexPoint beside = ghost.m_bubbleDef.hexPoint + HexPoint.MainDirections[0];
             scene.gameLevel.levelData.GetLevelItemInfo(beside).m_bubbleLogic.DestroyBubble(0f, 0.1f);

@@ -14,17 +14,6 @@ namespace Bubble.Tests
     /// </summary>
     public class GamePlayTests
     {
-        /// <summary>
-        /// Opens the level the way the level map does, then waits for the intro to end.
-        /// </summary>
-        private static GamePlayScene OpenLevel(int level)
-        {
-            Game.Start(TestData.NewFolder());
-            SceneManagerService.Instance.LoadScene(SceneInfo.Type.GamePlay, new PlaySceneEntrySettings { LevelIndex = level });
-            StandIn.RunSeconds(5);
-            return GamePlayScene.Instance;
-        }
-
         [Theory]
         [InlineData(1, LevelDefinition.GameMode.CLASSIC, typeof(CollectionGameTarget), 42, BubbleType.Type.GhostBubble, 0)]
         [InlineData(3, LevelDefinition.GameMode.HIT, typeof(HitGameTarget), 42, BubbleType.Type.DragonShieldBubble, 2)]
@@ -33,7 +22,7 @@ namespace Bubble.Tests
         public void OpeningALevelBuildsTheBoardOfItsModeReadyToShoot(int level, LevelDefinition.GameMode mode, System.Type target,
             int bubbles, BubbleType.Type type, int count)
         {
-            GamePlayScene scene = OpenLevel(level);
+            GamePlayScene scene = TestData.OpenLevel(level);
 
             Assert.True(scene.IsPlayerCanPlay);
             Assert.Equal(mode, scene.gameMode.mode);
@@ -49,7 +38,7 @@ namespace Bubble.Tests
         [Fact]
         public void DraggingAimsAndReleasingShootsABubbleThatSticksToTheBoardAndTheNextOneCanBeSwapped()
         {
-            GamePlayScene scene = OpenLevel(1);
+            GamePlayScene scene = TestData.OpenLevel(1);
             BubbleShooterManager shooter = scene.bubbleShooter;
             var shots = new List<OnShootBubbleEvent>();
             var attached = new List<OnPlayerBubbleAttachedEvent>();
@@ -82,7 +71,7 @@ namespace Bubble.Tests
         [Fact]
         public void ThreeOfAColourPopAndABubbleCutOffFromTheBoardFallsIntoABucketAndScores()
         {
-            GamePlayScene scene = OpenLevel(1);
+            GamePlayScene scene = TestData.OpenLevel(1);
             LevelData board = scene.gameLevel.levelData;
             BubbleColor.Color colour = board.GetLevelItemInfo(0, -3).m_bubbleLogic.m_bubbleColor;
             Assert.Equal(colour, board.GetLevelItemInfo(1, -3).m_bubbleLogic.m_bubbleColor);
@@ -112,7 +101,7 @@ namespace Bubble.Tests
         [Fact]
         public void TheSnapTakesTheFreeCellUnderTheBubbleAndRefusesATakenOne()
         {
-            GamePlayScene scene = OpenLevel(1);
+            GamePlayScene scene = TestData.OpenLevel(1);
             GameLevel level = scene.gameLevel;
             BubbleRender ammo = scene.bubbleShooter.GetBubbleAmmoInSlot(BubbleSlotName.First).m_bubbleActor;
             HexPoint free = GameUtil.OffsetPointToHexPoint(5, -6);

@@ -13,14 +13,6 @@ namespace Bubble.Tests
     /// </summary>
     public class SpecialBubbleTests
     {
-        private static GamePlayScene OpenLevel(int level)
-        {
-            Game.Start(TestData.NewFolder());
-            SceneManagerService.Instance.LoadScene(SceneInfo.Type.GamePlay, new PlaySceneEntrySettings { LevelIndex = level });
-            StandIn.RunSeconds(5);
-            return GamePlayScene.Instance;
-        }
-
         /// <summary>
         /// A bubble of a colour the board lacks, shot straight up, lands under the special bubble
         /// at the bottom of the middle column.
@@ -31,7 +23,7 @@ namespace Bubble.Tests
         [InlineData(9, -4, BubbleType.Type.DragonShieldBubble, 0, 29)]
         public void AShotLandingNextToASpecialBubbleSetsItOff(int level, int row, BubbleType.Type type, int health, int queue)
         {
-            GamePlayScene scene = OpenLevel(level);
+            GamePlayScene scene = TestData.OpenLevel(level);
             LevelData board = scene.gameLevel.levelData;
             Assert.Equal(type, board.GetLevelItemInfo(5, row).m_bubbleLogic.m_bubbleType);
             int count = scene.bubbleTracker.GetCount(type);
@@ -66,7 +58,7 @@ namespace Bubble.Tests
         public void AMatchTakesSameColouredRegularAndChameleonBubblesButNeitherIceNorGroups(BubbleType.Type start,
             BubbleType.Type middle, uint attr, int matched)
         {
-            GamePlayScene scene = OpenLevel(1);
+            GamePlayScene scene = TestData.OpenLevel(1);
             BubbleColor.Color colour = BubbleColor.Color.Color2;
             BubbleLogicEntity from = Spawn(scene, 5, -6, start, start == BubbleType.Type.RainbowBubble ? BubbleColor.Color.None : colour);
             Spawn(scene, 4, -6, middle, colour).AddAttr((BubbleAttrType)attr);
@@ -87,7 +79,7 @@ namespace Bubble.Tests
         [InlineData(BubbleType.Type.Grid3AnimBubble, false, true)]
         public void OnlyBubblesJoinedToTheTopOrToAnAnchorStayOnTheBoard(BubbleType.Type type, bool anchor, bool falls)
         {
-            GamePlayScene scene = OpenLevel(1);
+            GamePlayScene scene = TestData.OpenLevel(1);
             BubbleLogicEntity holder = Spawn(scene, 5, -6, type, BubbleColor.Color.None);
             BubbleLogicEntity hanging = Spawn(scene, 6, -6, BubbleType.Type.RegularBubble, BubbleColor.Color.Color1);
             if (anchor)
