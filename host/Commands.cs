@@ -7,7 +7,8 @@ namespace BubbleHost
 {
     /// <summary>
     /// The input commands, one a line: what a player's touch would deliver ("push type": the app
-    /// comes to the front from a tapped notification of that LocalPushManager.PushType).
+    /// comes to the front from a tapped notification of that LocalPushManager.PushType; "back": the
+    /// device's back key).
     /// </summary>
     public static class Commands
     {
@@ -37,6 +38,9 @@ namespace BubbleHost
                     GamePushReceiver.DeliverPushForTest((int)Number(parts, 1));
                     StandIn.RunFrames(2);
                     StandIn.SendApplicationFocus(true);
+                    break;
+                case "back":
+                    StandIn.PressKey(KeyCode.Escape);
                     break;
                 case "down":
                     StandIn.SetPointer(true, new Vector2(Number(parts, 1), Number(parts, 2)));

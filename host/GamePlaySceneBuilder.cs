@@ -101,7 +101,7 @@ namespace BubbleHost
 
             GameObject friends = Wire.Go("PipiFriendManager", root);
             GameObject touch = Wire.Go("FriendTouch", friends, active: false);
-            Wire.Add<PipiFriendManager>(friends, "_haloParticle", Wire.Add<ParticleSystem>(Wire.Go("Halo", friends)), "_touchGameobject", touch);
+            Wire.Add<PipiFriendManager>(friends, "_haloParticle", Wire.Add<ParticleSystem>(Wire.Go("Halo", friends, active: false)), "_touchGameobject", touch);
             BoosterPrefabs.FriendPlaces(friends, touch);
 
             GameObject cutScenes = Wire.Go("CutScenes", root);

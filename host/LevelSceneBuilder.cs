@@ -52,7 +52,8 @@ namespace BubbleHost
             LevelScene scene = Wire.Add<LevelScene>(root,
                 "EventSystem", eventSystem, "_mainCamera", camera, "_storeLineCanvas", story,
                 "_statusbarMsg", statusBars, "_dialogMsg", dialogs, "levelGame", levelGame);
-            DialogPrefabs.Button("StoryLineDone", storyGo, scene, "OnFinishStoryLineIntroduce");
+            DialogPrefabs.Button("StoryLineDone", storyGo, scene, "OnFinishStoryLineIntroduce")
+                .GetComponent<Button>().onClick.AddPersistentListener(storyGo, "SetActive", false);
             root.SetActive(true);
         }
 

@@ -47,7 +47,9 @@ namespace BubbleHost
                 "backgroundSprite", background);
 
             Wire.Add<Button>(Wire.Go("PlayButton", content)).onClick.AddListener(scene.OnPlayBtnClicked);
-            Wire.Add<Button>(facebookGo).onClick.AddListener(scene.LoginFackbook);
+            Button facebookButton = Wire.Add<Button>(facebookGo);
+            facebookButton.onClick.AddPersistentListener(facebook, "setupRewardCoin", 10);
+            facebookButton.onClick.AddListener(facebook.OnFacebookClicked);
             root.SetActive(true);
         }
     }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using BubbleHost;
@@ -94,6 +95,9 @@ namespace Bubble.Tests
         {
             OpenMap();
             Commands.Run("click ShopButton");
+            Transform shopBar = GameObject.Find(bar).transform;
+            Assert.Equal("$ " + price.ToString(CultureInfo.InvariantCulture), shopBar.Find("Price").GetComponent<TMP_Text>().text);
+            Assert.Equal(unlimited, shopBar.Find("UnlimitedHint").gameObject.activeSelf);
             AndroidInAppPurchaseManager.NextPurchaseSucceedsForTest = true;
             Commands.Run("click " + bar);
 
@@ -249,7 +253,7 @@ namespace Bubble.Tests
             Assert.False(LevelManagerService.Instance.getLevelStatus(won + 1).isLocked);
             if (dialog == DialogType.Type.UnlockFriend)
             {
-                Assert.True(PipiFriendHelper.IsUnLock(PipiFriendType.Joey));
+                Assert.True(PipiFriendHelper.IsUnLock(PipiFriendType.Poppy));
             }
             else
             {
@@ -299,6 +303,17 @@ namespace Bubble.Tests
             Commands.Run("click level1");
             Commands.Run("click StartInvite");
             Assert.Single(SPFacebook.instance.SentRequests);
+        }
+
+        [Fact]
+        public void TheMenuFacebookButtonSignsInForTenCoinsAndSaysLogOut()
+        {
+            Game.Start(TestData.NewFolder());
+            Commands.Run("click FacebookButton");
+
+            Assert.True(FacebookManager.Instance.isLogin());
+            Assert.Equal(35, Count(InventoryItemType.Name.Coin));
+            Assert.Equal("Log out", Text("LoginStatus"));
         }
 
         [Fact]

@@ -33,6 +33,7 @@ namespace Bubble.Tests
             Assert.NotNull(scene.bubbleShooter.GetBubbleAmmoInSlot(BubbleSlotName.First));
             Assert.NotNull(scene.bubbleShooter.GetBubbleAmmoInSlot(BubbleSlotName.Second));
             Assert.True(scene.CanPlayerShoot());
+            Assert.Null(GameObject.Find("Halo"));
         }
 
         [Fact]

@@ -53,6 +53,7 @@ namespace Bubble.Tests
             OpenMap(TestData.NewFolder());
 
             Assert.IsType<LevelScene>(SceneManagerService.Instance.m_currentScene);
+            Assert.Null(GameObject.Find("StoryLine"));
             Assert.True(ShowsNormalSprite(1));
             Assert.False(ShowsNormalSprite(2));
             Assert.False(ShowsNormalSprite(6));
@@ -116,6 +117,8 @@ namespace Bubble.Tests
             SceneManagerService scenes = SceneManagerService.Instance;
             Assert.Equal(SceneInfo.Type.GamePlay,
                 scenes.IsInSceneTransition ? scenes.m_loadingSceneType : scenes.m_currentScene.SceneType);
+            Game.Stop();
+            Assert.True(PlayerPrefs.GetFloat("UnlimitedLifeTime") < 3600f);
         }
 
         [Theory]

@@ -129,23 +129,26 @@ namespace Bubble.Tests
             Assert.Equal("LEVEL 2", Text("StartTitle"));
         }
 
-        [Fact]
-        public void FreeingTheGhostWinsTheWheelLevelThroughTheWinDialogBackToTheMap()
+        [Theory]
+        [InlineData(3, "2/2")]
+        [InlineData(4, "2/2")]
+        [InlineData(5, "1/1")]
+        public void ClearingTheShieldsTheAnimalsOrTheGhostCountsThemAndWinsThroughTheWinDialogBackToTheMap(int level, string target)
         {
-            OpenMap(TestData.NewFolder(), 5);
-            GamePlayScene scene = PlayLevel(5);
+            OpenMap(TestData.NewFolder(), level);
+            GamePlayScene scene = PlayLevel(level);
 
             ClearTheRoof(scene);
             Assert.Equal(GameState.Win, scene.gameMode.m_curGameState);
-            Assert.Equal(0, scene.bubbleTracker.GetCount(BubbleType.Type.GhostBubble));
+            Assert.Equal(target, scene.playSceneUI.uiTarget.GetComponentInChildren<TMP_Text>(true).text);
             RunUntil(() => TopDialog() == DialogType.Type.Win, 30);
-            Assert.Equal("LEVEL 5", Text("WinTitle"));
+            Assert.Equal("LEVEL " + level, Text("WinTitle"));
             int score = scene.scoreManager.Score;
             Commands.Run("click WinContinue");
             Commands.Run("wait 8");
 
             Assert.IsType<LevelScene>(SceneManagerService.Instance.m_currentScene);
-            Assert.Equal(score, Level(5).bestScore);
+            Assert.Equal(score, Level(level).bestScore);
         }
 
         [Fact]
@@ -164,6 +167,7 @@ namespace Bubble.Tests
             ShootAll(30);
             Assert.InRange(lost - landed, 1f, 1.5f);
             Assert.Equal(DialogType.Type.LoseReplenishment, TopDialog());
+            Assert.Equal("40", Text("ReplenishCoins"));
             Commands.Run("click ReplenishBuy");
 
             Assert.Equal(GameState.Playing, scene.gameMode.m_curGameState);
@@ -192,7 +196,8 @@ namespace Bubble.Tests
             Commands.Run("down 300 500");
             Commands.Run("up 300 500");
 
-            Commands.Run("click MenuButton");
+            Commands.Run("back");
+            Assert.True(UnityEngine.Object.FindObjectOfType<StatusBarManager>().isMenuBtnOpened());
             Commands.Run("click MenuBackButton");
             Assert.Equal(DialogType.Type.QuitLevel, TopDialog());
             Commands.Run("click QuitLevelClose");

@@ -105,6 +105,7 @@ namespace SolneDex.Bubble
         private void OnApplicationQuit()
         {
             m_combatHistory.WriteToFile();
+            m_playerUnlimitedLife.SaveUnlimitedTime();
         } 
 
         public void SaveReceivedChallengeStar(int stars) {
@@ -310,6 +311,7 @@ namespace SolneDex.Bubble
 		{
 			// Each purchase adds 7200 seconds of unlimited time on top of any that remain.
 			m_unlimitHealthTime += 7200;
+			SaveUnlimitedTime();
 			StartUnlimitedHealthMode();
 		}
 

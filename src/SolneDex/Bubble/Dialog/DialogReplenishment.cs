@@ -124,8 +124,7 @@ namespace SolneDex.Bubble.Dialog
 
             if (curConsumeType == PlayerProfile.ConsumeType.Coin)
             {
-                int spentCoin = mReplenishmentPropsInfo.spentCoin *
-                                mReplenishmentPropsInfo.replenishmentNumber;
+                int spentCoin = mReplenishmentPropsInfo.spentCoin;
                 if (mReplenishmentPropsInfo.replenishmentName ==
                     InventoryItemType.Name.Heart)
                 {

@@ -31,6 +31,7 @@ namespace SolneDex.Bubble.Play
                 }
             }
             base.OnBubbleDestroy();
+            m_playScene.gameMode.m_gamePlayTarget.OnDropToTarget();
         }
     }
 }

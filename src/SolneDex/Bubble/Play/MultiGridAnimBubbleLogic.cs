@@ -13,6 +13,7 @@ namespace SolneDex.Bubble.Play
                 return;
             }
             base.Hang();
+            m_playScene.gameMode.m_gamePlayTarget.OnDropToTarget();
             MultiGridAnimBubbleRender render = m_bubbleActor as MultiGridAnimBubbleRender;
             if (render != null)
             {
