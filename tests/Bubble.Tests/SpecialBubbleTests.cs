@@ -45,6 +45,33 @@ namespace Bubble.Tests
         }
 
         /// <summary>
+        /// After a shot that matches nothing, each bubble on the ring of level 8's windmill stands
+        /// on the next ring cell.
+        /// </summary>
+        [Fact]
+        public void AShotTurnsTheWindmillRingOneCell()
+        {
+            GamePlayScene scene = TestData.OpenLevel(8);
+            LevelData board = scene.gameLevel.levelData;
+            List<Vector2Int> ring = scene.bubbleTracker.ActiveWindmillBubbleList.First.Value.m_chain;
+            List<BubbleItem> before = ring.ConvertAll(cell => board.GetLevelItemInfo(cell.x, cell.y));
+            Assert.Equal(9, before.FindAll(item => item != null).Count);
+            scene.bubbleShooter.GetBubbleAmmoInSlot(BubbleSlotName.First).SetColor(BubbleColor.Color.Color5);
+
+            Commands.Run("down 360 900");
+            Commands.Run("up 360 900");
+            StandIn.RunSeconds(3);
+
+            for (int i = 0; i < ring.Count; i++)
+            {
+                HexPoint next = GameUtil.OffsetPointToHexPoint(ring[(i + 1) % ring.Count]);
+                Assert.Same(before[i], board.GetLevelItemInfo(next));
+                Vector2 shown = before[i].m_bubbleLogic.transform.position;
+                Assert.True((shown - scene.gameLevel.CubicToWorldPosition(next)).sqrMagnitude < 1e-6f);
+            }
+        }
+
+        /// <summary>
         /// Three bubbles in a row below the board of level 1, apart from it: the one at the end
         /// starts the search, the middle one decides how far it goes.
         /// </summary>

@@ -305,6 +305,13 @@ namespace SolneDex.Bubble.Play
 			if(e.isFinished)
 			{
 				m_shootingBubbleList.Remove(e.bubbleLogic);
+				if(m_curGameState == GameState.Playing)
+				{
+					foreach(var windmill in m_playScene.bubbleTracker.ActiveWindmillBubbleList)
+					{
+						windmill.Turn();
+					}
+				}
 			}
 			else
 			{

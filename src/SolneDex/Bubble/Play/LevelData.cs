@@ -107,6 +107,20 @@ namespace SolneDex.Bubble.Play
             return true;
         }
 
+        /// <summary>
+        /// Puts a one-cell item on the point, or empties the point for null, without the add and
+        /// remove events, so the bubble stays counted on the board.
+        /// </summary>
+        public void PlaceItem(HexPoint point, BubbleItem item)
+        {
+            ReplaceGrid(point, item);
+            if (item != null)
+            {
+                item.hexPoint = point;
+                item.m_bubbleLogic.SetGridPosition(point);
+            }
+        }
+
         public BubbleItem CreateItem(HexPoint point, BubbleType.Type type, BubbleColor.Color color)
         {
             var item = BubbleItemFactory.create(type);

@@ -39,5 +39,21 @@ namespace SolneDex.Bubble.Play
         {
             m_chain = chain;
         }
+
+        /// <summary>
+        /// Moves what stands on each chain cell, a bubble or nothing, to the next cell of the
+        /// chain, the last to the first.
+        /// </summary>
+        public void Turn()
+        {
+            LevelData levelData = m_playScene.gameLevel.levelData;
+            List<BubbleItem> items = m_chain.ConvertAll(cell => levelData.GetLevelItemInfo(cell.x, cell.y));
+            for (int i = 0; i < items.Count; i++)
+            {
+                levelData.PlaceItem(GameUtil.OffsetPointToHexPoint(m_chain[(i + 1) % items.Count]), items[i]);
+            }
+            m_playScene.levelModifyManager.RequestUpdateHangBubble(0.5f);
+            m_playScene.bubbleMananger.OnWindmillFinishMove();
+        }
     }
 }
