@@ -34,12 +34,14 @@ namespace BubbleHost
             GameObject versionRoot = Wire.Go("VersionRoot", canvas);
             Text version = Wire.Add<Text>(Wire.Go("Version", versionRoot));
 
-            GameObject facebookGo = Wire.Go("FacebookButton", content);
+            GameObject facebookGo = DialogPrefabs.Ui("FacebookButton", content);
+            Wire.Add<Image>(facebookGo).sprite = Art.Sprite(1f, 0.5f);
             FacebookLoginBtn facebook = Wire.Add<FacebookLoginBtn>(facebookGo,
                 "loginStatus", Wire.Add<TextMeshProUGUI>(Wire.Go("LoginStatus", facebookGo)),
                 "loginReward", Wire.Add<Image>(Wire.Go("LoginReward", facebookGo)),
                 "canvaGroup", Wire.Add<CanvasGroup>(facebookGo),
-                "giftImage", Wire.Add<Image>(Wire.Go("GiftImage", facebookGo)));
+                "giftImage", Wire.Add<Image>(DialogPrefabs.Ui("GiftImage", facebookGo)));
+            facebook.giftImage.sprite = Art.Sprite(0.5f, 0.5f);
 
             MenuScene scene = Wire.Add<MenuScene>(root,
                 "m_version", version, "EventSystem", eventSystem, "_mainCamera", camera,
