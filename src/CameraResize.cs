@@ -6,16 +6,19 @@ public class CameraResize : MonoBehaviour
     Vector2 mLastScreenSize;
     public float mFixedWidth = 6.4f;
     /// <summary>
-    /// This initializer runs when Unity creates the component, so the inspector value is the one
-    /// normally used.
+    /// Left unset in the inspector, it takes the main camera in Awake.
     /// </summary>
-    public Camera mCamera = Camera.main;
+    public Camera mCamera;
 
 
     // Use this for initialization
     void Awake()
     {
         mLastScreenSize = new Vector2(Screen.width, Screen.height);
+        if (mCamera == null)
+        {
+            mCamera = Camera.main;
+        }
     }
 
     // Update is called once per frame

@@ -80,6 +80,10 @@ public class FBLoginLayout : MonoBehaviour
                 index ++;
             }
         }
+        for (; index < userInfo.Count; index++)
+        {
+            userInfo[index].updateUI(null);
+        }
         this.gameObject.SetActive(true);
     }
     

@@ -126,8 +126,8 @@ public class FacebookLoginBtn : MonoBehaviour
         updateFacebookBtn(isLogined);
         bool isFirstLogin = SingletonMonoBehavior< SolneDex.GameDataService>.Instance.GetBool("IsFirstLogin", true); 
         // rewardCoin is 0 until setupRewardCoin is called, which skips the reward and leaves the
-        // flag set. Clearing the flag limits the payout to once.
-        if (rewardCoin != 0 && isFirstLogin)
+        // flag set. Only a successful login pays; clearing the flag limits the payout to once.
+        if (isLogined && rewardCoin != 0 && isFirstLogin)
         {
             inventory.AddItem(InventoryItemType.Coin, rewardCoin);
             SingletonMonoBehavior<SolneDex.GameDataService>.Instance.SetBool("IsFirstLogin", false);

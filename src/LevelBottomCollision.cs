@@ -19,12 +19,11 @@ public class LevelBottomCollision : MonoBehaviour
             // is not caught.
             if (playerVelY <= 0)
             {
-                // Since this starts true and is OR-ed, the body always becomes kinematic; the
-                // handler's result cannot prevent it.
+                // Without a handler the body stops; a handler returning false keeps it moving.
                 bool shouldCallbackOverride = true;
 
                 if (onHitLevelBottom != null)
-                    shouldCallbackOverride |= onHitLevelBottom(other);
+                    shouldCallbackOverride = onHitLevelBottom(other);
 
                 if (shouldCallbackOverride)
                 {

@@ -17,7 +17,7 @@ public class ParseActionFile
     {
         List<LinkedList<string>> result = new List<LinkedList<string>>();
         String actionNode = getActionFileContent(fileName);
-        TextReader textReader = new StringReader(actionNode);
+        TextReader textReader = new StringReader(actionNode ?? string.Empty);
         string line = null;
         while((line = textReader.ReadLine()) != null)
         {

@@ -44,7 +44,7 @@ public class PlistReader
                 int i = 0;
                 // Dict children are read as alternating key and value elements, so an odd child
                 // count would index past the end.
-                while (i < elementNode.Children.Count)
+                while (elementNode.Children != null && i < elementNode.Children.Count)
                 {
                     SecurityElement k = elementNode.Children[i++] as SecurityElement;
                     SecurityElement v2 = elementNode.Children[i++] as SecurityElement;
@@ -62,7 +62,7 @@ public class PlistReader
                 break;
             case "array":
                 List<PlistValue> arrList = new List<PlistValue>();
-                foreach (SecurityElement i2 in elementNode.Children)
+                foreach (SecurityElement i2 in elementNode.Children ?? new System.Collections.ArrayList())
                 {
                     PlistValue t = readDict(i2);
                     arrList.Add(t);
@@ -75,8 +75,9 @@ public class PlistReader
             case "false":
                 v.setValue(false);
                 break;
-            // Integers, dates and data are all kept as raw strings; asInt or asFloat parse them
-            // when needed.
+            // Integers, reals, dates and data are all kept as raw strings; asInt or asFloat parse
+            // them when needed.
+            case "real":
             case "integer":
                 string v3 = elementNode.Text;
                 v.setValue(v3);
@@ -111,7 +112,7 @@ public class PlistReader
 
         // Only the first top-level dict is read, so a root array or scalar gives no result.
         SecurityElement rootElement = doc.ToXml().SearchForChildByTag("dict");
-        PlistValue root = readDict(rootElement);
+        PlistValue root = rootElement != null ? readDict(rootElement) : null;
         if (root != null)
         {
             return root.asPlistMap();

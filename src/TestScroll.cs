@@ -25,14 +25,18 @@ public class TestScroll : MonoBehaviour
         }
 	}
 
+    void OnDestroy ()
+    {
+        needStop = true;
+    }
+
     void startTest ()
     {
         var scroller = levelGame.mapScroller;
         bool needMove = false;
         int count = 0;
         bool isFirstScroll = true;
-        // The loop only exits when needStop is set; the thread otherwise lives on after the scene
-        // ends.
+        // The loop exits when needStop is set, at the latest when this object is destroyed.
         while (!needStop) {
             Vector2 velocity = scroller.swipeVelocity;
             bool isScroll = levelGame.mapScroller.isScrolling;

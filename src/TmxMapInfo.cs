@@ -77,9 +77,7 @@ public class TmxMapInfo{
 		if(orientationStr == "orthogonal") {
 			mapData._orientation = TmxOrientation.TMXOrientationOrtho;
 		} else if(orientationStr == "isometric") {
-			// The isometric orientation is stored as Hex, so TMXOrientationIso is never assigned
-			// here.
-			mapData._orientation = TmxOrientation.TMXOrientationHex;
+			mapData._orientation = TmxOrientation.TMXOrientationIso;
 		} else if(orientationStr == "hexagonal") {
 			mapData._orientation = TmxOrientation.TMXOrientationHex;
 
@@ -112,9 +110,8 @@ public class TmxMapInfo{
         {
             string str = node.Attribute("hexsidelength");
 
-            // int.Parse throws when hexsidelength is absent, so any map without this attribute
-            // fails to load.
-            _hexsidelength = int.Parse(str);
+            // Only hexagonal maps carry hexsidelength; without it the length stays 0.
+            _hexsidelength = str != null ? int.Parse(str) : 0;
         }
 		_mapSize.x = ReadIntAttribute(node, "width");
 		_mapSize.y = ReadIntAttribute(node, "height");
@@ -135,6 +132,9 @@ public class TmxMapInfo{
 		mapData._tilesets.Add (tilesetData);
 
 		foreach (SecurityElement tileNode in tileset.Children) {
+			if (tileNode.Tag != "tile") {
+				continue;
+			}
 			// A tile's gid is firstgid plus its local id, e.g. 1 + 4 = 5.
 			int gid = tilesetData._firstGid + ReadIntAttribute (tileNode, "id");
 
@@ -147,6 +147,9 @@ public class TmxMapInfo{
 
 	void loadProperty(SecurityElement propsNode, Dictionary<string, string> dic)
 	{
+		if (propsNode == null) {
+			return;
+		}
 		foreach (SecurityElement node in propsNode.Children) {
 			string name = node.Attribute ("name");
 			string value = node.Attribute ("value");
@@ -164,7 +167,7 @@ public class TmxMapInfo{
 		layerInfo._name = ReadStringAttribute (layerNode, "name", string.Empty);
 		layerInfo._layerSize.x = ReadIntAttribute (layerNode, "width");
 		layerInfo._layerSize.y = ReadIntAttribute (layerNode, "height");
-		layerInfo._visible = ReadBoolAttr (layerNode, "visible", false);
+		layerInfo._visible = ReadBoolAttr (layerNode, "visible", true);
 		mapData._layers.Add (layerInfo);
 
 		loadLayerTilesData(layerNode , layerInfo);
@@ -212,8 +215,9 @@ public class TmxMapInfo{
 	static bool ReadBoolAttr (SecurityElement node, string attribute, bool defValue)
 	{
 		string str = node.Attribute (attribute);
-		// Only true or false in any letter case are accepted; any other text throws.
-		return str != null ? Boolean.Parse (str) : defValue;
+		// Map files write 0 or 1; otherwise only true or false in any letter case are accepted, and
+		// any other text throws.
+		return str != null ? str != "0" && (str == "1" || Boolean.Parse (str)) : defValue;
 	}
 	
 }

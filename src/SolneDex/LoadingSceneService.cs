@@ -162,6 +162,7 @@ namespace SolneDex
             }
             AN_VungleAdProxy.hideBanner();
 
+            inDestroy = true;
             var canvasGroup = loadingUI.GetComponent<CanvasGroup>();
             // The UI root is turned off only after the fade finishes, so the fade-out stays
             // visible while it runs.

@@ -317,6 +317,23 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void LoggingOutWithTheMenuButtonAfterTheStartDialogLoginPaysNoReward()
+        {
+            OpenMap();
+            Commands.Run("click level1");
+            Commands.Run("click StartLogin");
+            Commands.Run("click StartClose");
+            Commands.Run("click MenuButton");
+            Commands.Run("click MenuBackButton");
+            Commands.Run("wait 3");
+            Commands.Run("click FacebookButton");
+
+            Assert.False(FacebookManager.Instance.isLogin());
+            Assert.Equal(25, Count(InventoryItemType.Name.Coin));
+            Assert.True(GameDataService.Instance.GetBool("IsFirstLogin", true));
+        }
+
+        [Fact]
         public void MusicAndSoundSwitchesMuteAndAreKeptAcrossARestart()
         {
             string folder = OpenMap();

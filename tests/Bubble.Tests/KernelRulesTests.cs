@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using SolneDex;
+using SolneDex.Core;
 using UnityEngine;
 using Xunit;
 
@@ -89,6 +90,57 @@ namespace Bubble.Tests
                 "start 5", "done 5",
             }, log);
             Assert.All(services, s => Assert.True(s.SetupIsComplete));
+        }
+
+        [Fact]
+        public void AnEmptyQuotedCsvFieldReadsAsEmpty()
+        {
+            Assert.Equal(new[] { "a", "", "b" }, CsvParser.ReadCSV("a,\"\",b")[0]);
+        }
+
+        [Fact]
+        public void APlistWithAnEmptyDictAndAnEmptyArrayLoads()
+        {
+            var map = PlistReader.loadFile("<plist version=\"1.0\"><dict><key>frames</key><dict/>"
+                + "<key>list</key><array/><key>scale</key><real>0.5</real></dict></plist>");
+
+            Assert.Empty(map["frames"].asPlistMap());
+            Assert.Empty(map["list"].asVector());
+            Assert.Equal(0.5f, map["scale"].asFloat());
+        }
+
+        [Fact]
+        public void AnIsometricMapWithAnImageAndAPlainTileLoadsWithItsLayerVisible()
+        {
+            string tmx = "<map version=\"1.0\" orientation=\"isometric\" width=\"2\" height=\"1\" tilewidth=\"64\" tileheight=\"32\">"
+                + "<tileset firstgid=\"1\" name=\"ground\" tilewidth=\"64\" tileheight=\"32\"><image source=\"ground.png\" width=\"128\" height=\"32\"/>"
+                + "<tile id=\"0\"><properties><property name=\"kind\" value=\"rock\"/></properties></tile><tile id=\"1\"/></tileset>"
+                + "<layer name=\"floor\" width=\"2\" height=\"1\"><data><tile gid=\"1\"/><tile gid=\"2\"/></data></layer></map>";
+
+            TmxMapInfo map = TmxMapInfo.loadFile(tmx);
+            Assert.Equal(TmxMapInfo.TmxOrientation.TMXOrientationIso, map._orientation);
+            Assert.Equal("rock", map._tileProps[1]["kind"]);
+            Assert.Empty(map._tileProps[2]);
+            Assert.True(map._layers[0]._visible);
+            Assert.False(TmxMapInfo.loadFile(tmx.Replace("<layer ", "<layer visible=\"0\" "))._layers[0]._visible);
+        }
+
+        [Fact]
+        public void CameraResizeWithNoCameraSetSizesTheMainCameraOnAScreenChange()
+        {
+            StandIn.Reset();
+            var holder = new GameObject("Resizer");
+            holder.SetActive(false);
+            holder.AddComponent<CameraResize>();
+            var cameraObject = new GameObject("Camera");
+            cameraObject.tag = "MainCamera";
+            Camera camera = cameraObject.AddComponent<Camera>();
+            holder.SetActive(true);
+
+            Screen.SetResolution(1080, 1920, true);
+            StandIn.RunFrames(1);
+
+            Assert.Equal(1920f / 1080 * 6.4f / 2, camera.orthographicSize, 3);
         }
     }
 }

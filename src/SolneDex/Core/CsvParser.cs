@@ -147,12 +147,12 @@ namespace SolneDex.Core
             //处理一下1""""2这种没规则的数据解析。
             //不考虑 一个双引单独出现的清空
             //出现双连续双引时，此时的字符串自动转成->"""""  =  1""""2
-            Substring = Substring.Replace("\"\"", "\"");
             // cut off flanking quotes "xxx" "" 或者只有一个双引的是空字符
             if (Substring.Length > 1 && Substring[0] == '"' && Substring[Substring.Length - 1] == '"')
             {
                 Substring = Substring.Substring(1, Substring.Length - 2);
             }
+            Substring = Substring.Replace("\"\"", "\"");
             list.Add(Substring);
         }
 
