@@ -144,8 +144,8 @@ namespace Spine
             tracks.Clear();
         }
 
-        // Advances every track; a loop fires Complete at each pass, a one-shot fires Complete, then
-        // End, and leaves its track empty.
+        // Advances every track; a loop fires Complete at each pass, a one-shot fires Complete once at
+        // its end and stays on its track until cleared or replaced.
         public void Update(float delta)
         {
             delta *= TimeScale;
@@ -166,13 +166,9 @@ namespace Spine
                         Complete?.Invoke(this, i, (int)(current.Time / end));
                     }
                 }
-                else if (current.Time >= end)
+                else if (last < end && current.Time >= end)
                 {
                     Complete?.Invoke(this, i, 1);
-                    if (tracks[i] == current)
-                    {
-                        ClearTrack(i);
-                    }
                 }
             }
         }

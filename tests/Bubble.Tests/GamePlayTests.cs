@@ -3,6 +3,7 @@ using BubbleHost;
 using SolneDex;
 using SolneDex.Bubble;
 using SolneDex.Bubble.Play;
+using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
@@ -112,6 +113,24 @@ namespace Bubble.Tests
             Assert.Equal(free, level.GetPerfectPositionForNewBubble(ammo, null));
             ammo.transform.position = level.CubicToWorldPosition(taken);
             Assert.Equal(HexPoint.INVALID, level.GetPerfectPositionForNewBubble(ammo, null));
+        }
+
+        [Theory]
+        [InlineData(typeof(PipiActorEntity), "idleAnimationName")]
+        [InlineData(typeof(PipiActorEntity2), "idleAnimationName")]
+        [InlineData(typeof(PipiHelperEntity), "_idleAnimationName")]
+        public void TheMascotAndTheHelperLoopIdleAgainOnceAOneShotClipHasPlayed(System.Type actor, string idleField)
+        {
+            TestData.OpenLevel(1);
+            GameObject go = new GameObject("Actor");
+            SkeletonAnimation spine = go.AddComponent<SkeletonAnimation>();
+            Wire.Set(go.AddComponent(actor), "skeletonAnimation", spine, idleField, "idle");
+            StandIn.RunFrames(2);
+
+            spine.state.SetAnimation(0, "happy", false);
+            StandIn.RunSeconds(1.5f);
+
+            Assert.Equal("idle", spine.state.GetCurrent(0).Animation.Name);
         }
 
         [Theory]

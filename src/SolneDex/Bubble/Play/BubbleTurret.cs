@@ -254,7 +254,8 @@ namespace SolneDex.Bubble.Play
         {
             // Once track 0 finishes, the spine is stepped one last time to show the final pose,
             // then it and this Update are disabled until PlayShootAnim turns them on.
-            if ( _turretSpine.enabled && _turretSpine.state.GetCurrent( 0 ) == null )
+            Spine.TrackEntry current = _turretSpine.state.GetCurrent( 0 );
+            if ( _turretSpine.enabled && ( current == null || ( !current.Loop && current.Time >= current.Animation.Duration ) ) )
             {
                 _turretSpine.Update();
                 _turretSpine.LateUpdate();

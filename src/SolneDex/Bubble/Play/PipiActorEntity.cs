@@ -5,7 +5,7 @@ namespace SolneDex.Bubble.Play
 {
     /// <summary>
     /// Spine-driven mascot: each event sets a one-shot clip on track 0, and Update falls back to
-    /// the looping idle when the track empties.
+    /// the looping idle once that clip has played to its end.
     /// </summary>
     public class PipiActorEntity : ActorEntity
     {
@@ -124,8 +124,9 @@ namespace SolneDex.Bubble.Play
         }
         void Update()
         {
-            // Track 0 empties once a non-looping clip completes, which is when idle resumes.
-            bool isIdle = skeletonAnimation.state.GetCurrent(0) == null;
+            // A completed non-looping clip stays on track 0, so idle resumes once it reaches its end.
+            Spine.TrackEntry current = skeletonAnimation.state.GetCurrent(0);
+            bool isIdle = current == null || (!current.Loop && current.Time >= current.Animation.Duration);
 
             if (isIdle)
             {

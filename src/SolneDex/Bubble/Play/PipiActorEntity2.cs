@@ -139,8 +139,9 @@ namespace SolneDex.Bubble.Play
         }
         void Update()
         {
-            // When track 0 empties after a one-shot clip, the looping idle is put back.
-            bool isIdle = skeletonAnimation.state.GetCurrent(0) == null;
+            // When a one-shot clip on track 0 has reached its end, the looping idle is put back.
+            Spine.TrackEntry current = skeletonAnimation.state.GetCurrent(0);
+            bool isIdle = current == null || (!current.Loop && current.Time >= current.Animation.Duration);
 
             if (isIdle)
             {

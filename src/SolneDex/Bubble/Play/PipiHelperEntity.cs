@@ -39,7 +39,8 @@ namespace SolneDex.Bubble.Play
 
         void Update()
         {
-            bool isIdle = skeletonAnimation.state.GetCurrent(0) == null;
+            Spine.TrackEntry current = skeletonAnimation.state.GetCurrent(0);
+            bool isIdle = current == null || (!current.Loop && current.Time >= current.Animation.Duration);
 
             if (isIdle)
             {
