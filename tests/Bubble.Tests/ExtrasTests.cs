@@ -223,6 +223,8 @@ namespace Bubble.Tests
             });
             Commands.Run("click RewardStarBoard");
             Assert.Equal(DialogType.Type.ChallengeDialog, TopDialog());
+            UnityEngine.EventSystems.StandInInput.Click(GameObject.Find("ChallengeReceiveButton"));
+            StandIn.RunSeconds(0.3f);
             Commands.Run("click ChallengeReceiveButton");
 
             Assert.Equal(45, Count(InventoryItemType.Name.Coin));
@@ -230,6 +232,34 @@ namespace Bubble.Tests
             Commands.Run("click ChallengeCloseButton");
             Commands.Run("click RewardStarBoard");
             Assert.Null(GameObject.Find("ChallengeReceiveButton"));
+        }
+
+        [Fact]
+        public void TheRewardStarsSettingsReadBackWhatTheyWrite()
+        {
+            var settings = new RewardStarsSettingList { rewardSettingList = new System.Collections.Generic.List<RewardStarsSetting>
+            {
+                new RewardStarsSetting(9) { rewardInfoList = new System.Collections.Generic.List<RewardStarInfo> { new RewardStarInfo(InventoryItemType.Name.Coin, 15) } },
+            } };
+
+            object back = RewardStarsSettingList.deserializeToObj(settings.toSerialize());
+
+            Assert.Equal(settings.toSerialize(), Assert.IsType<RewardStarsSettingList>(back).toSerialize());
+        }
+
+        [Fact]
+        public void AChallengeProgressBarAsksForItsBackgroundsWidthAndHeight()
+        {
+            StandIn.Reset();
+            GameObject go = new GameObject("Bar");
+            Image background = go.AddComponent<Image>();
+            background.sprite = Art.Sprite(2f, 1f);
+            UIDialogProgressBar bar = Wire.Add<UIDialogProgressBar>(go, "_backgroundImage", background);
+
+            bar.CalculateLayoutInputHorizontal();
+            bar.CalculateLayoutInputVertical();
+
+            Assert.Equal(new Vector2(background.preferredWidth, background.preferredHeight), new Vector2(bar.preferredWidth, bar.preferredHeight));
         }
 
         [Theory]

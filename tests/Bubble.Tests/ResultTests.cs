@@ -292,6 +292,19 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void AResultScoreSetWithoutTheCountUpShowsAtOnce()
+        {
+            StandIn.Reset();
+            GameObject go = new GameObject("Score");
+            TextMeshProUGUI text = go.AddComponent<TextMeshProUGUI>();
+            UIDialogScore score = Wire.Add<UIDialogScore>(go, "scoreText", text);
+
+            score.SetScore(120, false);
+
+            Assert.Equal("120", text.text);
+        }
+
+        [Fact]
         public void TheMapKeepsTheBestStarsAndScoreAndUnlocksTheNextLevelOnlyOnce()
         {
             string folder = TestData.NewFolder();

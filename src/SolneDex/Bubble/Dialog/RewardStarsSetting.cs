@@ -28,9 +28,9 @@ namespace SolneDex.Bubble.Dialog
         }
 
 
-        public static ShopBillingInfo deserializeToObj(string serializedContents)
+        public static RewardStarsSettingList deserializeToObj(string serializedContents)
         {
-            return JsonConvert.DeserializeObject<ShopBillingInfo>(serializedContents);
+            return JsonConvert.DeserializeObject<RewardStarsSettingList>(serializedContents);
         }
 
 

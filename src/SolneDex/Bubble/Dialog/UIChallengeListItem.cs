@@ -71,6 +71,7 @@ namespace SolneDex.Bubble.Dialog
 				// Rows never given data via UpdateUI ignore the click.
 				if (mItemInfo == null)
 						return;
+				mMidPanel.mReceiveBtn.interactable = false;
 
 				SingletonMonoBehavior<AudioManager>.Instance.PlaySound (SfxSoundType.Sfx_Generic_Button_1);
 				PlayerProfile player = SingletonMonoBehavior<UserProfileManager>.Instance.GetPlayer ();

@@ -57,7 +57,7 @@ namespace SolneDex.Bubble.Dialog
 
 		public override void CalculateLayoutInputVertical ()
 		{
-				SetLayoutInputForAxis (0, _backgroundImage.preferredHeight, 0, 0);
+				SetLayoutInputForAxis (0, _backgroundImage.preferredHeight, 0, 1);
 		}
 
 		public override void SetLayoutHorizontal ()

@@ -39,9 +39,8 @@ namespace SolneDex.Bubble.Dialog
             }
             else
             {
-                // Without the animation the text is not written here, so the shown text stays
-                // stale until something else updates it.
                 _curDisplayScore = _score;
+                scoreText.text = _curDisplayScore.ToString();
             }
         }
 
@@ -118,6 +117,7 @@ namespace SolneDex.Bubble.Dialog
                 if (Time.timeScale == 0)
                 {
                     yield return null;
+                    continue;
                 }
                 int max = _score - _curDisplayScore;
                 // The step is the speed times the frame time, truncated, with the sign of the gap;
@@ -125,7 +125,7 @@ namespace SolneDex.Bubble.Dialog
                 int scoreStep = (int)(_curSpeed * Time.deltaTime * Mathf.Sign(max));
                 // A zero step, from small frames or a slow speed, jumps straight to the target so
                 // the loop cannot spin forever.
-                if (Mathf.Abs(max) <= scoreStep || scoreStep == 0)
+                if (Mathf.Abs(max) <= Mathf.Abs(scoreStep) || scoreStep == 0)
                 {
                     scoreStep = max;
                 }

@@ -87,13 +87,16 @@ namespace SolneDex.Bubble.Play
 			
 			while (_curDisplayScore != _score) 
 			{
-				// While paused it waits one extra frame, but still steps after that wait.
+				// While paused it waits and does not step.
 				if (Time.timeScale == 0)
+				{
 					yield return null;
+					continue;
+				}
 
 				var diff = _score - _curDisplayScore;
 				int amount = (int)(_curSpeed * Time.deltaTime * Mathf.Sign (diff));
-				if (Mathf.Abs (diff) <= amount || amount == 0) 
+				if (Mathf.Abs (diff) <= Mathf.Abs (amount) || amount == 0) 
 				{
 					amount = diff;
 				}
