@@ -43,6 +43,12 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
+            return t;
+        }
+
         public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween
         {
             if (!t.started)

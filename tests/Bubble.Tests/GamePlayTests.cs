@@ -4,6 +4,7 @@ using SolneDex;
 using SolneDex.Bubble;
 using SolneDex.Bubble.Play;
 using Spine.Unity;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -131,6 +132,38 @@ namespace Bubble.Tests
             StandIn.RunSeconds(1.5f);
 
             Assert.Equal("idle", spine.state.GetCurrent(0).Animation.Name);
+        }
+
+        [Fact]
+        public void ACatchWhileTheScoreIndicatorSlidesAwayKeepsItUpForItsSecond()
+        {
+            GamePlayScene scene = TestData.OpenLevel(1);
+            scene.bubbleCollector.ShowScoreIndicator(1);
+            GameObject indicator = GameObject.Find("ScoreIndicator");
+            StandIn.RunSeconds(1.2f);
+
+            scene.bubbleCollector.ShowScoreIndicator(1);
+            StandIn.RunSeconds(1.5f);
+
+            Assert.True(indicator.activeSelf);
+        }
+
+        [Fact]
+        public void ABubbleScoreDespawnedBeforeItsFadeIsNotFadedOnceReused()
+        {
+            StandIn.Reset();
+            GameObject go = new GameObject("BubbleScore");
+            TextMeshPro text = Wire.Add<TextMeshPro>(Wire.Go("Text", go));
+            BubbleScoreEntity score = Wire.Add<BubbleScoreEntity>(go, "textMesh", text, "yDelta", 1f, "duration", 0.5f, "delay", 0.5f);
+            score.OnAnimOver();
+            StandIn.RunSeconds(0.2f);
+
+            score.OnDespawn();
+            score.OnSpawn();
+            StandIn.RunSeconds(1.5f);
+
+            Assert.Equal(1f, text.color.a);
+            Assert.Equal(Vector3.zero, text.transform.localPosition);
         }
 
         [Theory]

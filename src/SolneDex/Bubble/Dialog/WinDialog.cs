@@ -102,7 +102,7 @@ namespace SolneDex.Bubble.Dialog
                 // The offset is divided by 100 to turn it into world units, assuming 100 pixels
                 // per unit.
                 float offsetY = pos.y + offset / 100;
-                gameObject.transform.position = new Vector2(pos.x, offsetY);
+                gameObject.transform.position = new Vector3(pos.x, offsetY, pos.z);
                 // The button position is measured again after the move so the ad lines up with
                 // where the button now is.
                 btnPosInScreenSpace = camera.WorldToScreenPoint(mReplayBtn.transform.position).y;

@@ -24,6 +24,7 @@ namespace SolneDex.Bubble.Play
             var dimLayer = playScene.prefabFactory.SpawnEntity<AlphaPlane>(EntityType.Type.AlphaPlane);
             dimLayer.transform.SetParent(playScene.objectRoot.transform);
             dimLayer.PlayAnim(1);            
+            m_enableDim = false;
 
             _spriteRender_10.enabled = false;
             // The "10" sprite stays hidden for 0.2 s after the dim starts.

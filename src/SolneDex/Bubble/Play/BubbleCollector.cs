@@ -160,6 +160,8 @@ namespace SolneDex.Bubble.Play
 
         private float Delay;
 
+        private Coroutine _timer;
+
         public override void OnFinishSetup()
         {
             base.OnFinishSetup();
@@ -272,6 +274,7 @@ namespace SolneDex.Bubble.Play
             }
             // Delay ends at zero so the next show starts counting from the new time only.
             Delay = 0;
+            _timer = null;
             OnTimeOut();
         }
 
@@ -291,9 +294,8 @@ namespace SolneDex.Bubble.Play
             {
                 Delay = Mathf.Clamp(Delay, 0, scoreIndicatorMaxTimeout);
             }
-            // While the indicator is already shown, only the delay is extended and no second timer
-            // is started.
-            if (ScoreIndicator.activeSelf)
+            // While the timer runs, only the delay is extended and no second timer is started.
+            if (_timer != null)
             {
                 return;
             }
@@ -301,7 +303,7 @@ namespace SolneDex.Bubble.Play
             //Animation
             ScoreIndicator.transform.DOKill();
             ScoreIndicator.transform.DOLocalMove(new Vector3(0, 0, -3.5f), 6).SetSpeedBased();
-            StartCoroutine(Timer());
+            _timer = StartCoroutine(Timer());
         }
 
         public void HideScoreIndicator()

@@ -39,7 +39,8 @@ namespace SolneDex.Bubble.Play
             {
                 this.Despawn();
             })
-            .SetDelay(delay);
+            .SetDelay(delay)
+            .SetTarget(textMesh.transform);
         }
 
         public override void OnDespawn()

@@ -87,7 +87,7 @@ namespace SolneDex.Bubble.Play
                 default:
                     if (e.isRevive)
                     {
-                        _curMood = PipiMood.Excite;
+                        _curMood = PipiMood.Revive;
 
                         Calm();
                     }

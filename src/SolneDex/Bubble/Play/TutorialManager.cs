@@ -29,8 +29,9 @@ namespace SolneDex.Bubble.Play
 			m_curTutorial.transform.SetParent (this.transform, false);
 			m_curTutorial.m_onCompleteEvent += () => 
 			{
-				GameObject.Destroy (m_curTutorial.gameObject);
-				m_curTutorial = null;
+				GameObject.Destroy (go);
+				if (m_curTutorial != null && m_curTutorial.gameObject == go)
+					m_curTutorial = null;
 			};
 			m_curTutorial.m_levelIndex = PlaySceneSettings.Instance.levelIndex;
 			m_curTutorial.gameObject.SetActive(false);

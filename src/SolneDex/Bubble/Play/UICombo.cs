@@ -130,6 +130,7 @@ namespace SolneDex.Bubble.Play
 			Delay = Mathf.Clamp(Delay, 0.0f, ComboVisibleTime);
 
 			comboLabel.text = GamePlayScene.Instance.comboTracker.ComboCount.ToString();
+			this.gameObject.SetActive(true);
 			_animation.Play();
 
 			// The slide-in and timer start only on the first show; later combos only refresh the
@@ -138,7 +139,6 @@ namespace SolneDex.Bubble.Play
 				return;
 
 			IsShowingCombo = true;
-			this.gameObject.SetActive(true);
 			
 			#region Sliding
 			// Kills any running slide so show and hide never fight over the position.
