@@ -378,5 +378,44 @@ namespace Bubble.Tests
             AudioBtn music = GameObject.Find("MusicButton").GetComponent<AudioBtn>();
             Assert.Same(music.MuteImage, music.btnImage.overrideSprite);
         }
+
+        [Fact]
+        public void AStoppedTimerSavesItsTimeLeftAndARestartCountsOneSecondASecond()
+        {
+            StandIn.Reset();
+            StandIn.PersistentDataPath = TestData.NewFolder();
+            MonoBehaviour host = new GameObject("Timer").AddComponent<TestCountDown>();
+            int left = 0;
+            var timer = new CountDownTimer(null, seconds => left = seconds, 1, "TestTimer");
+            PlayerPrefs.SetInt("TestTimer", 30);
+            timer.startCountDown(host);
+            StandIn.RunSeconds(5.5f);
+            timer.stopCountDown();
+            StandIn.RunSeconds(1);
+            Assert.Equal(24, PlayerPrefs.GetInt("TestTimer"));
+
+            timer.startCountDown(host);
+            StandIn.RunSeconds(0.5f);
+            timer.stopCountDown();
+            timer.startCountDown(host);
+            StandIn.RunSeconds(3);
+            int before = left;
+            StandIn.RunSeconds(1);
+            Assert.Equal(before - 1, left);
+        }
+
+        [Fact]
+        public void AReverseSpinTurnsBackwards()
+        {
+            StandIn.Reset();
+            SpinAnim spin = new GameObject("Light").AddComponent<SpinAnim>();
+            spin.isAwakePlay = false;
+            spin.reverseRotate = true;
+
+            spin.play();
+            StandIn.RunFrames(10);
+
+            Assert.True(spin.transform.eulerAngles.z > 180f);
+        }
     }
 }

@@ -1,8 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
+using BubbleHost;
 using SolneDex;
+using SolneDex.Bubble;
 using SolneDex.Core;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Bubble.Tests
@@ -141,6 +144,45 @@ namespace Bubble.Tests
             StandIn.RunFrames(1);
 
             Assert.Equal(1920f / 1080 * 6.4f / 2, camera.orthographicSize, 3);
+        }
+
+        [Fact]
+        public void ASpawnedAlphaPlaneCoversTheCameraView()
+        {
+            StandIn.Reset();
+            GameObject cameraGo = new GameObject("Camera");
+            cameraGo.tag = "MainCamera";
+            Camera camera = cameraGo.AddComponent<Camera>();
+            GameObject go = new GameObject("AlphaPlane");
+            go.SetActive(false);
+            AlphaPlane plane = go.AddComponent<AlphaPlane>();
+            MeshFilter filter = go.AddComponent<MeshFilter>();
+            Wire.Set(plane, "_material", new Material(), "_meshRender", go.AddComponent<MeshRenderer>(), "_meshFilter", filter);
+            go.SetActive(true);
+
+            plane.OnSpawn();
+
+            Vector3 corner = filter.sharedMesh.vertices[2];
+            Assert.Equal(camera.orthographicSize * camera.aspect, corner.x, 3);
+            Assert.Equal(camera.orthographicSize, corner.y, 3);
+        }
+
+        [Fact]
+        public void AHideDuringTheDimsFadeInStillHidesIt()
+        {
+            StandIn.Reset();
+            GameObject go = new GameObject("DimLayer");
+            go.AddComponent<CanvasGroup>();
+            go.AddComponent<Image>();
+            DimLayer dim = go.AddComponent<DimLayer>();
+            dim.Init();
+            dim.showDim();
+            StandIn.RunFrames(2);
+
+            dim.hidDim();
+            StandIn.RunSeconds(1);
+
+            Assert.False(go.activeSelf);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using BubbleHost;
 using SolneDex;
 using SolneDex.Bubble;
@@ -198,6 +199,62 @@ namespace Bubble.Tests
             Assert.False(stars.Find("starMid").gameObject.activeSelf);
             Vector3 avatar = GameObject.Find("Pipi").transform.position;
             Assert.Equal(GameObject.Find("level2").transform.position.x, avatar.x, 3);
+        }
+
+        [Fact]
+        public void SaveFilesHoldingNothingReadableStartEmptyAndTakeNewProgress()
+        {
+            string folder = TestData.NewFolder();
+            string progress = Path.Combine(folder, "LevelUserInfo.json");
+            File.WriteAllText(progress, "null");
+            File.WriteAllText(Path.Combine(folder, "CombatInfo.bin"), "{");
+            Game.Start(folder);
+            LevelManagerService levels = LevelManagerService.Instance;
+            Assert.Empty(Player().m_combatHistory.m_combatInfoList);
+            Assert.False(new LevelUserInfoJson(levels).removeDataToFile(1, true));
+
+            levels.updateScore(1, 1500);
+            levels.saveLevelData(1, true);
+            StandIn.RunFrames(2);
+
+            Assert.Contains("\"bestScore\":1500", File.ReadAllText(progress));
+        }
+
+        [Fact]
+        public void ALevelKeepsItsFriendsHeadWhenAnotherLevelsArrivesAndListensOnceWhileItLives()
+        {
+            OpenMap(TestData.NewFolder());
+            FacebookManager facebook = FacebookManager.Instance;
+            LevelItem first = GameObject.Find("level1").GetComponent<LevelItem>();
+            LevelItem second = GameObject.Find("level2").GetComponent<LevelItem>();
+            Sprite head = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f));
+            facebook.onLoadedScoreTexture(new FBUserDataInfor(head, "Friend", "friend", 1, 1, false));
+            facebook.onLoadedScoreTexture(new FBUserDataInfor(head, "Friend", "friend", 2, 1, false));
+            Assert.True(first.FriendHeadspriteRenderer.transform.parent.gameObject.activeSelf);
+
+            first.init(LevelScene.Instance.levelGame);
+            Object.Destroy(second.gameObject);
+            StandIn.RunFrames(1);
+
+            System.Delegate[] listeners = facebook.onLoadedScoreTexture.GetInvocationList();
+            Assert.Single(listeners, l => ReferenceEquals(l.Target, first));
+            Assert.DoesNotContain(listeners, l => ReferenceEquals(l.Target, second));
+        }
+
+        [Fact]
+        public void TheAvatarWalksEveryMoveToTheNextLevel()
+        {
+            OpenMap(TestData.NewFolder());
+            PlayerMove avatar = LevelScene.Instance.levelGame.pipiMove;
+            foreach (int level in new[] { 2, 3 })
+            {
+                float target = GameObject.Find("level" + level).transform.position.x;
+                avatar.startToNextLevel();
+                StandIn.RunFrames(5);
+                Assert.True(System.Math.Abs(avatar.transform.position.x - target) > 1f, "still on the way to level " + level);
+                StandIn.RunSeconds(4);
+                Assert.Equal(target, avatar.transform.position.x, 3);
+            }
         }
     }
 }

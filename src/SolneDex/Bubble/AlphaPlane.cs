@@ -86,17 +86,13 @@ namespace SolneDex.Bubble
 		}
 
 		/// <summary>
-		/// Builds the quad only once; when a mesh already exists the method returns and later size
-		/// changes are not applied.
+		/// Creates the mesh once and sizes the quad to planeWidth by planeHeight on every call.
 		/// </summary>
 		public void SetupPlane() {
 			var filter = _meshFilter;
 
 			if( filter.sharedMesh == null ){
 				filter.sharedMesh = new Mesh();
-			}
-			else {
-				return;
 			}
 
 			var mesh = filter.sharedMesh;

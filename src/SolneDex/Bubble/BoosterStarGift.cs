@@ -33,6 +33,7 @@ namespace SolneDex.Bubble
             if(item2 == null)
                 return;
             if (rList.Count > 1) {
+                item2.gameObject.SetActive(true);
                 item2.updateImageText(rList[1].rewardNumber, gameResource.getInventoryImage(rList[1].rewardName));
             } else {
                 item2.gameObject.SetActive(false);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.IO.IsolatedStorage;
 using UnityEngine;
 namespace SolneDex.Bubble
 {
@@ -105,7 +104,7 @@ namespace SolneDex.Bubble
                     return;
                 for (int i = 0; i < jsonArray.Count; i++)
                 {
-                    var j = jsonArray.GetItem(i);
+                    var j = jsonArray[i];
                     // Keys r, l and u must match the ones WriteToFile writes.
                     ResultType result = (ResultType)(int)j["r"];
                     int levelName = (int)j["l"];
@@ -118,7 +117,7 @@ namespace SolneDex.Bubble
                     });
                 }
             }
-            catch (IsolatedStorageException)
+            catch (System.Exception)
             {
                 //当前没有文件
                 Debug.LogWarning("read combat file fail");

@@ -59,6 +59,7 @@ namespace SolneDex.Bubble
             {
                 currentResidueTime = recordTime;
                 cleanRecordTime();
+                isCleanData = false;
             }
             else
             {
@@ -106,9 +107,11 @@ namespace SolneDex.Bubble
             return PlayerPrefs.GetInt(countDownKey);
         }
         static int refCount = 0;
+        int loopCount = 0;
 
         public IEnumerator Loop()
         {
+            int loop = ++loopCount;
 
             while (currentResidueTime > 0)
             {
@@ -132,6 +135,11 @@ namespace SolneDex.Bubble
                 // first callback reports 1799 one second in.
                 currentResidueTime -= 1;
                 yield return new WaitForSeconds(1f);
+                // A stop and a new start during the wait hand the count to the new loop.
+                if (loop != loopCount)
+                {
+                    yield break;
+                }
                 if (_onChangeValue != null)
                 {
                     _onChangeValue(currentResidueTime);

@@ -119,11 +119,12 @@ namespace SolneDex.Bubble
 
         public void hidDim(float delayTime = 0.01f)
         {
-            if (!this.gameObject.activeSelf || startDimming)
+            if (!this.gameObject.activeSelf)
             {
                 return;
             }
 
+            canvasRenderer.DOKill();
             dimmingToVisible = false;
             startDimming = true;
             canvasRenderer.DOFade(0, delayTime).OnComplete(() =>

@@ -52,8 +52,9 @@ namespace SolneDex.Bubble
 			Sprite faceBookHeadSprite = _faceBookManager.getHeadSpriteByLevel(_levelIndex);
 			if (faceBookHeadSprite == null)
 			{
-				// No head yet, so wait for the Facebook score texture callback; the handler is
-				// added on every init call.
+				// No head yet, so wait for the Facebook score texture callback; a repeated init
+				// keeps one handler.
+				_faceBookManager.onLoadedScoreTexture -= this.updateFriendHead;
 				_faceBookManager.onLoadedScoreTexture += this.updateFriendHead;
 
 			}
@@ -97,6 +98,14 @@ namespace SolneDex.Bubble
 			haloAnim.SetActive(enable);
 		}
 
+		private void OnDestroy()
+		{
+			if (_faceBookManager != null)
+			{
+				_faceBookManager.onLoadedScoreTexture -= this.updateFriendHead;
+			}
+		}
+
 		private void updateFriendHead(FBUserDataInfor info)
 		{
 			Sprite headSprite = null;
@@ -108,6 +117,10 @@ namespace SolneDex.Bubble
 			else if (info.levelName == _levelIndex && !_faceBookManager.isPlayerId(info.userId))
 			{
 				headSprite = info.texture;
+			}
+			else
+			{
+				return;
 			}
 			Transform friendHeadParent = FriendHeadspriteRenderer.transform.parent;
 			if (headSprite == null)

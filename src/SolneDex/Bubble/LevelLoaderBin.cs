@@ -445,12 +445,11 @@ namespace SolneDex.Bubble
 					id = (int)br.ReadInt32 ();
 					//版本号
 					version = (int)br.ReadInt32 ();
-					// On an IOException the level may stay null or partly filled; only the message
-					// is logged.
 					level = new Level ();
 					level.readLevel (br);
 				}catch(IOException e){
 					UnityEngine.Debug.LogError(e.Message);
+					throw;
 				}
 
 			}

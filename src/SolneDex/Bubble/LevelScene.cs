@@ -292,12 +292,10 @@ namespace SolneDex.Bubble
                 }
                 else
                 {
-                    // This value is not passed on. The dialog below always receives
-                    // m_LuckyRollCoinStart.
                     consumeCoin = GameDataService.Instance.GetInt("LuckRollConSume", playerProfile.m_LuckyRollCoinStart);
                 }
 
-                LuckyRollDialogInfor gameInfo = new LuckyRollDialogInfor(levelGame.luckyRollManager, true,playerProfile.m_LuckyRollCoinStart);
+                LuckyRollDialogInfor gameInfo = new LuckyRollDialogInfor(levelGame.luckyRollManager, true,consumeCoin);
                 levelGame.showDialog(gameInfo);
             }
 
@@ -708,7 +706,7 @@ namespace SolneDex.Bubble
                             }
                             this._IsPassFirstLuckyRoll = false;
                             LuckyRollDialogInfor di =
-                                new LuckyRollDialogInfor(levelGame.luckyRollManager, true, playerProfile.m_LuckyRollCoinStart);
+                                new LuckyRollDialogInfor(levelGame.luckyRollManager, true, consumeCoin);
                             levelGame.showDialog(di);
                             // Marked as soon as the dialog is shown, so closing the app mid-dialog
                             // does not offer it again.
@@ -725,7 +723,7 @@ namespace SolneDex.Bubble
                         //6.move pipi to next play
                         //show play message
                         StartCoroutine(movePipiToUnlock());
-                        
+                        yield break;
                     }
                 }
             }

@@ -47,7 +47,6 @@ namespace SolneDex.Bubble {
 				string fileName = _levelMsg.getStoreFile();
 				_levelUserInfo  = getLevelUserInfoFromFile(fileName);
 
-				// If deserialization returned null, the next line throws a NullReferenceException.
 				if ( _levelUserInfo == null ) {
 					Debug.LogError("removeDataToFile :: need reopen file to read content!");
 				}
@@ -127,20 +126,22 @@ namespace SolneDex.Bubble {
 				return _levelUserInfo;
 			}
 
-			return LevelUserInfo.deserializeToObj(serializedContents);
+			// Blank text or a JSON null holds no progress, so it reads as an empty record list.
+			return LevelUserInfo.deserializeToObj(serializedContents) ?? new LevelUserInfo(1);
 		}
 		
 		 private void writeFile(string contents) {
             string fileName = _levelMsg.getStoreFile();
+            string tempName = fileName + ".tmp";
             
-            // The old file is deleted before writing; if the write then fails, the previous save
-            // is already gone.
-            tryToDelete(fileName);
-            
-            bool isok = GameUtil.WriteFile(fileName, contents);
+            // The content goes to a side file first, so a failed write keeps the previous save.
+            bool isok = GameUtil.WriteFile(tempName, contents);
             if (!isok) {
 				Debug.LogError("write  content to " + _levelMsg.getStoreFile() + "error!!");
+				return;
             }
+            tryToDelete(fileName);
+            File.Move(tempName, fileName);
         }
         
         private bool tryToDelete(string f) {

@@ -69,6 +69,7 @@ namespace SolneDex.Bubble
                 yield return null;
             }
             Texture2D tex = www.texture;
+            www.Dispose();
             Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             backgroundSprite.sprite = sprite;
             this.SetupBackground();

@@ -160,16 +160,14 @@ namespace SolneDex.Bubble
 				return;
 			}
 
-			_isloacal = false;
-			_anim.enabled = false;
-			// The current level's animation is switched off before the target lookup, so a missing
-			// target level leaves it off and the avatar unmoved.
-			enableLevelItem (_curLevel, false);
-
 			LevelItem targetLevelItem;
 			if (!_targetPosMap.TryGetValue (nextLevel, out targetLevelItem)) {
 				return;
 			}
+			_isloacal = false;
+			_anim.enabled = false;
+			enableLevelItem (_curLevel, false);
+
 			Vector3 pos = getPosFromTranform (targetLevelItem.gameObject.transform);
 			generateMoveToTargets (pos, MOVE_SPEED);
 			// While moving is false this returns at once; it only clears the flag if a move was
@@ -242,12 +240,12 @@ namespace SolneDex.Bubble
 			// Time is distance over speed: a 2.4 unit walk at 1.2 per second takes 2 seconds; a
 			// zero distance gives 0 and the percentage becomes infinite or NaN.
 			_time = distance / (float)speed;
+			_runningTime = 0;
+			_percentage = 0;
 		}
 
 		private void updatePercentage ()
 		{
-			// The running time is never reset here, so a second move starts from the previous
-			// move's elapsed time.
 			_runningTime += Time.deltaTime;
 			_percentage = _runningTime / _time;
 		}

@@ -38,8 +38,7 @@ namespace  SolneDex.Bubble{
 	
 		public void play()
 		{
-			// When not auto-played from Start, Init runs here, which also clears reverseRotate on
-			// every play.
+			// When not auto-played from Start, Init runs here on every play.
 			if (!isAwakePlay) {
 				Init ();
 			}
@@ -80,7 +79,6 @@ namespace  SolneDex.Bubble{
 		{
 			rotationVector.Set (0f, 0f, 0.45f);
 			startAnim = false;
-			reverseRotate = false;
 		}
 	}
 }

@@ -66,6 +66,7 @@ namespace SolneDex.Bubble
 					starRight.attachGlodStar (stars > 2, true, null);
 				});
 			});
+			isPlaying = false;
 			yield break;
 		}
 

@@ -144,7 +144,7 @@ namespace SolneDex.Bubble
             if (oldLocked != newLocked)
             {
                 // isAllLocked state change, update raycast state.
-                enableCanvasRaycast(!isAllLocked());
+                enableCanvasRaycast(!isAllLocked() && curShowMask != 0);
             }
         }
 

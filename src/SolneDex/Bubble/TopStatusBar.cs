@@ -112,7 +112,7 @@ namespace SolneDex.Bubble
 
 		private void updateUnlimitedUI (bool isUnlimited)
 		{
-			if (timerBoard != null && !unlimitedHeartText.IsDestroyed ()) {
+			if (timerBoard != null) {
 				timerBoard.gameObject.SetActive (isUnlimited);
 			}
 
