@@ -141,7 +141,7 @@ namespace SolneDex.Bubble {
 				return;
             }
             tryToDelete(fileName);
-            File.Move(tempName, fileName);
+            File.Move(tempName, fileName, true);
         }
         
         private bool tryToDelete(string f) {
