@@ -103,15 +103,26 @@ namespace Bubble.Tests
 
             Assert.Equal(2, Inventory().GetItemCount(name));
             Assert.Same(first, shooter.GetBubbleAmmoInSlot(BubbleSlotName.First));
+            Assert.Equal(30, shooter.GetBubbleQueueCount());
             Assert.DoesNotContain(scene.gameLevel.m_bubbleLists, b => b.m_bubbleType == type);
             Assert.True(scene.gameLevel.m_bubbleLists.Count < bubbles);
             Assert.True(!passesThrough || At(scene, 5, 0) == null, "the fire burnt its way up to the top row");
         }
 
-        [Fact]
-        public void TheMagicBottleTurnsABoardBubbleIntoASpecialAndBlocksItsSlot()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheMagicBottleTurnsABoardBubbleIntoASpecialAndBlocksItsSlot(bool topRowOnly)
         {
             GamePlayScene scene = PlayWithItems();
+            if (topRowOnly)
+            {
+                foreach (BubbleLogicEntity bubble in scene.gameLevel.m_bubbleLists.Where(b => b.m_bubbleDef.hexPoint.Y < 0).ToList())
+                {
+                    bubble.DestroyBubble(0f, 0.1f);
+                }
+                StandIn.RunFrames(2);
+            }
 
             Commands.Run("click MagicBottleItem");
             Commands.Run("click MagicBottleItem");

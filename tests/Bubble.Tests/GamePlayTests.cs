@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using BubbleHost;
 using SolneDex;
@@ -36,6 +37,7 @@ namespace Bubble.Tests
             Assert.NotNull(scene.bubbleShooter.GetBubbleAmmoInSlot(BubbleSlotName.Second));
             Assert.True(scene.CanPlayerShoot());
             Assert.Null(GameObject.Find("Halo"));
+            Assert.Equal(scene.gameLevel.m_playArea, scene.bubbleMananger.m_visibleRect);
         }
 
         [Fact]
@@ -218,6 +220,115 @@ namespace Bubble.Tests
             Assert.Equal(longRow, GameUtil.IsLongRow(y));
             Assert.Equal(longRow, rightEdge <= 5.5f + 1e-4f);
             Assert.Equal(-5f + (longRow ? 0f : 0.5f), map[GameUtil.OffsetPointToHexPoint(0, y)].x, 4);
+        }
+
+        [Fact]
+        public void UnlockingTheThirdSlotOpensIt()
+        {
+            GamePlayScene scene = TestData.OpenLevel(1);
+            Assert.True(scene.bubbleShooter.m_thirdSlotIsLocked);
+
+            scene.bubbleShooter.UnLockThirdSlot();
+
+            Assert.False(scene.bubbleShooter.m_thirdSlotIsLocked);
+        }
+
+        [Fact]
+        public void TheLastBubbleOfAKindTakenOffTheCountWithoutItsEventStaysSilent()
+        {
+            GamePlayScene scene = TestData.OpenLevel(1);
+            BubbleLogicEntity star = scene.gameLevel.SpawnVisibleBubbleAtGrid(GameUtil.OffsetPointToHexPoint(5, -6),
+                BubbleType.Type.Award3Bubble, BubbleColor.Color.None);
+            int runOuts = 0;
+            scene.OnEvent<OnBubbleTypeRunOutEvent>().Subscribe(e => runOuts++);
+
+            scene.bubbleTracker.RemoveBubbleFromStockmap(star.m_bubbleDef, false);
+
+            Assert.Equal(0, scene.bubbleTracker.GetCount(BubbleType.Type.Award3Bubble));
+            Assert.Equal(0, runOuts);
+        }
+
+        [Fact]
+        public void TheWheelReportsTheAngleItWasTurnedBy()
+        {
+            GamePlayScene scene = TestData.OpenLevel(5);
+            float before = scene.gameLevel.GetLevelRotation();
+
+            scene.gameLevel.SetLevelRotation(30f);
+
+            Assert.Equal(30f, Mathf.DeltaAngle(before, scene.gameLevel.GetLevelRotation()), 3);
+        }
+
+        private class ReArmingBubble : BubbleLogicEntity
+        {
+            public BubbleTimerManager timers;
+            public TimerInfo timer;
+            public List<float> ups = new List<float>();
+
+            public override void OnTimerUp(int arg)
+            {
+                ups.Add(StandIn.Now);
+                if (ups.Count == 1)
+                {
+                    timers.AddTimer(timer, 0.5f, arg);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A timer set again from its own timer-up call runs once more, after its full delay.
+        /// </summary>
+        [Fact]
+        public void ATimerSetAgainWhenItRunsOutRunsItsFullDelayAgain()
+        {
+            StandIn.Reset();
+            var bubble = new GameObject("Bubble").AddComponent<ReArmingBubble>();
+            bubble.timers = new GameObject("Timers").AddComponent<BubbleTimerManager>();
+            bubble.timer = new TimerInfo { logic = bubble };
+            bubble.timer.node = new LinkedListNode<TimerInfo>(bubble.timer);
+
+            bubble.timers.AddTimer(bubble.timer, 0.5f, 0);
+            StandIn.RunSeconds(2);
+
+            Assert.Equal(2, bubble.ups.Count);
+            Assert.InRange(bubble.ups[1] - bubble.ups[0], 0.49f, 0.52f);
+        }
+
+        private class SlowSetupScene : BaseScene
+        {
+            public override SceneInfo.Type SceneType
+            {
+                get { return SceneInfo.Type.GamePlay; }
+            }
+
+            protected override IEnumerator Start()
+            {
+                yield break;
+            }
+
+            public override IEnumerator SetupSceneAsync()
+            {
+                yield return null;
+                yield return null;
+                OnFinishSetupScene();
+            }
+        }
+
+        [Fact]
+        public void ThePlaySceneLoadFinishesOnlyAfterTheSceneSetup()
+        {
+            StandIn.Reset();
+            var holder = new GameObject("Scene");
+            var scene = holder.AddComponent<SlowSetupScene>();
+            var loader = holder.AddComponent<GamePlaySceneLoader>();
+            scene.OnFinishPreSetupScene(null);
+
+            loader.StartCoroutine(loader.OnLoadScene(scene));
+            StandIn.RunFrames(1);
+            Assert.False(loader.OnLoadSceneIsComplete);
+            StandIn.RunFrames(3);
+
+            Assert.True(loader.OnLoadSceneIsComplete);
         }
     }
 }

@@ -206,6 +206,7 @@ namespace Bubble.Tests
             Commands.Run("click MenuBackButton");
             Commands.Run("click QuitLevelQuit");
             Assert.Equal(GameState.Surrender, scene.gameMode.m_curGameState);
+            Assert.True(scene.gameMode.IsPlayerSurrender);
             Assert.Equal(DialogType.Type.Lose, TopDialog());
             Commands.Run("click LoseRetry");
             Commands.Run("wait 6");
@@ -302,6 +303,27 @@ namespace Bubble.Tests
             score.SetScore(120, false);
 
             Assert.Equal("120", text.text);
+        }
+
+        [Fact]
+        public void ASecondOutOfAmmoNoticeWhileTheFirstIsCheckedLosesTheLevelOnce()
+        {
+            OpenMap(TestData.NewFolder());
+            GamePlayScene scene = PlayLevel();
+            int losses = 0;
+            scene.OnEvent<OnPlayResultChangedEvent>().Subscribe(e => losses += e.result == GameState.Lose ? 1 : 0);
+            scene.bubbleShooter.SetVirtualCount(0);
+            ShootAll(1);
+            Commands.Run("down 300 500");
+            StandIn.SetPointer(false, new Vector2(300, 500));
+            UnityEngine.EventSystems.StandInInput.PointerUp(new Vector2(300, 500));
+            StandIn.Step();
+            Assert.Equal(0, scene.bubbleShooter.GetBubbleQueueCount());
+
+            scene.gameMode.OnOutOfBubbleAmmo();
+            Commands.Run("wait 4");
+
+            Assert.Equal(1, losses);
         }
 
         [Fact]

@@ -97,6 +97,48 @@ namespace Bubble.Tests
         }
 
         /// <summary>
+        /// A rainbow below the board of level 1 between two colours, and under both a bubble of the
+        /// colour looked at last: the search reaches it from its own colour.
+        /// </summary>
+        [Fact]
+        public void ARainbowMatchTakesABubbleThatFailedAgainstTheOtherColourFirst()
+        {
+            GamePlayScene scene = TestData.OpenLevel(1);
+            HexPoint cell = GameUtil.OffsetPointToHexPoint(5, -5);
+            BubbleLogicEntity from = scene.gameLevel.SpawnVisibleBubbleAtGrid(cell, BubbleType.Type.RainbowBubble, BubbleColor.Color.None);
+            scene.gameLevel.SpawnVisibleBubbleAtGrid(cell + HexPoint.SouthEast, BubbleType.Type.RegularBubble, BubbleColor.Color.Color1);
+            scene.gameLevel.SpawnVisibleBubbleAtGrid(cell + HexPoint.SouthWest, BubbleType.Type.RegularBubble, BubbleColor.Color.Color2);
+            scene.gameLevel.SpawnVisibleBubbleAtGrid(cell + HexPoint.SouthWest + HexPoint.SouthEast, BubbleType.Type.RegularBubble,
+                BubbleColor.Color.Color2);
+            var match = new List<BubbleLogicEntity>();
+
+            Assert.True(scene.bubbleFinder.FindMatchBubble(from, match));
+            Assert.Equal(4, match.Count);
+        }
+
+        /// <summary>
+        /// A bubble lands below the board of level 1 under a wood bubble and a plain one: only the
+        /// wood loses a life, and only the wood is reported damaged.
+        /// </summary>
+        [Fact]
+        public void OnlyTheNeighbourThatLostALifeIsReportedDamaged()
+        {
+            GamePlayScene scene = TestData.OpenLevel(1);
+            HexPoint cell = GameUtil.OffsetPointToHexPoint(5, -6);
+            BubbleLogicEntity wood = scene.gameLevel.SpawnVisibleBubbleAtGrid(cell + HexPoint.NorthEast, BubbleType.Type.WoodBubble, BubbleColor.Color.None);
+            scene.gameLevel.SpawnVisibleBubbleAtGrid(cell + HexPoint.NorthWest, BubbleType.Type.RegularBubble, BubbleColor.Color.Color1);
+            var results = new List<BubbleHitResult>();
+            scene.OnEvent<OnPlayerBubblePreMatchEvent>().Subscribe(e => results.AddRange(e.hitResults));
+            BubbleLogicEntity ammo = scene.bubbleShooter.InstanceBubbleAmmo(new BubbleTypeColor(BubbleType.Type.RegularBubble, BubbleColor.Color.Color2));
+
+            Assert.True(scene.bubbleMananger.AttachPlayerBubbleToGrid(ammo, cell, wood, Vector2.up));
+            StandIn.RunFrames(2);
+
+            Assert.Equal(2, results.Count);
+            Assert.All(results, r => Assert.Equal(r.bubbleLogic == wood, r.IsDamgedByHit));
+        }
+
+        /// <summary>
         /// A bubble hangs from a bubble below the board of level 1; the check keeps what an anchor
         /// holds and drops the rest, a group bubble as a whole, saved.
         /// </summary>

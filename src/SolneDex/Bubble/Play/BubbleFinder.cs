@@ -153,9 +153,6 @@ namespace SolneDex.Bubble.Play
                         continue;
                     if(neighborItemInfo.lastSearchId == _markSearchId)
                         continue;
-                    // A neighbour is marked as soon as it is looked at, even if it fails the
-                    // match, so each cell is tested at most once per search.
-                    neighborItemInfo.lastSearchId = _markSearchId;
 
                     BubbleItem head = neighborItemInfo.head;
 
@@ -170,6 +167,9 @@ namespace SolneDex.Bubble.Play
 
                     if (!matchFn(curBubble, neighborLogic))
                         continue;
+                    // Only a match marks the cell: a rainbow search can still reach a bubble that
+                    // failed against a neighbour of another colour.
+                    neighborItemInfo.lastSearchId = _markSearchId;
 
                     searchStack.Push(neighborLogic);
                     matchList.Add(neighborLogic);

@@ -651,7 +651,7 @@ namespace SolneDex.Bubble.Play{
 		{
 			if(!m_thirdSlotIsLocked)
 				return;
-			m_thirdSlotIsLocked = true;
+			m_thirdSlotIsLocked = false;
 		}
 		public int GetBubbleQueueCount()
 		{
@@ -827,13 +827,12 @@ namespace SolneDex.Bubble.Play{
 		}
 		BubbleTypeColor PopAmmo()
 		{
-			// The virtual count limits every pop. m_ammoStack entries are only returned while this
-			// count is above zero.
-			if(m_ammoVirtualCount<=0)
+			// m_ammoStack entries are already off the virtual count, so they are returned first
+			// and only a draw from the bag takes one off it.
+			if(m_ammoVirtualCount<=0 && m_ammoStack.Count==0)
 			{
 				return BubbleTypeColor.None;
 			}
-			m_ammoVirtualCount--;
 			if(m_ammoStack.Count>0)
 			{
 				var retval = m_ammoStack.First.Value;
@@ -842,6 +841,7 @@ namespace SolneDex.Bubble.Play{
 			}
 			else
 			{
+				m_ammoVirtualCount--;
 				BubbleTypeColor newType = m_typeColorRandom.NextItem();
 				// The reroll below runs only when the bag is empty. In that case NextItem reads
 				// index 0, which throws on an empty list.

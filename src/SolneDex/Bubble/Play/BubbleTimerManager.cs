@@ -20,6 +20,7 @@ namespace SolneDex.Bubble.Play
     public class BubbleTimerManager : MonoBehaviour
     {
         LinkedList<TimerInfo>   timerList            = new LinkedList<TimerInfo>();
+        Coroutine               timerRoutine;
 
         internal void AddTimer( TimerInfo timerInfo, float delay, int arg )
         {
@@ -35,11 +36,13 @@ namespace SolneDex.Bubble.Play
             }
             
             this.timerList.AddLast(timerInfo.node);
-            // Only the first timer starts the coroutine; it exits when the list drains, so the
-            // next add restarts it.
+            // The first timer starts the coroutine; it exits when the list drains, so the next add
+            // restarts it, in place of one still waiting at its yield.
             if(this.timerList.Count == 1)
             {
-                StartCoroutine(Timer());
+                if(timerRoutine != null)
+                    StopCoroutine(timerRoutine);
+                timerRoutine = StartCoroutine(Timer());
             }
         }
         
@@ -61,10 +64,9 @@ namespace SolneDex.Bubble.Play
                     timerInfo.delay -= Time.deltaTime;
                     if(timerInfo.delay <= 0.0f)
                     {
-		                // The callback runs before removal, so a re-add from inside OnTimerUp is
-		                // rejected as already added.
-		                timerInfo.logic.OnTimerUp( timerInfo.arg );
+		                // Removed before the callback, so OnTimerUp can add the timer again.
                         this.timerList.Remove(curNode);
+		                timerInfo.logic.OnTimerUp( timerInfo.arg );
                     }
                 }
                 yield return null;

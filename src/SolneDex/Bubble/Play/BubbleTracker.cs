@@ -107,8 +107,8 @@ namespace SolneDex.Bubble.Play
             list.Remove( itemInfo.m_bubbleLogic.m_trackerNode );
 
             // The run-out event fires only when the last bubble of this type or colour leaves
-            // during Playing; removals in other states stay silent.
-            if ( _playScene.gameMode.m_curGameState == GameState.Playing && list.Count == 0 )
+            // during Playing and the caller asks for it; other removals stay silent.
+            if ( fireRunOutEvent && _playScene.gameMode.m_curGameState == GameState.Playing && list.Count == 0 )
             {
                 Publish( new OnBubbleTypeRunOutEvent() { typeColor = itemInfo.m_bubbleLogic.m_typeColor } );
             }

@@ -478,7 +478,7 @@ namespace SolneDex.Bubble.Play
         }
 
         internal float GetLevelRotation() {
-            return playScene.levelTransform.rotationObjectTr.localPosition.z;
+            return playScene.levelTransform.rotationObjectTr.localEulerAngles.z;
         }
 
         internal void SetLevelRotation(float z) {

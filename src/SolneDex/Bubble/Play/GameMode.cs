@@ -41,11 +41,7 @@ namespace SolneDex.Bubble.Play
 
 		public bool IsPlayerLose{ get { return m_curGameState == GameState.Lose; } }
 
-		/// <summary>
-		/// Checks for Lose, not Surrender, so it reads true for a lost game and false after
-		/// OnGameSurrender.
-		/// </summary>
-		public bool IsPlayerSurrender{ get { return m_curGameState == GameState.Lose; } }
+		public bool IsPlayerSurrender{ get { return m_curGameState == GameState.Surrender; } }
 
 		public int m_matchFailCount { get; protected set; }
 		public float m_startTime { get; protected set; }
@@ -326,12 +322,13 @@ namespace SolneDex.Bubble.Play
 
 		#region CheckBubbleAmmo
 
+		Coroutine _ammoEmptyGuard;
 		protected virtual void StartCheckBubbleAmmoCount()
 		{
-			// StopCoroutine with a fresh enumerator does not stop a guard that is already running,
-			// so two guards can overlap.
-			StopCoroutine(CheckBubbleAmmoEmptyGuard());
-			StartCoroutine(CheckBubbleAmmoEmptyGuard());
+			// A guard that is already running is stopped, so only one can declare the loss.
+			if(_ammoEmptyGuard != null)
+				StopCoroutine(_ammoEmptyGuard);
+			_ammoEmptyGuard = StartCoroutine(CheckBubbleAmmoEmptyGuard());
 		}
 
 		/// <summary>

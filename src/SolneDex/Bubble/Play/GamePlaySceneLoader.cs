@@ -84,9 +84,7 @@ namespace SolneDex.Bubble.Play
         public override IEnumerator OnLoadScene(BaseScene scene)
         {
             StartCoroutine(scene.SetupSceneAsync());
-            // Polls PreSetupSceneIsComplete, which is already true here, so load finishes without
-            // waiting for SetupSceneAsync.
-            while (!scene.PreSetupSceneIsComplete)
+            while (!scene.SetupSceneIsComplete)
             {
                 yield return null;
             }

@@ -162,10 +162,10 @@ namespace SolneDex.Bubble.Play
             // remaining delta.
             setLevelRoofHeightToRoof();
             float deltaY = GetCurBottomDelta();
-            // With no delta the state stays Welcome and complete handlers never run, so the
-            // visible rect keeps the game frame.
+            // With no delta there is nothing to tween, so the start scroll completes at once.
             if(deltaY == 0)
             {
+                OnScrollOnGameStartComplete();
                 return;
             }
             _isScrolling = true;

@@ -147,7 +147,7 @@ namespace SolneDex.Bubble.Play
             var row = scene.gameLevel.levelData.bottomRowHeight;
             // Triggers only when the bottom row has moved more than 5 past the last trigger. For
             // example, going from 10 to 16 fires, and going from 10 to 15 does not.
-            if(row - _lastRowHeight > 5)
+            if((long)row - _lastRowHeight > 5)
             {
                 this._lastRowHeight = row;
                 return true;

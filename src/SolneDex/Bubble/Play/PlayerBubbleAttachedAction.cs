@@ -44,10 +44,8 @@ namespace SolneDex.Bubble.Play
                 {
                     int hpBeforeHit = bubbleAffectedByAmmo.m_health;
                     bubbleAffectedByAmmo.OnPlayerBubbleAttached(bubbleAmmo);
-                    // A health change is the only sign of damage here; once set, the flag stays
-                    // true for the rest of the loop, so later entries report damage too.
-                    if (bubbleAffectedByAmmo.m_health != hpBeforeHit)
-                        doesBubbleAttachedGetHit = true;
+                    // A health change is the only sign of damage here.
+                    doesBubbleAttachedGetHit = bubbleAffectedByAmmo.m_health != hpBeforeHit;
                     bubbleHitResult.Add(new BubbleHitResult()
                     {
                         bubbleLogic = bubbleAffectedByAmmo,
