@@ -524,8 +524,8 @@ namespace SolneDex.Bubble.Play
                 && m_topVisibleSpawnRowHeight == outTopVisibleRow
                  && m_bottomSpawnRowHeight == outBottomRow
                   && m_topSpawnRowHeight == outTopRow) return;
-            UpdateRows(outTopVisibleRow, outBottomRow, outTopRow, shouldAdjust);
-            if (OnVisibleRangeChangeEvent != null)
+            if (UpdateRows(outTopVisibleRow, outBottomRow, outTopRow, shouldAdjust)
+                && OnVisibleRangeChangeEvent != null)
             {
                 OnVisibleRangeChangeEvent(m_topVisibleSpawnRowHeight, m_bottomSpawnRowHeight);
             }

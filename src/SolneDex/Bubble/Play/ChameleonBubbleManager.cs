@@ -49,6 +49,8 @@ namespace SolneDex.Bubble.Play
             AudioManager.Instance.PlaySound(SfxSoundType.Sfx_Chameleon_Color, this.gameObject);
         }
         
+        Coroutine _action;
+
         void OnPlayerBubbleMatch( OnPlayerBubblePostMatchEvent e )
         {           
             BubbleTracker           tracker         = GamePlayScene.Instance.bubbleTracker;            
@@ -59,10 +61,12 @@ namespace SolneDex.Bubble.Play
                 return;
             }
 
-            // StopCoroutine gets a new iterator, not the running one, so an earlier pass is not
-            // stopped and two passes can overlap.
-            StopCoroutine(_DoAction());
-            StartCoroutine(_DoAction());
+            // An earlier pass still waiting is stopped, so only one pass recolours.
+            if ( _action != null )
+            {
+                StopCoroutine( _action );
+            }
+            _action = StartCoroutine( _DoAction() );
         }
         
     }

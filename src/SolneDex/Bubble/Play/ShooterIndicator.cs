@@ -222,15 +222,17 @@ namespace SolneDex.Bubble.Play
                 if (proxy != null && proxy.entityType == EntityType.Type.Wall)
                 {
                     WallEntity entity = (proxy as WallColliderProxy).wallEntity;
-                    // Starts from a point one radius off the wall; its y is then replaced using
-                    // the aim line through start and the centroid. A vertical aim makes the slope
-                    // infinite.
+                    // Starts from a point one radius off the wall; unless the aim is vertical, its y
+                    // is then replaced using the aim line through start and the centroid.
                     Vector2 point = hit.point + hit.normal * bubbleRadius;
 
                     float k, b;
-                    k = (hit.centroid.y - start.y) / (hit.centroid.x - start.x);
-                    b = start.y - k * start.x;
-                    point.y = point.x * k + b;
+                    if (hit.centroid.x != start.x)
+                    {
+                        k = (hit.centroid.y - start.y) / (hit.centroid.x - start.x);
+                        b = start.y - k * start.x;
+                        point.y = point.x * k + b;
+                    }
                     keyPoint.Add(point);
 
                     // A roof hit or a second wall hit ends the path, so only one rebound is drawn.

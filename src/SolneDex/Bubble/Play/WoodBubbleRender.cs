@@ -61,10 +61,8 @@ namespace SolneDex.Bubble.Play
 		{
 			base.OnDetachLogic();
 
-			// Each call creates a new iterator, so these stops do not match coroutines already
-			// running from a Start call.
-			StopCoroutine(_showAnimBreak());
-			StopCoroutine(_showAnimExplode());
+			// The break and explode coroutines are the only ones this render runs.
+			StopAllCoroutines();
 		}
 
 		IEnumerator _showAnimBreak()
