@@ -64,8 +64,8 @@ namespace Bubble.Tests
         {
             for (int i = 0; i < shots; i++)
             {
-                Commands.Run("down 300 500");
-                Commands.Run("up 300 500");
+                Commands.Run("down 360 900");
+                Commands.Run("up 360 900");
             }
             Commands.Run("wait 2");
         }

@@ -843,9 +843,8 @@ namespace SolneDex.Bubble.Play{
 			{
 				m_ammoVirtualCount--;
 				BubbleTypeColor newType = m_typeColorRandom.NextItem();
-				// The reroll below runs only when the bag is empty. In that case NextItem reads
-				// index 0, which throws on an empty list.
-				if(m_typeColorRandom.Count != 0)
+				// With one colour or none in the bag there is nothing to reroll to.
+				if(m_typeColorRandom.Count <= 1)
 				{
 					return newType;
 				}
