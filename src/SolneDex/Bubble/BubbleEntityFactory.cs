@@ -65,26 +65,26 @@ public class BubbleEntityFactory : SystemService
                 if (eType == EntityType.Type.BubbleRender)
                 {
                     var bubbleType = (eb as BubbleRender).bubbleType;
-                    var ept = (int)bubbleType;
+                    var poolIndex = (int)bubbleType;
                     // The first pool of a type wins; later ones are logged and ignored.
-                    if (m_bubbleRenderPools[ept] != null)
+                    if (m_bubbleRenderPools[poolIndex] != null)
                     {
                         Debug.LogError("prefabfactory, duplicate render");
                         continue;
                     }
-                    m_bubbleRenderPools[ept] = pool;
+                    m_bubbleRenderPools[poolIndex] = pool;
 
                 }
                 else if (eType == EntityType.Type.BubbleLogic)
                 {
                     var bubbleType = (eb as BubbleLogicEntity).m_bubbleType;
-                    var ept = (int)bubbleType;
-                    if (m_bubbleLogicPools[ept] != null)
+                    var poolIndex = (int)bubbleType;
+                    if (m_bubbleLogicPools[poolIndex] != null)
                     {
                         Debug.LogError("prefabfactory, duplicate logic");
                         continue;
                     }
-                    m_bubbleLogicPools[ept] = pool;
+                    m_bubbleLogicPools[poolIndex] = pool;
 
                 }
                 else
@@ -97,13 +97,13 @@ public class BubbleEntityFactory : SystemService
                             UnityEngine.Debug.LogErrorFormat("Invalid prefab in pool, define {0} in EntityType first", poolName);
                             continue;
                     }
-                    var ept = (int)eType;
-                    if (m_entityPools[ept] != null)
+                    var poolIndex = (int)eType;
+                    if (m_entityPools[poolIndex] != null)
                     {
                         Debug.LogError("prefabfactory, duplicate entity");
                         continue;
                     }
-                    m_entityPools[ept] = pool;
+                    m_entityPools[poolIndex] = pool;
                 }
             }
             finally
@@ -147,8 +147,8 @@ public class BubbleEntityFactory : SystemService
     /// </summary>
     internal T SpawnEntity<T>(EntityType.Type entityType) where T : EntityBase
     {
-        var ettt = (int)entityType;
-        var pool = m_entityPools[ettt];
+        var poolIndex = (int)entityType;
+        var pool = m_entityPools[poolIndex];
         var go = pool.FastInstantiate(null);
         // Pooled objects can come back inactive after a delayed despawn.
         if (!go.gameObject.activeSelf)

@@ -26,15 +26,15 @@ namespace SolneDex.Bubble
         /// <summary>
         /// callback
         /// </summary>
-        private Action afc;
+        private Action completedCallback;
 
         /// <summary>
         /// A callback called when the shade is completed.
         /// </summary>
         public event Action OnCompleted
         {
-            add { afc += value; }
-            remove { afc -= value; }
+            add { completedCallback += value; }
+            remove { completedCallback -= value; }
         }
 
         public void Init()
@@ -99,9 +99,9 @@ namespace SolneDex.Bubble
             }
             canvasRenderer.DOFade(alpha, delayTime).OnComplete(() =>
             {
-                if (afc != null)
+                if (completedCallback != null)
                 {
-                    afc();
+                    completedCallback();
                 }
                 if (!dimmingToVisible)
                 {
@@ -129,9 +129,9 @@ namespace SolneDex.Bubble
             startDimming = true;
             canvasRenderer.DOFade(0, delayTime).OnComplete(() =>
             {
-                if (afc != null)
+                if (completedCallback != null)
                 {
-                    afc();
+                    completedCallback();
                 }
                 if (!dimmingToVisible)
                 {

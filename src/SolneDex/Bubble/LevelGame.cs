@@ -320,9 +320,9 @@ namespace SolneDex.Bubble
             // handlers twice.
             GameObject[] levelItemsV = GameObject.FindGameObjectsWithTag("LevelItem");
             this.scroll = null;
-            foreach (GameObject lvif in levelItemsV)
+            foreach (GameObject levelItemObject in levelItemsV)
             {
-                LevelItem levelItem = lvif.GetComponent<LevelItem>();
+                LevelItem levelItem = levelItemObject.GetComponent<LevelItem>();
 
 
                 // The first level item creates the delegate and later ones are added to it; += on
@@ -342,9 +342,9 @@ namespace SolneDex.Bubble
 
             {
                 GameObject[] levelSpineItems = GameObject.FindGameObjectsWithTag("LevelSpineItem");
-                foreach (GameObject lvsif in levelSpineItems)
+                foreach (GameObject spineItemObject in levelSpineItems)
                 {
-                    LevelSpineItem levelItem = lvsif.GetComponent<LevelSpineItem>();
+                    LevelSpineItem levelItem = spineItemObject.GetComponent<LevelSpineItem>();
                     this.scroll += new OnScroll(levelItem.onScroll);
                 }
                 // JD1Floe1 and DoubleSheep must be assigned, or the onScroll lookup throws.

@@ -66,7 +66,7 @@ namespace SolneDex.Bubble
 		{
 			// An already open reader is reused; the file is not reloaded.
 			if (_binaryReader == null) {
-				BinaryReader bw;
+				BinaryReader br;
 				try{
                     TextAsset ta = Resources.Load<TextAsset>(fileName);
                     if (ta == null) {
@@ -75,9 +75,9 @@ namespace SolneDex.Bubble
                     }
                     // The whole asset is copied into memory, so seeking is always possible.
                     Stream ms = new MemoryStream(ta.bytes);
-                    bw = new BinaryReader(ms);
+                    br = new BinaryReader(ms);
 					// 流可以定位
-					if (!bw.BaseStream.CanSeek) {
+					if (!br.BaseStream.CanSeek) {
 						UnityEngine.Debug.LogError ("Cannot seek from " + fileName + " file!");
 						return false;
 					}
@@ -85,7 +85,7 @@ namespace SolneDex.Bubble
 					UnityEngine.Debug.LogError ("Cannot open " + fileName + " file!, e msg=" + e);
 					return false;
 				}
-				_binaryReader = bw;
+				_binaryReader = br;
 			}
 			return true;
 		}

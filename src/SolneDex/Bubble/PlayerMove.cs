@@ -112,8 +112,8 @@ namespace SolneDex.Bubble
 				// non-numeric suffix makes int.Parse throw, and duplicate names keep the last one
 				// found.
 				if (levelName.StartsWith ("level")) {
-					string prefixName = levelName.Replace ("level", string.Empty);
-					int levelIdx = int.Parse (prefixName);
+					string levelNumber = levelName.Replace ("level", string.Empty);
+					int levelIdx = int.Parse (levelNumber);
 					Transform tf = item.gameObject.transform;
 					_targetPosMap [levelIdx] = item;
 				}
