@@ -17,10 +17,10 @@ namespace SolneDex.Bubble
                 public bool unlockAll;
                 public int levelCount;
                 public GlobalDefinitionInfo() { }
-                public GlobalDefinitionInfo(bool ua, int lc)
+                public GlobalDefinitionInfo(bool unlockAll, int levelCount)
                 {
-                    unlockAll = ua;
-                    levelCount = lc;
+                    this.unlockAll = unlockAll;
+                    this.levelCount = levelCount;
                 }
                 public void readDefSetting(LevelManagerService lm)
                 {
@@ -101,9 +101,9 @@ namespace SolneDex.Bubble
                 version = v;
                 definitionInfo = new List<DefinitionInfo>();
             }
-            public void initGlobalDefinitionInfo(bool uka, int lc)
+            public void initGlobalDefinitionInfo(bool unlockAll, int levelCount)
             {
-                globalDefinitionInfo = new GlobalDefinitionInfo(uka, lc);
+                globalDefinitionInfo = new GlobalDefinitionInfo(unlockAll, levelCount);
             }
             public void readGlobalDefInfo(LevelManagerService lm)
             {
@@ -166,18 +166,18 @@ namespace SolneDex.Bubble
         /// </summary>
         public LevelDefinitionInfoJson(LevelManagerService lm)
         {
-            _levelMsg = lm;
+            _levelManager = lm;
         }
         bool parsePerLevelHeader(LevelDefinitionInfo lf)
         {
-            LevelManagerService lm = _levelMsg;
+            LevelManagerService lm = _levelManager;
             lf.readDefinitionInfo(lm);
             return true;
         }
         //load per level header
         public bool loadLevelDefinitionInfo()
         {
-            LevelManagerService lm = _levelMsg;
+            LevelManagerService lm = _levelManager;
             // A null file content returns false without logging.
             string contents = lm.getLevelDefinitionInfoContent();
             if (contents == null)
@@ -202,10 +202,10 @@ namespace SolneDex.Bubble
 
         bool loadDefLevelData(LevelDefinitionInfo ldi)
         {
-            LevelManagerService lm = _levelMsg;
+            LevelManagerService lm = _levelManager;
             ldi.readGlobalDefInfo(lm);
             return true;
         }
-        LevelManagerService _levelMsg;
+        LevelManagerService _levelManager;
     };
 }

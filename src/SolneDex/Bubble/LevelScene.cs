@@ -836,9 +836,9 @@ namespace SolneDex.Bubble
                         ReplenishmentPropsInfo propInfo = propsInfo.getInfoByName(InventoryItemType.Name.Award10);
                         // Per-unit coin cost, using integer division: 100 coins for 3 items gives
                         // 33. A replenishmentNumber of 0 would throw.
-                        int redu = propInfo.spentCoin / propInfo.replenishmentNumber;
+                        int unitCoin = propInfo.spentCoin / propInfo.replenishmentNumber;
 
-                        AN_GameAnalytics.UseProp(InventoryItemType.TypeToName(InventoryItemType.Name.Award10), 1, redu);
+                        AN_GameAnalytics.UseProp(InventoryItemType.TypeToName(InventoryItemType.Name.Award10), 1, unitCoin);
                     }
 
                     gamePlaySettings.PreGameBooster.AddRange(settings.getPreGameBooster());

@@ -12,16 +12,16 @@ namespace SolneDex.Bubble {
 	/// </summary>
 	public class LevelUserInfoJson {
 
-		private LevelManagerService _levelMsg;
+		private LevelManagerService _levelManager;
 
 		private LevelUserInfo _levelUserInfo;
 
 		public LevelUserInfoJson(LevelManagerService lm) {
-			_levelMsg = lm;
+			_levelManager = lm;
 		}
 		
 		private bool parsePerLevelData(LevelUserInfo levelUserInfo) {
-			LevelManagerService levelManager = _levelMsg;
+			LevelManagerService levelManager = _levelManager;
 			
 			// A missing or empty record list returns false, so a fresh save counts as "no data"
 			// even though a file was just created.
@@ -44,7 +44,7 @@ namespace SolneDex.Bubble {
 			bool _return = false;
 			
 			if ( _levelUserInfo == null ) {
-				string fileName = _levelMsg.getStoreFile();
+				string fileName = _levelManager.getStoreFile();
 				_levelUserInfo  = getLevelUserInfoFromFile(fileName);
 
 				if ( _levelUserInfo == null ) {
@@ -73,7 +73,7 @@ namespace SolneDex.Bubble {
 		/// </summary>
 		public bool syncDataToFile(LevelStatus lstatus, bool needWrite) {
 			if ( _levelUserInfo == null ) {
-				string fileName = _levelMsg.getStoreFile();
+				string fileName = _levelManager.getStoreFile();
 				_levelUserInfo  = getLevelUserInfoFromFile(fileName);
 
 				if ( _levelUserInfo == null ) {
@@ -95,7 +95,7 @@ namespace SolneDex.Bubble {
 		public bool loadLevelUserInfo() {
 			string serializedContents = null;
 
-			string fileName = _levelMsg.getStoreFile();
+			string fileName = _levelManager.getStoreFile();
 
 			_levelUserInfo = getLevelUserInfoFromFile(fileName);
 			if ( _levelUserInfo == null ) {
@@ -131,13 +131,13 @@ namespace SolneDex.Bubble {
 		}
 		
 		 private void writeFile(string contents) {
-            string fileName = _levelMsg.getStoreFile();
+            string fileName = _levelManager.getStoreFile();
             string tempName = fileName + ".tmp";
             
             // The content goes to a side file first, so a failed write keeps the previous save.
             bool isok = GameUtil.WriteFile(tempName, contents);
             if (!isok) {
-				Debug.LogError("write  content to " + _levelMsg.getStoreFile() + "error!!");
+				Debug.LogError("write  content to " + _levelManager.getStoreFile() + "error!!");
 				return;
             }
             tryToDelete(fileName);
@@ -153,7 +153,7 @@ namespace SolneDex.Bubble {
                 return true;
             }
             catch (IOException e) {
-				Debug.LogError("could not delete " + _levelMsg.getStoreFile() + "error!! e=" + e.Message);
+				Debug.LogError("could not delete " + _levelManager.getStoreFile() + "error!! e=" + e.Message);
 
             }
             

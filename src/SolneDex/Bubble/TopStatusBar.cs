@@ -32,7 +32,7 @@ namespace SolneDex.Bubble
 			}
 		}
 
-		private LocalPushManager localPushMsg;
+		private LocalPushManager localPushManager;
 		private ResourceManager gameResourceManager;
 		private PlayerProfile playerProfile;
 
@@ -50,7 +50,7 @@ namespace SolneDex.Bubble
 			base.init (statusBarManger);
 			playerProfile = SingletonMonoBehavior<UserProfileManager>.Instance.GetPlayer ();
 			inventory = playerProfile.m_inventory;
-			localPushMsg = SingletonMonoBehavior<LocalPushManager>.Instance;
+			localPushManager = SingletonMonoBehavior<LocalPushManager>.Instance;
 			gameResourceManager = SingletonMonoBehavior<ResourceManager>.Instance;
 			
 			isShowStatusBar = false;
@@ -73,8 +73,8 @@ namespace SolneDex.Bubble
 			if (!isOwn (flag))
 				return;
 			inventory.OnInventoryCountChange += OnInventoryChange;
-			localPushMsg.OnHealthCountDownUpdate += updateTimeValue;
-			localPushMsg.OnHealthUpdate += updateHeartUi;
+			localPushManager.OnHealthCountDownUpdate += updateTimeValue;
+			localPushManager.OnHealthUpdate += updateHeartUi;
 			// Refreshes every field right away, since the events only report later changes.
 			int heartCount = playerProfile.GetHealthCount ();
 			int coinCount = inventory.GetItemCount(InventoryItemType.Name.Coin);
@@ -93,8 +93,8 @@ namespace SolneDex.Bubble
 			if (!isOwn (flag))
 				return;
 			inventory.OnInventoryCountChange -= OnInventoryChange;
-			localPushMsg.OnHealthCountDownUpdate -= updateTimeValue;
-			localPushMsg.OnHealthUpdate -= updateHeartUi;
+			localPushManager.OnHealthCountDownUpdate -= updateTimeValue;
+			localPushManager.OnHealthUpdate -= updateHeartUi;
 			isShowStatusBar = false;
 		}
 	
