@@ -7,11 +7,11 @@ namespace SolneDex.Bubble
     {
         private int _unlockCoin;
 
-        public LevelCoinLock(int ln, int uc)
-            : base(ln)
+        public LevelCoinLock(int levelName, int unlockCoin)
+            : base(levelName)
         {
             _lockType = LockType.COIN_LOCK;
-            _unlockCoin = uc;
+            _unlockCoin = unlockCoin;
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace SolneDex.Bubble
     {
         private LevelManagerService _levelManager;
 
-		public LevelNormalLock (LevelManagerService lm,int ln) : base(ln)
+		public LevelNormalLock (LevelManagerService lm,int levelName) : base(levelName)
         {
             _levelManager = lm;
 			_lockType = LockType.NORMAL_LOCK;

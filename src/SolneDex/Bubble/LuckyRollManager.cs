@@ -113,10 +113,10 @@ namespace SolneDex.Bubble
             for (int idx = 0; idx < totalLine; idx++)
             {
                 WrapItem.Name name = WrapItem.NameToType(r.getStringByType(dataFile, idx, 0));
-                uint minProbavility = uint.Parse(r.getStringByType(dataFile, idx, 1));
-                uint maxProbavility = uint.Parse(r.getStringByType(dataFile, idx, 2));
+                uint showProbability = uint.Parse(r.getStringByType(dataFile, idx, 1));
+                uint selectProbability = uint.Parse(r.getStringByType(dataFile, idx, 2));
 
-                WrapItemProbability wrapItem = new WrapItemProbability(name, minProbavility, maxProbavility);
+                WrapItemProbability wrapItem = new WrapItemProbability(name, showProbability, selectProbability);
 
                 if (isFree) { freeWrapItemList.Add(wrapItem); continue; }
                 // Paid items are weighted by showProbability in the shuffle bag, while free items

@@ -9,11 +9,11 @@ namespace SolneDex.Bubble
         public uint showProbability;
         public uint selectProbability;
 
-        public WrapItemProbability(WrapItem.Name name, uint vp, uint sp)
+        public WrapItemProbability(WrapItem.Name name, uint showProbability, uint selectProbability)
         {
             this.name = name;
-            this.showProbability = vp;
-            this.selectProbability = sp;
+            this.showProbability = showProbability;
+            this.selectProbability = selectProbability;
         }
     }
 
