@@ -170,16 +170,14 @@ namespace SolneDex.Bubble
         }
         bool parsePerLevelHeader(LevelDefinitionInfo lf)
         {
-            LevelManagerService lm = _levelManager;
-            lf.readDefinitionInfo(lm);
+            lf.readDefinitionInfo(_levelManager);
             return true;
         }
         //load per level header
         public bool loadLevelDefinitionInfo()
         {
-            LevelManagerService lm = _levelManager;
             // A null file content returns false without logging.
-            string contents = lm.getLevelDefinitionInfoContent();
+            string contents = _levelManager.getLevelDefinitionInfoContent();
             if (contents == null)
             {
                 return false;
@@ -202,8 +200,7 @@ namespace SolneDex.Bubble
 
         bool loadDefLevelData(LevelDefinitionInfo ldi)
         {
-            LevelManagerService lm = _levelManager;
-            ldi.readGlobalDefInfo(lm);
+            ldi.readGlobalDefInfo(_levelManager);
             return true;
         }
         LevelManagerService _levelManager;

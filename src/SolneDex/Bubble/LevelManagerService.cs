@@ -114,11 +114,10 @@ namespace SolneDex.Bubble
             var lastUnlock = 1;
             foreach (var status in mLevelsInfo)
             {
-                LevelStatus localStatus = status;
-                if (!localStatus.isLocked
-                    && localStatus.lockType == BaseLevelLock.LockType.NORMAL_LOCK)
+                if (!status.isLocked
+                    && status.lockType == BaseLevelLock.LockType.NORMAL_LOCK)
                 {
-                    lastUnlock = Mathf.Max(lastUnlock, localStatus.levelName);
+                    lastUnlock = Mathf.Max(lastUnlock, status.levelName);
                 }
             }
 
@@ -181,9 +180,8 @@ namespace SolneDex.Bubble
             int totalUnlock = 0;
             foreach (var status in mLevelsInfo)
             {
-                LevelStatus localStatus = status;
-                if (!localStatus.isLocked
-                    && localStatus.lockType == BaseLevelLock.LockType.NORMAL_LOCK)
+                if (!status.isLocked
+                    && status.lockType == BaseLevelLock.LockType.NORMAL_LOCK)
                 {
                     totalUnlock++;
                 }

@@ -21,15 +21,13 @@ namespace SolneDex.Bubble {
 		}
 		
 		private bool parsePerLevelData(LevelUserInfo levelUserInfo) {
-			LevelManagerService levelManager = _levelManager;
-			
 			// A missing or empty record list returns false, so a fresh save counts as "no data"
 			// even though a file was just created.
 			if ( levelUserInfo == null || levelUserInfo.getUserInfoCount() == 0) {
 				return false;
 			}
 
-			levelUserInfo.readUserInfo(levelManager);
+			levelUserInfo.readUserInfo(_levelManager);
 
 			return true;
 		}
@@ -93,8 +91,6 @@ namespace SolneDex.Bubble {
 		}
 
 		public bool loadLevelUserInfo() {
-			string serializedContents = null;
-
 			string fileName = _levelManager.getStoreFile();
 
 			_levelUserInfo = getLevelUserInfoFromFile(fileName);

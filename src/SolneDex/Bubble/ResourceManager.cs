@@ -153,15 +153,14 @@ namespace SolneDex.Bubble
         /// </summary>
         public int getTypeItemCount(DataFile fileName, int row)
         {
-            var index = row;
             var file = (int)fileName;
 
-            if (index >= _resourceCsvList[file].Count)
+            if (row >= _resourceCsvList[file].Count)
             {
                 return 0;
             }
 
-            return _resourceCsvList[file][index].Length;
+            return _resourceCsvList[file][row].Length;
         }
 
         /// <summary>
@@ -170,19 +169,18 @@ namespace SolneDex.Bubble
         /// </summary>
         public string getStringByType(DataFile fileName, int row, int col)
         {
-            var index = row;
             var file = (int)fileName;
             if(col<0)
             {
                 return string.Empty;
             }
 
-            if (index >= _resourceCsvList[file].Count || col >= _resourceCsvList[file][index].Length)
+            if (row >= _resourceCsvList[file].Count || col >= _resourceCsvList[file][row].Length)
             {
                 return string.Empty;
             }
 
-            return _resourceCsvList[file][index][col];
+            return _resourceCsvList[file][row][col];
         }
 
 
