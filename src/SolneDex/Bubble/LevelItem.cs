@@ -207,10 +207,8 @@ namespace SolneDex.Bubble
 		
 		private void syncLevelName()
 		{
-			TextMeshPro text = levelName;
 			// The label must hold a plain integer or int.Parse throws.
-			int index = int.Parse(text.text);
-			_levelIndex = index;
+			_levelIndex = int.Parse(levelName.text);
 		}
 
 		public void onPointerDown()
@@ -219,8 +217,7 @@ namespace SolneDex.Bubble
 			{
 				return;
 			}
-			int levelIdnex = _levelIndex;
-			LevelStatus curLevelStatus = _levelManager != null ? _levelManager.getLevelStatus(levelIdnex) : null;
+			LevelStatus curLevelStatus = _levelManager != null ? _levelManager.getLevelStatus(_levelIndex) : null;
 			if (curLevelStatus == null || curLevelStatus.isLocked)
 			{
 				return;
@@ -235,8 +232,7 @@ namespace SolneDex.Bubble
 			{
 				return;
 			}
-			int levelIdnex = _levelIndex;
-			LevelStatus curLevelStatus = _levelManager != null ? _levelManager.getLevelStatus(levelIdnex) : null;
+			LevelStatus curLevelStatus = _levelManager != null ? _levelManager.getLevelStatus(_levelIndex) : null;
 			if (curLevelStatus == null || curLevelStatus.isLocked)
 			{
 				return;
@@ -250,8 +246,7 @@ namespace SolneDex.Bubble
 			{
 				return;
 			}
-			int levelIdnex = _levelIndex;
-			LevelStatus curLevelStatus = _levelManager != null ? _levelManager.getLevelStatus(levelIdnex) : null;
+			LevelStatus curLevelStatus = _levelManager != null ? _levelManager.getLevelStatus(_levelIndex) : null;
 			if (curLevelStatus == null || curLevelStatus.isLocked)
 			{
 				return;
@@ -302,8 +297,7 @@ namespace SolneDex.Bubble
 		/// </summary>
 		public void updateLevelNumber()
 		{
-			TextMeshPro text = levelName;
-			text.text = _levelIndex.ToString();
+			levelName.text = _levelIndex.ToString();
 		}
 	}
 }

@@ -334,7 +334,6 @@ namespace SolneDex.Bubble
 			int fromLauncher = PlayerPrefs.GetInt (
 				PlayerPropertyKey.FROM_PUSH_LANCHER_KEY, -1);
 			
-			LocalPushManager localPushWing = this.localPushManager;
 			LevelManagerService levelManager = SingletonMonoBehavior<LevelManagerService>.Instance;
 
 			bool fromMenu = _curSceneSetting == null;
@@ -356,7 +355,7 @@ namespace SolneDex.Bubble
 					//show discount information if have discount benefit.
 					fromLauncher = (int)LocalPushManager.LocalPushType.Type_Promotion;
 
-					if (!localPushWing.isDiscountCountDownning) {
+					if (!localPushManager.isDiscountCountDownning) {
 						AN_GamePushProxy.StartCountdown (fromLauncher);
 					}
 
@@ -373,7 +372,7 @@ namespace SolneDex.Bubble
             {
                 if (fromLauncher == (int)LocalPushManager.LocalPushType.Type_LuckyRoll  && !firstTimeGuide) {
                     int consumeCoin = playerProfile.m_LuckyRollCoinStart;
-                    if (!localPushWing.isLuckyRollCountDownning) {
+                    if (!localPushManager.isLuckyRollCountDownning) {
                         AN_GamePushProxy.StartCountdown (fromLauncher);
                     }
                     else
@@ -760,7 +759,6 @@ namespace SolneDex.Bubble
             // Every object tagged LevelItem must have a LevelItem component, or GetComponent
             // returns null and init throws.
             GameObject[] levelItemes = GameObject.FindGameObjectsWithTag("LevelItem");
-            LevelManagerService levelManager = levelGame.levelManager;
 
             foreach (GameObject levelItemgameObj in levelItemes)
             {

@@ -50,8 +50,7 @@ namespace SolneDex.Bubble {
 		}
 
 		private Camera getCamera() {
-			LevelScene gameScene = LevelScene.Instance;
-			return gameScene.mainCamera;
+			return LevelScene.Instance.mainCamera;
 		}
         //game camera布局
 		private void layoutGameCamera() {
@@ -61,16 +60,14 @@ namespace SolneDex.Bubble {
 
 		//重建UI
 		private void rebuiltUiCanvas() {
-            GameObject c = uiCanvas;
-            LayoutRebuilder.MarkLayoutForRebuild (c.GetComponent<RectTransform>());
+            LayoutRebuilder.MarkLayoutForRebuild (uiCanvas.GetComponent<RectTransform>());
 
 		}
 
 		private void updateUICanvasScaler () {
             
-            GameObject c = uiCanvas;
             Camera mainCamera = getCamera();
-            CanvasScaler cs = c.GetComponent<CanvasScaler>();
+            CanvasScaler cs = uiCanvas.GetComponent<CanvasScaler>();
             float w = GameSettings.DESIGN_HEIGHT;
             // The longer side is always DESIGN_HEIGHT and the other side is scaled by the aspect;
             // for aspect 0.5625 the reference becomes (DESIGN_HEIGHT*0.5625, DESIGN_HEIGHT).

@@ -114,7 +114,6 @@ namespace SolneDex.Bubble
 				if (levelName.StartsWith ("level")) {
 					string levelNumber = levelName.Replace ("level", string.Empty);
 					int levelIdx = int.Parse (levelNumber);
-					Transform tf = item.gameObject.transform;
 					_targetPosMap [levelIdx] = item;
 				}
 			}

@@ -141,8 +141,7 @@ namespace SolneDex.Bubble
 		private void updateTimeVisible (int count)
 		{
 			//达到最大值后，隐藏倒计时
-			int t = count;
-			bool isFull = t >= maxHeartCount;
+			bool isFull = count >= maxHeartCount;
 
 			if (fullTxt != null) {
 				fullTxt.SetActive (isFull);
