@@ -63,7 +63,7 @@ namespace SolneDex.Bubble
                 mInventory.OnInventoryCountChange += OnInventoryCountChanaged;
                 // Cached count, kept current by OnInventoryCountChanaged and read by the booster
                 // buttons.
-                mAward10Count = (int) mInventory.GetItemCount(InventoryItemType.Name.Award10);
+                mAward10Count = mInventory.GetItemCount(InventoryItemType.Name.Award10);
             }
 
             void OnInventoryCountChanaged(InventoryItemType.Name type, int value)

@@ -425,12 +425,12 @@ namespace SolneDex.Bubble
 			{
 				int written = 0;
 
-				bw.Write((int)id);
+				bw.Write(id);
 				// Each int is 4 bytes; returned counts feed the offset table, so they must match
 				// the bytes actually written.
 				written += 4;
 
-				bw.Write((int)version);
+				bw.Write(version);
 				written += 4;
 
 				written += level.writeLevel (bw);
@@ -442,9 +442,9 @@ namespace SolneDex.Bubble
 			{
 				try{
 
-					id = (int)br.ReadInt32 ();
+					id = br.ReadInt32 ();
 					//版本号
-					version = (int)br.ReadInt32 ();
+					version = br.ReadInt32 ();
 					level = new Level ();
 					level.readLevel (br);
 				}catch(IOException e){
@@ -769,7 +769,7 @@ namespace SolneDex.Bubble
 
 					public void readAttrbute(BinaryReader br)
 					{
-						attrMask = (int)br.ReadInt32 ();
+						attrMask = br.ReadInt32 ();
 
 					}
 

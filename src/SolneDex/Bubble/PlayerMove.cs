@@ -238,7 +238,7 @@ namespace SolneDex.Bubble
 			                 );
 			// Time is distance over speed: a 2.4 unit walk at 1.2 per second takes 2 seconds; a
 			// zero distance gives 0 and the percentage becomes infinite or NaN.
-			_time = distance / (float)speed;
+			_time = distance / speed;
 			_runningTime = 0;
 			_percentage = 0;
 		}

@@ -46,7 +46,7 @@ namespace SolneDex.Bubble
         public static Name NameToType(string name)
         {
             // Matching is case-sensitive, and an unknown name throws.
-            return (Name)(int)Enum.Parse(typeof(Name), name, false);
+            return (Name)Enum.Parse(typeof(Name), name, false);
         }
 
         public static InventoryItemType.Name NameToInventoryType(string name)
