@@ -59,10 +59,10 @@ namespace SolneDex.Bubble
                         // a normal lock with isLocked cleared, so the level is open.
                         switch (lockType)
                         {
-                            case 0x1:
+                            case (int)BaseLevelLock.LockType.NORMAL_LOCK:
                                 ls.lockType = BaseLevelLock.LockType.NORMAL_LOCK;
                                 break;
-                            case 0x2:
+                            case (int)BaseLevelLock.LockType.COIN_LOCK:
                                 ls.lockType = BaseLevelLock.LockType.COIN_LOCK;
                                 break;
                             default:

@@ -196,7 +196,7 @@ namespace SolneDex.Bubble
                     int flags = 14;
                     closeSystemBar(flags);
           
-                    flags = 1;
+                    flags = StatusBarType.CommonBar;
                     showSystemBar(flags);
                     break;
             }
@@ -227,12 +227,12 @@ namespace SolneDex.Bubble
         //close-default
         public void showDefaultSceneSystemBar()
         {
-            int flag = 15;
+            int flag = StatusBar.ALL_MASK;
             LevelScene.Instance.Publish(new OnStatusBarVisibleEvent() { featureFlag = flag });
         }
         public void closeDefaultSceneSystemBar()
         {
-            int flag = 15;
+            int flag = StatusBar.ALL_MASK;
             LevelScene.Instance.Publish(new OnStatusBarHidEvent() { featureFlag = flag });
         }
         /// <summary>

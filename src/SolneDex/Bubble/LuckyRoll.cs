@@ -227,7 +227,7 @@ namespace SolneDex.Bubble
                               {
                                   AN_GameAnalytics.ExtraBonus(randomItem.mulSize, (int)GameAnalyticsArgsName.ExtraBonusName.luckyDraw);
                               }
-                              else if (randomItem.itemType != 0)
+                              else if (randomItem.itemType != InventoryItemType.Name.None)
                               {
                                   var spentConfig = gameResourceManager.getSalePropsInfo();
                                   var propsSpentConfig = spentConfig.getInfoByName(randomItem.itemType);
