@@ -24,13 +24,11 @@ namespace SolneDex.Bubble
 		public override bool CanUnLock()
 		{
 			bool result = true;
-			LevelManagerService lm = _levelManager;
-			int max = lm.getLevelMax();
 			// Checks levels 1 to _levelName-1; level 1 can always be unlocked. Throws if a status
 			// is missing.
 			for(int i = 1;i < _levelName; ++ i)
 			{
-				LevelStatus ls  = lm.getLevelStatus (i);
+				LevelStatus ls  = _levelManager.getLevelStatus (i);
 				if (ls.isLocked) {
 					result = false;
 					break;

@@ -158,9 +158,7 @@ namespace SolneDex.Bubble
         {
             this.Publish<OnSetupSceneUIEvent>(default(OnSetupSceneUIEvent), false, false);
             Debug.Log("Menu Scene, Setup Scene");
-            FacebookManager faceBook = FacebookManager.Instance;
-
-            facebookLoginBtn.updateFacebookBtn(faceBook.isLogin());
+            facebookLoginBtn.updateFacebookBtn(FacebookManager.Instance.isLogin());
 
             mainCamera.enabled = true;
             ShowVersion();
@@ -193,8 +191,7 @@ namespace SolneDex.Bubble
         /// </summary>
         private void SetupBackground()
         {
-            SpriteRenderer sprite = backgroundSprite;
-            Bounds bounds = sprite.sprite.bounds;
+            Bounds bounds = backgroundSprite.sprite.bounds;
 
             float z = backgroundSprite.gameObject.transform.localPosition.z;
             Vector3 pos = new Vector3(0, 0, z);
