@@ -15,7 +15,7 @@ namespace SolneDex.Bubble
         private float timeThisShade;
         private Color fromColor;
         private Color toColor;
-        private CanvasGroup canvasRenderer;
+        private CanvasGroup canvasGroup;
         private Button dimButton;
         public OnDimLayerClicked onDimClicked;
         private Color FromColor { get { return dimmingToVisible ? fromColor : toColor; } }
@@ -39,7 +39,7 @@ namespace SolneDex.Bubble
 
         public void Init()
         {
-            canvasRenderer = this.GetComponent<CanvasGroup>();
+            canvasGroup = this.GetComponent<CanvasGroup>();
             toColor = this.GetComponent<Image>().color;
             dimButton = GetComponent<Button>();
             if (onDimClicked == null)
@@ -88,7 +88,7 @@ namespace SolneDex.Bubble
 
             float alpha = 0.8f;
 
-            canvasRenderer.alpha = 0f;
+            canvasGroup.alpha = 0f;
             this.gameObject.SetActive(true);
             dimmingToVisible = true;
             startDimming = true;
@@ -97,7 +97,7 @@ namespace SolneDex.Bubble
             {
                 alpha = 0f;
             }
-            canvasRenderer.DOFade(alpha, delayTime).OnComplete(() =>
+            canvasGroup.DOFade(alpha, delayTime).OnComplete(() =>
             {
                 if (completedCallback != null)
                 {
@@ -124,10 +124,10 @@ namespace SolneDex.Bubble
                 return;
             }
 
-            canvasRenderer.DOKill();
+            canvasGroup.DOKill();
             dimmingToVisible = false;
             startDimming = true;
-            canvasRenderer.DOFade(0, delayTime).OnComplete(() =>
+            canvasGroup.DOFade(0, delayTime).OnComplete(() =>
             {
                 if (completedCallback != null)
                 {

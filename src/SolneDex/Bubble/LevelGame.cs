@@ -26,7 +26,7 @@ namespace SolneDex.Bubble
         public LevelSpineItem DoubleSheep;
         public delegate void OnScroll(Bounds visibleBounds);
         public delegate void OnSelectItem(DialogInfo di);
-        private bool _isLoadding;
+        private bool _isInLayout;
 
         private TextureManagerService _globalTextureManager;
         private LevelManagerService _globalLevelManager;
@@ -42,8 +42,8 @@ namespace SolneDex.Bubble
         public OnSelectItem onSelect;
         public bool isInLayout
         {
-            set { _isLoadding = value; }
-            get { return _isLoadding; }
+            set { _isInLayout = value; }
+            get { return _isInLayout; }
         }
         public TextureManagerService globalTextureManager
         {
