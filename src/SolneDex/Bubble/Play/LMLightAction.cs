@@ -22,11 +22,10 @@ namespace SolneDex.Bubble.Play
         {
             var hexPoint = bubbleLogic.m_bubbleDef.hexPoint;
             int index = hexPoint.Y;
-            var rowList = bubbleGame.gameLevel.levelData.gridList.GetRowAt(index);
+            var currRow = bubbleGame.gameLevel.levelData.gridList.GetRowAt(index);
             // A row outside the grid leaves nothing to clear and no scroll is requested.
-            if (rowList == null)
+            if (currRow == null)
                 return;
-            GridListRow<BubbleItem> currRow = rowList;
             int bubbleCountAffected = 0;
 
             // The column index is in the row's buffer space, which is what RowData is indexed by.

@@ -63,7 +63,7 @@ namespace SolneDex.Bubble.Play
         void Start()
         {
             _isScrolling = false;
-            bubbleGame = (GamePlayScene)GamePlayScene.Instance;
+            bubbleGame = GamePlayScene.Instance;
 
             bubbleGame.OnEvent<OnPlayAreaChangedEvent>().Subscribe(
                 e =>

@@ -82,11 +82,10 @@ namespace SolneDex.Bubble.Play
                 var tempremoveList = new List<RandomInfo>();
                 foreach (var info in tempZeroList)
                 {
-                    var tempInfo = info;
-                    tempInfo.proStart = temp;
-                    tempInfo.proEnd = temp + avg;
-                    lastInfo = tempInfo;
-                    temp = tempInfo.proEnd;
+                    info.proStart = temp;
+                    info.proEnd = temp + avg;
+                    lastInfo = info;
+                    temp = info.proEnd;
                     tempremoveList.Add(info);
                 }
                 foreach (var info in tempremoveList)
@@ -100,11 +99,10 @@ namespace SolneDex.Bubble.Play
                     avg = (1 - temp) / (tempZeroList.Count);
                     foreach (var info in tempZeroList)
                     {
-                        var tempInfo = info;
-                        tempInfo.proStart = temp;
-                        tempInfo.proEnd = temp + avg;
-                        lastInfo = tempInfo;
-                        temp = tempInfo.proEnd;
+                        info.proStart = temp;
+                        info.proEnd = temp + avg;
+                        lastInfo = info;
+                        temp = info.proEnd;
                     }
                 }
             }
