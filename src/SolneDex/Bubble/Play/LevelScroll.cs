@@ -173,11 +173,11 @@ namespace SolneDex.Bubble.Play
               deltaY, 0);
             // Target is current position plus delta; speed-based, so duration scales with
             // distance.
-            Vector3 originalTrans = translateTransform.localPosition + targetTanslate;
+            Vector3 targetPosition = translateTransform.localPosition + targetTanslate;
             TweenSettingsExtensions.SetDelay(
                 TweenSettingsExtensions.OnComplete(
                     TweenSettingsExtensions.SetEase(
-                            TweenSettingsExtensions.SetSpeedBased(ShortcutExtensions.DOLocalMove(translateTransform, originalTrans, GameInMoveSpeed)),
+                            TweenSettingsExtensions.SetSpeedBased(ShortcutExtensions.DOLocalMove(translateTransform, targetPosition, GameInMoveSpeed)),
                             DG.Tweening.Ease.Linear
                     )
                 , () =>

@@ -65,9 +65,9 @@ namespace SolneDex.Bubble.Play
             var it = renderList.First;
             while (it != null)
             {
-                var itt = it;
+                var node = it;
                 it = it.Next;
-                var bubble = itt.Value;
+                var bubble = node.Value;
                 var bubbleType = bubble.m_bubbleType;
                 switch (bubbleType)
                 {
@@ -98,8 +98,8 @@ namespace SolneDex.Bubble.Play
             // Wheel mode replaces 3 bubbles per trigger and leaves out the last entry of
             // _possibleType, LightBubble. Other modes replace 1 bubble and choose from all three
             // types.
-            var v = scene.gameMode.mode == LevelDefinition.GameMode.WHEEL;
-            var replaceCount = v ? 3 : 1;
+            var isWheel = scene.gameMode.mode == LevelDefinition.GameMode.WHEEL;
+            var replaceCount = isWheel ? 3 : 1;
             var rand = Dest.Math.Rand.Instance;
 
             var possible = GetAllPossibleTarget();
@@ -114,7 +114,7 @@ namespace SolneDex.Bubble.Play
                     var pos = bubbleLogic.m_bubbleDef.hexPoint;
                     bubbleLogic.DestroyBubble(0,0.1f);
 
-                    var visibleBubble = scene.gameLevel.SpawnVisibleBubbleAtGrid(pos, _possibleType[rand.NextInt(0, v ? this._possibleType.Count - 1 : this._possibleType.Count)],
+                    var visibleBubble = scene.gameLevel.SpawnVisibleBubbleAtGrid(pos, _possibleType[rand.NextInt(0, isWheel ? this._possibleType.Count - 1 : this._possibleType.Count)],
                         BubbleColor.Color.None);
                     visibleBubble.OnSpawnReason(BubbleSpawnReason.MagicBottle);
                     // This counts each replaced bubble, so in wheel mode a single trigger with 3

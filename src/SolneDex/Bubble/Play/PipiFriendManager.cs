@@ -237,9 +237,9 @@ namespace SolneDex.Bubble.Play
                 var it = renderList.First;
                 while (it != null)
                 {
-                    var itt = it;
+                    var node = it;
                     it = it.Next;
-                    var bubble = itt.Value;
+                    var bubble = node.Value;
                     if (!bubble.m_isAlive)
                     {
                         continue;

@@ -66,11 +66,11 @@ namespace SolneDex.Bubble.Play
 
         void CollectCutScene()
 		{
-            BaseGamePlayCutScene[] m_cutScenes = GetComponentsInChildren<BaseGamePlayCutScene>();
-            foreach (BaseGamePlayCutScene m_cutScene in m_cutScenes)
+            BaseGamePlayCutScene[] cutScenes = GetComponentsInChildren<BaseGamePlayCutScene>();
+            foreach (BaseGamePlayCutScene cutScene in cutScenes)
             {
-                m_cutSceneList.Add(m_cutScene);
-                m_cutScene.m_OnCutSceneFinishEvent += onCutSceneFinish;
+                m_cutSceneList.Add(cutScene);
+                cutScene.m_OnCutSceneFinishEvent += onCutSceneFinish;
             }
 		}
 

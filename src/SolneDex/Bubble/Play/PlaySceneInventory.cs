@@ -75,7 +75,7 @@ namespace SolneDex.Bubble.Play
         {
             // The inventory tutorial is closed before the block check, so tapping a blocked item
             // still dismisses it.
-            var suc = this.HideTutorial();
+            var tutorialHidden = this.HideTutorial();
             if (item.m_blocked)
             {
                 return;
@@ -99,7 +99,7 @@ namespace SolneDex.Bubble.Play
             {
                 type = item.type,
                 bubbleType = bubbleType,
-                fromTutorial = suc
+                fromTutorial = tutorialHidden
             });
         }
 

@@ -102,7 +102,7 @@ namespace SolneDex.Bubble.Play
             float screenAspect = (float)Screen.width / Screen.height;
 
             // True when the screen is at least as tall as it is wide, since width/height <= 1.
-            bool isLandscapeOrSquare = screenAspect <= 1;
+            bool isPortraitOrSquare = screenAspect <= 1;
 
             // 计算GameFrame
 
@@ -116,7 +116,7 @@ namespace SolneDex.Bubble.Play
 
             // sense bottom bar height and layout game frame
 
-            if (isLandscapeOrSquare)
+            if (isPortraitOrSquare)
             {
 
                 // The view spans the full design height. The camera sits at y = 5 - 0.3 = 4.7, so
@@ -368,17 +368,17 @@ namespace SolneDex.Bubble.Play
             var cam = getCamera();
             CanvasScaler scalar = canvas.GetComponent<CanvasScaler>();
 
-            float panelSmallSideLen = GameSettings.DESIGN_HEIGHT;
+            float panelLongSideLen = GameSettings.DESIGN_HEIGHT;
             // The longer screen side always gets DESIGN_HEIGHT and the shorter side is scaled by
             // the aspect. E.g. an aspect of 0.5625 gives width DESIGN_HEIGHT * 0.5625.
-            float panelBigSideLen = cam.aspect > 1 ? panelSmallSideLen / cam.aspect : panelSmallSideLen * cam.aspect;
+            float panelShortSideLen = cam.aspect > 1 ? panelLongSideLen / cam.aspect : panelLongSideLen * cam.aspect;
             if (cam.aspect > 1)
             {
-                scalar.referenceResolution = new Vector2(panelSmallSideLen, panelBigSideLen);
+                scalar.referenceResolution = new Vector2(panelLongSideLen, panelShortSideLen);
             }
             else
             {
-                scalar.referenceResolution = new Vector2(panelBigSideLen, panelSmallSideLen);
+                scalar.referenceResolution = new Vector2(panelShortSideLen, panelLongSideLen);
             }
         }
 

@@ -48,21 +48,21 @@ namespace SolneDex.Bubble.Play
 			// rotates.
 			m_playScene.gameLevel.levelData.configWidth(-5, 21); //whee mode에서는 특별히 이상한 짓을 해 두었다.
 
-			HexPoint triggerPosition = getPivotPoint ();
+			HexPoint pivotPosition = getPivotPoint ();
 			GameLevel level = m_playScene.gameLevel;
 
-			level.SetWheelPivot(triggerPosition);
+			level.SetWheelPivot(pivotPosition);
 		}
 
 		void OnGameStart(OnGameStartEvent e)
 		{
 			var bubbleFinder = m_playScene.bubbleFinder;
-			HexPoint triggerPosition = getPivotPoint();
+			HexPoint pivotPosition = getPivotPoint();
 			GameLevel level = m_playScene.gameLevel;
-			BubbleItem triggerBubbleItem = level.levelData.GetLevelItemInfo(triggerPosition);
+			BubbleItem pivotBubbleItem = level.levelData.GetLevelItemInfo(pivotPosition);
 			// The pivot bubble is the hang anchor, so bubbles fall only when they lose their path
 			// to the centre.
-			bubbleFinder.AddHangSearchPoint(triggerBubbleItem);
+			bubbleFinder.AddHangSearchPoint(pivotBubbleItem);
 			PlaySceneSettings.Instance.IsLevelCanScroll = false;
 		}
 
