@@ -5,7 +5,7 @@ namespace SolneDex.Bubble.Play
     /// </summary>
     public class LMKillAction : LevelModifyAction
     {
-        private BubbleRender magicBubble;
+        private BubbleRender targetBubble;
         private bool doFindHang;
 
         public LMKillAction()
@@ -21,18 +21,18 @@ namespace SolneDex.Bubble.Play
         {
             // The bubble may already be detached or hidden by the time the action runs, and then
             // nothing is requested.
-            if (!magicBubble.m_logicDef.IsAttachedAndVisible)
+            if (!targetBubble.m_logicDef.IsAttachedAndVisible)
                 return;
 
-            magicBubble.m_logicDef.m_killable.kill(BubbleHitType.HitByPlayer, 0.1f);
+            targetBubble.m_logicDef.m_killable.kill(BubbleHitType.HitByPlayer, 0.1f);
             levelModifyManager.RequestUpdateHangBubble(1);
             levelModifyManager.RequestUpdateLevelScroll(1);
         }
 
-        public static LMKillAction Create(BubbleRender magicBubble)
+        public static LMKillAction Create(BubbleRender targetBubble)
         {
             var action = new LMKillAction();
-            action.magicBubble = magicBubble;
+            action.targetBubble = targetBubble;
             return action;
         }
 

@@ -99,16 +99,16 @@ namespace SolneDex.Bubble.Play
 		/// Gives each slot a stable random colour; the first request claims an unused colour, and
 		/// later requests return the same one.
 		/// </summary>
-		public BubbleColor.Color getColor(int color)
+		public BubbleColor.Color getColor(int slot)
 		{
 			// Negative slots are not checked and would throw on the array access.
-			if (color >= 9)
+			if (slot >= 9)
 			{
-				Debug.LogError("invalid color " + color);
+				Debug.LogError("invalid color " + slot);
 				return BubbleColor.Color.None;
 			}
 
-			var colorType = usedColor[color];
+			var colorType = usedColor[slot];
 			if (colorType != 0)
 				return colorType;
 
@@ -121,7 +121,7 @@ namespace SolneDex.Bubble.Play
 			unusedColorList.RemoveAt(index);
 
 			_usedColorOrder[usedColorCount++] = colorType;
-			_usedColor[color] = colorType;
+			_usedColor[slot] = colorType;
 
 			return colorType;
 		}

@@ -48,7 +48,7 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         internal void UpdateProbability()
         {
-            float temp = 0f;
+            float sliceEnd = 0f;
             RandomInfo lastInfo = null;
 
             //处理填充
@@ -62,12 +62,12 @@ namespace SolneDex.Bubble.Play
                     tempZeroList.Add(info);
                     continue;
                 }
-                info.proStart = temp;
+                info.proStart = sliceEnd;
                 // Slices are laid end to end, e.g. 0.2 and 0.5 give [0,0.2) and [0.2,0.7), leaving
                 // 0.3 for the zero-probability items.
-                info.proEnd = temp + info.probability * info.scale;
-                temp = info.proEnd;
-                DebugUtils.assert(temp <= 1.00f, string.Empty);
+                info.proEnd = sliceEnd + info.probability * info.scale;
+                sliceEnd = info.proEnd;
+                DebugUtils.assert(sliceEnd <= 1.00f, string.Empty);
                 lastInfo = info;
             }
             //求出填充均值
@@ -75,17 +75,17 @@ namespace SolneDex.Bubble.Play
             //否则每一位都要分配概率
             if (tempZeroList.Count > 0)
             {
-                var surplus = 1 - temp;
+                var surplus = 1 - sliceEnd;
                 DebugUtils.assert(surplus > 0, string.Empty);
                 // The leftover is split evenly, e.g. 0.3 over three zero items gives each 0.1.
                 var avg = surplus / tempZeroList.Count;
                 var tempremoveList = new List<RandomInfo>();
                 foreach (var info in tempZeroList)
                 {
-                    info.proStart = temp;
-                    info.proEnd = temp + avg;
+                    info.proStart = sliceEnd;
+                    info.proEnd = sliceEnd + avg;
                     lastInfo = info;
-                    temp = info.proEnd;
+                    sliceEnd = info.proEnd;
                     tempremoveList.Add(info);
                 }
                 foreach (var info in tempremoveList)
@@ -96,13 +96,13 @@ namespace SolneDex.Bubble.Play
                 if (tempZeroList.Count != 0)
                 {
                     //由于出现溢出，需要进行再平均
-                    avg = (1 - temp) / (tempZeroList.Count);
+                    avg = (1 - sliceEnd) / (tempZeroList.Count);
                     foreach (var info in tempZeroList)
                     {
-                        info.proStart = temp;
-                        info.proEnd = temp + avg;
+                        info.proStart = sliceEnd;
+                        info.proEnd = sliceEnd + avg;
                         lastInfo = info;
-                        temp = info.proEnd;
+                        sliceEnd = info.proEnd;
                     }
                 }
             }
