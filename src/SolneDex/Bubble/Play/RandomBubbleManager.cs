@@ -33,7 +33,7 @@ namespace SolneDex.Bubble.Play
 		void Awake()
 		{
 			// This builds colours 1 to 8; value 0 is left as None.
-			for (int color=1; color < 9; ++color)
+			for (int color=1; color < BubbleColor.MAX_BUBBLE_COLOR; ++color)
 				colorOrder.Add((BubbleColor.Color)color);
 		}
 
@@ -109,7 +109,7 @@ namespace SolneDex.Bubble.Play
 			}
 
 			var colorType = usedColor[slot];
-			if (colorType != 0)
+			if (colorType != BubbleColor.Color.None)
 				return colorType;
 
 			// After all 8 colours are used, new slots get None.
