@@ -174,18 +174,15 @@ namespace SolneDex.Bubble.Play
             // Target is current position plus delta; speed-based, so duration scales with
             // distance.
             Vector3 targetPosition = translateTransform.localPosition + targetTanslate;
-            TweenSettingsExtensions.SetDelay(
-                TweenSettingsExtensions.OnComplete(
-                    TweenSettingsExtensions.SetEase(
-                            TweenSettingsExtensions.SetSpeedBased(ShortcutExtensions.DOLocalMove(translateTransform, targetPosition, GameInMoveSpeed)),
-                            DG.Tweening.Ease.Linear
-                    )
-                , () =>
+            translateTransform.DOLocalMove(targetPosition, GameInMoveSpeed)
+                .SetSpeedBased()
+                .SetEase(DG.Tweening.Ease.Linear)
+                .OnComplete(() =>
                 {
                 
                     OnScrollOnGameStartComplete(); 
-                }),
-                delay);
+                })
+                .SetDelay(delay);
         }
         public void setLevelRoofHeightToRoof()
         {
