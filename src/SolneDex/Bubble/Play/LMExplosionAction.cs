@@ -64,15 +64,15 @@ namespace SolneDex.Bubble.Play
 
 				for (int j = 0; j < rayHits; j++) 
 				{
-					var proxyCollider = hits[j].collider;
-					var collider = proxyCollider.GetComponent<EntityColliderProxy>();
+					var hitCollider = hits[j].collider;
+					var proxy = hitCollider.GetComponent<EntityColliderProxy>();
 
-					if (collider == null || collider.entityType != EntityType.Type.BubbleRender){
+					if (proxy == null || proxy.entityType != EntityType.Type.BubbleRender){
 						// A non-bubble hit ends that ray, so bubbles behind it are not reached.
 						break;
 					}
 		
-					var proxyBubble = collider.Entity as BubbleRender;
+					var proxyBubble = proxy.Entity as BubbleRender;
 					if (!proxyBubble.m_logicDef.IsAttachedAndVisible){
 
 						continue;

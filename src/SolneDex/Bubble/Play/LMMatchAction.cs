@@ -43,14 +43,14 @@ namespace SolneDex.Bubble.Play
                 OnPreMatchEvent();
             if (m_matchList.Count >= m_matchRequiredNum)
             {
-                foreach (var neighbor in m_matchList)
+                foreach (var bubble in m_matchList)
                 {
-                    var distance = neighbor.m_bubbleDef.hexPoint.DistanceFrom(m_bubbleLogic.m_bubbleDef.hexPoint);
+                    var distance = bubble.m_bubbleDef.hexPoint.DistanceFrom(m_bubbleLogic.m_bubbleDef.hexPoint);
 
                     // Farther bubbles die later: distance 3 gives 3/15 + 0.1 = 0.3 seconds.
                     float timeToKill = distance / 15f + 0.1f;
                     maxTimeToKill = UnityEngine.Mathf.Max(timeToKill, maxTimeToKill);
-                    neighbor.m_killable.takeDamage(m_bubbleLogic, BubbleHitType.HitByMatch3, timeToKill);
+                    bubble.m_killable.takeDamage(m_bubbleLogic, BubbleHitType.HitByMatch3, timeToKill);
                 }
             }
             if (HasMatch)

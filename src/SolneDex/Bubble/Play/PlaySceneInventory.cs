@@ -43,10 +43,10 @@ namespace SolneDex.Bubble.Play
 
         void CollectInventoryItem()
         {
-            var data = this.GetComponentsInChildren<InventoryItem>();
-            foreach (var d in data)
+            var items = this.GetComponentsInChildren<InventoryItem>();
+            foreach (var item in items)
             {
-                _slotsList.Add(d.transform.parent.gameObject);
+                _slotsList.Add(item.transform.parent.gameObject);
             }
         }
 

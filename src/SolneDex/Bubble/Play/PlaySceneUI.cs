@@ -345,12 +345,12 @@ namespace SolneDex.Bubble.Play
             }
 
             // Must run after layoutGameCamera so the orthographic size is current.
-            float area = getCamera().orthographicSize * 2;
+            float visibleHeight = getCamera().orthographicSize * 2;
 
-            // Turns world heights into canvas units as a fraction of the visible height. With area
-            // 10, the top bar gets 2% of DESIGN_HEIGHT and the bottom bar 3%.
-            float upBoundsWorldCameraLocalHeight = GameSettings.DESIGN_HEIGHT * (topBarHeight / area);
-            float downBoundsWorldCameraLocalHeight = GameSettings.DESIGN_HEIGHT * (bottomBarHeight / area);
+            // Turns world heights into canvas units as a fraction of the visible height. With a height
+            // of 10, the top bar gets 2% of DESIGN_HEIGHT and the bottom bar 3%.
+            float upBoundsWorldCameraLocalHeight = GameSettings.DESIGN_HEIGHT * (topBarHeight / visibleHeight);
+            float downBoundsWorldCameraLocalHeight = GameSettings.DESIGN_HEIGHT * (bottomBarHeight / visibleHeight);
 
             barUpObjectRt.sizeDelta = new Vector2(barUpObjectRt.sizeDelta.x, upBoundsWorldCameraLocalHeight);
             barDownObjectRt.sizeDelta = new Vector2(barDownObjectRt.sizeDelta.x, downBoundsWorldCameraLocalHeight);
