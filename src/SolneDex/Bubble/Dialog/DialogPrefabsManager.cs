@@ -20,10 +20,9 @@ namespace SolneDex.Bubble.Dialog
 
         private string getPrefixFromType(DialogType.Type dialogType)
         {
-            int typeValue = (int)dialogType;
-            if (typeValue > 22 && typeValue < 24)
+            if (dialogType == DialogType.Type.Tutorials)
                 return PREFAB_TUTORIALS_PREFIX;
-            if (typeValue > 25 && typeValue < 27)
+            if (dialogType == DialogType.Type.PlotDialog)
                 return PREFAB_PLOT_PREFIX;
             return string.Empty;
         }

@@ -44,12 +44,12 @@ namespace SolneDex.Bubble.Dialog
 
             if (isGameMode)
             {
-                int statusBarFlag = 1;
+                int statusBarFlag = StatusBarType.CommonBar;
                 Message<OnStatusBarVisibleEvent>.obtain(
                     new OnStatusBarVisibleEvent { featureFlag = statusBarFlag })
                     .sendToTarget();
 
-                statusBarFlag = 8;
+                statusBarFlag = (int)StatusBar.Direction.BOTTOM_BAR;
                 Message<OnStatusBarHidEvent>.obtain(new OnStatusBarHidEvent
                 { featureFlag = statusBarFlag }).sendToTarget();
             }
@@ -73,11 +73,11 @@ namespace SolneDex.Bubble.Dialog
         {
             if (isGameMode && !mIsReplenishmentMode)
             {
-                int statusBarFlag = 8;
+                int statusBarFlag = (int)StatusBar.Direction.BOTTOM_BAR;
                 Message<OnStatusBarVisibleEvent>.obtain(new OnStatusBarVisibleEvent
                 { featureFlag = statusBarFlag }).sendToTarget();
 
-                statusBarFlag = 1;
+                statusBarFlag = StatusBarType.CommonBar;
                 Message<OnStatusBarHidEvent>.obtain(
                     new OnStatusBarHidEvent { featureFlag = statusBarFlag })
                     .sendToTarget();
@@ -93,12 +93,12 @@ namespace SolneDex.Bubble.Dialog
         {
             if (isGameMode && mIsReplenishmentMode)
             {
-                int statusBarFlag = 8;
+                int statusBarFlag = (int)StatusBar.Direction.BOTTOM_BAR;
                 Message<OnStatusBarVisibleEvent>.obtain(
                     new OnStatusBarVisibleEvent { featureFlag = statusBarFlag })
                     .sendToTarget();
 
-                statusBarFlag = 1;
+                statusBarFlag = StatusBarType.CommonBar;
                 Message<OnStatusBarHidEvent>.obtain(new OnStatusBarHidEvent
                 { featureFlag = statusBarFlag }).sendToTarget();
             }

@@ -26,9 +26,9 @@ namespace SolneDex.Bubble.Dialog
         {
             base.onAttachedToWindow();
 
-            // While losing, the bars in feature flag 8 are hidden in favour of the common bar;
+            // While losing, the bottom bar is hidden in favour of the common bar;
             // detach switches them back.
-            int flag = 8;
+            int flag = (int)StatusBar.Direction.BOTTOM_BAR;
             SendDialogMessage(new OnStatusBarHidEvent{featureFlag = flag});
             flag = StatusBarType.CommonBar;
             SendDialogMessage(new OnStatusBarVisibleEvent{featureFlag = flag });
@@ -43,7 +43,7 @@ namespace SolneDex.Bubble.Dialog
             // common bar stays up.
             if (profile.GetHealthCount() > 0)
             {
-                int flag = 8;
+                int flag = (int)StatusBar.Direction.BOTTOM_BAR;
                 OnStatusBarVisibleEvent statusBarEvent = new OnStatusBarVisibleEvent{featureFlag = flag};
                 statusBarEvent.obtain().sendToTarget();
 

@@ -32,7 +32,7 @@ namespace SolneDex.Bubble.Dialog
             commandFunc.Add("showCharacter", OnShowCharacter);
             commandFunc.Add("showTalk", OnShowTalk);
 
-            int flag = 8;
+            int flag = (int)StatusBar.Direction.BOTTOM_BAR;
             SendDialogMessage(new OnStatusBarHidEvent() { featureFlag = flag });
             startTalking = true;
         }
@@ -56,7 +56,7 @@ namespace SolneDex.Bubble.Dialog
             var isIntro = plotDialogInfo.haveIntro;
             if (!isIntro)
             {
-                int flag = 8;
+                int flag = (int)StatusBar.Direction.BOTTOM_BAR;
                 SendDialogMessage(new OnStatusBarVisibleEvent() { featureFlag = flag });
                 startTalking = false;
             }

@@ -20,7 +20,7 @@ namespace SolneDex.Bubble.Dialog
             {
 
             }
-            int flag = 8;
+            int flag = (int)StatusBar.Direction.BOTTOM_BAR;
             SendDialogMessage(new OnStatusBarHidEvent() { featureFlag = flag });
 
             AN_VungleAdProxy.showBanner();
@@ -36,7 +36,7 @@ namespace SolneDex.Bubble.Dialog
         {
             if (!isClickedExit)
             {
-                int flag = 8;
+                int flag = (int)StatusBar.Direction.BOTTOM_BAR;
                 SendDialogMessage(new OnStatusBarVisibleEvent() { featureFlag = flag });
             }
             AN_VungleAdProxy.hideBanner();

@@ -23,10 +23,10 @@ namespace SolneDex.Bubble.Dialog
 
             if (rewardHealthGiftDialogInfo.IsGameMode)
             {
-                int flag = 8;
+                int flag = (int)StatusBar.Direction.BOTTOM_BAR;
                 SendDialogMessage(new OnStatusBarHidEvent() { featureFlag = flag });
 
-                flag = 1;
+                flag = StatusBarType.CommonBar;
                 SendDialogMessage(new OnStatusBarVisibleEvent() { featureFlag = flag });
             }
         }

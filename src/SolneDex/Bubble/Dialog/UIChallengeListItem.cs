@@ -81,7 +81,7 @@ namespace SolneDex.Bubble.Dialog
 
 				if (mItemInfo.rewardName == InventoryItemType.Name.Coin) {
 						AN_GameAnalytics.ExtraBonus (mItemInfo.rewardNumber, 3);
-				} else if (mItemInfo.rewardName != 0) {
+				} else if (mItemInfo.rewardName != InventoryItemType.Name.None) {
 						ReplenishmentPropsInfoList replenishmentPropsInfo = SingletonMonoBehavior<ResourceManager>.Instance.getSalePropsInfo ();
 
 						ReplenishmentPropsInfo itemInfo = replenishmentPropsInfo.getInfoByName (mItemInfo.rewardName);

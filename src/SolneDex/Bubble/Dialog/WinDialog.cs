@@ -44,8 +44,8 @@ namespace SolneDex.Bubble.Dialog
             AudioManager.Instance.PlaySound(SfxSoundType.Sfx_Dialog_Win);
 
             // 对话框Hide的时候，状态栏需要跟着Hide，不然会被挡住
-            int featureFlagHide = 8;
-            // Flag value 8 is passed as it stands to the status bar hide message.
+            int featureFlagHide = (int)StatusBar.Direction.BOTTOM_BAR;
+            // The bottom bar flag is passed as it stands to the status bar hide message.
             SendDialogMessage<OnStatusBarHidEvent>(new OnStatusBarHidEvent() { featureFlag = featureFlagHide });
         }
 
