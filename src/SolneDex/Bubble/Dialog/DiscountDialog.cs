@@ -47,14 +47,11 @@ namespace SolneDex.Bubble.Dialog
 
         private void updateDialogUI(DiscountBillingItem saleItem)
         {
-            int count = saleItem.buyCount;
-            buyCoinCountText.text = string.Format("{0}Coins", count);
+            buyCoinCountText.text = string.Format("{0}Coins", saleItem.buyCount);
 
-            string saveMoney = saleItem.saveNumber;
-            saveMoneyText.text = saveMoney;
+            saveMoneyText.text = saleItem.saveNumber;
 
-            string curPrice = saleItem.price;
-            curPriceText.text = curPrice;
+            curPriceText.text = saleItem.price;
         }
 
         public void Close()

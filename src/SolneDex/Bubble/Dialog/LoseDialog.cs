@@ -70,8 +70,7 @@ namespace SolneDex.Bubble.Dialog
             
             if (levelName != null)
             {
-                int level = loseDialogInfo.levelName;
-                levelName.text = string.Format("LEVEL {0}", level);
+                levelName.text = string.Format("LEVEL {0}", loseDialogInfo.levelName);
             }
             
             setupNativeUI();

@@ -53,8 +53,7 @@ namespace SolneDex.Bubble.Dialog
 
         internal override void onDetachedFromWindow()
         {
-            var isIntro = plotDialogInfo.haveIntro;
-            if (!isIntro)
+            if (!plotDialogInfo.haveIntro)
             {
                 int flag = (int)StatusBar.Direction.BOTTOM_BAR;
                 SendDialogMessage(new OnStatusBarVisibleEvent() { featureFlag = flag });

@@ -60,8 +60,7 @@ namespace SolneDex.Bubble.Dialog
         public void OnReceiveClicked()
         {
             var profile = SingletonMonoBehavior<UserProfileManager>.Instance.GetPlayer();
-            var i_manager = profile.m_inventory;
-            i_manager.AddItem(InventoryItemType.Name.Heart, rewardHealthGiftDialogInfo.HealthCount);
+            profile.m_inventory.AddItem(InventoryItemType.Name.Heart, rewardHealthGiftDialogInfo.HealthCount);
 
             ReplenishmentPropsInfoList propsList = SingletonMonoBehavior<ResourceManager>.Instance.getSalePropsInfo();
             var info = propsList.getInfoByName(InventoryItemType.Name.Heart);
@@ -69,7 +68,7 @@ namespace SolneDex.Bubble.Dialog
             int itemPrice = 1;
             if (info != null)
             {
-                itemPrice = (int)(info.spentCoin / info.replenishmentNumber);
+                itemPrice = info.spentCoin / info.replenishmentNumber;
             }
 
             AN_GameAnalytics.ExtraBonus(InventoryItemType.TypeToName(InventoryItemType.Name.Heart), rewardHealthGiftDialogInfo.HealthCount, (double)itemPrice, StoryType.Reward);

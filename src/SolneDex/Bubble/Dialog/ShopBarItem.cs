@@ -121,18 +121,16 @@ namespace SolneDex.Bubble.Dialog
 
         void OnProcessingConsumeProduct(GooglePurchaseTemplate purchase)
         {
-            ShopBillingItem shopInfo = curShopBillingItem;
             if (purchase.SKU == curProduct.SKU)
             {
-                bool isUnlimited = shopInfo.isUnlimited;
+                bool isUnlimited = curShopBillingItem.isUnlimited;
                 var profile = SingletonMonoBehavior<UserProfileManager>.Instance.GetPlayer();
                 profile.ConsumeMoney(curProduct.Price);
                 profile.SetConsumeLevel(getConsumeLevel());
                 profile.RemarkMoneyPlayer();
-                var i_manager = profile.m_inventory;
-                i_manager.AddItem(shopInfo.type, shopInfo.buyCount);
+                profile.m_inventory.AddItem(curShopBillingItem.type, curShopBillingItem.buyCount);
                
-                AN_GameAnalytics.UserPay(curProduct.Price, shopInfo.buyCount);
+                AN_GameAnalytics.UserPay(curProduct.Price, curShopBillingItem.buyCount);
                 if (isUnlimited)
                 {
                     profile.RestoreHealth(LocalPushManager.MAX_HEALTH);

@@ -60,18 +60,15 @@ namespace SolneDex.Bubble.Dialog
 
         internal override void OnLayout()
         {
-            int starCount = winDialogInfo.starCount;
-            starCountView.updateStarView(mDialogManager, starCount, true);
+            starCountView.updateStarView(mDialogManager, winDialogInfo.starCount, true);
 
             if (levelName != null)
             {
-                int lvName = winDialogInfo.levelName;
-                levelName.text = string.Format("LEVEL {0}", lvName);
+                levelName.text = string.Format("LEVEL {0}", winDialogInfo.levelName);
             }
 
-            int targetScore = winDialogInfo.gameScore;
             // Setting the score this way starts the count-up animation.
-            scoreNumber.SetScore(targetScore, true);
+            scoreNumber.SetScore(winDialogInfo.gameScore, true);
 
             setupNativeUI();
         }

@@ -41,8 +41,7 @@ namespace SolneDex.Bubble.Widget
 		{
 			get
 			{
-				bool b = true;
-				return imageToggle.isOn == b;
+				return imageToggle.isOn;
 			}
 		}
 	}
