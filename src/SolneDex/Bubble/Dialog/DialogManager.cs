@@ -266,19 +266,19 @@ namespace SolneDex.Bubble.Dialog
         /// </summary>
         void removeUnusedDilaog(DialogType.Type dialogType)
         {
-            Dialog review = null;
+            Dialog found = null;
             foreach (var item in dialogList)
             {
                 if (item.dialogType == dialogType)
                 {
-                    review = item;
+                    found = item;
                     break;
                 }
             }
-            if (review != null)
+            if (found != null)
             {
-                review.onDetachedFromWindow();
-                dialogList.Remove(review);
+                found.onDetachedFromWindow();
+                dialogList.Remove(found);
             }
         }
 

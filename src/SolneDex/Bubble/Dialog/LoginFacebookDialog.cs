@@ -10,7 +10,7 @@ namespace SolneDex.Bubble.Dialog
     public class LoginFacebookDialog : Dialog
     {
         private LoginFacebookDialogInfo loginFacebookDialogInfo;
-        private FacebookManager facebookMsg;
+        private FacebookManager facebookManager;
         public FacebookLoginBtn loginBtn;
         
         private bool isClosing = false;
@@ -32,8 +32,8 @@ namespace SolneDex.Bubble.Dialog
             // supplied.
             loginBtn.setupRewardCoin(loginFacebookDialogInfo.rewardCoins);
 
-            facebookMsg = FacebookManager.Instance;
-            facebookMsg.OnLoginCallback += OnLoginedFacebook;
+            facebookManager = FacebookManager.Instance;
+            facebookManager.OnLoginCallback += OnLoginedFacebook;
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace SolneDex.Bubble.Dialog
         /// </summary>
         internal override void onDetachedFromWindow()
         {
-            facebookMsg.OnLoginCallback -= OnLoginedFacebook;
+            facebookManager.OnLoginCallback -= OnLoginedFacebook;
         }
         
 
@@ -60,7 +60,7 @@ namespace SolneDex.Bubble.Dialog
 
         internal override void OnLayout()
         {
-            loginBtn.updateFacebookBtn(facebookMsg.isLogin());
+            loginBtn.updateFacebookBtn(facebookManager.isLogin());
         }
 
         public void Close()

@@ -57,13 +57,13 @@ namespace SolneDex.Bubble.Dialog
             startRollBtn.updateSpinMidlleRoll(isFree);
             luckyRoll.initSpecialWarpList(isFree);
             var player = UserProfileManager.Instance.GetPlayer();
-            bool privacyAccepted = player.IsFirstGetLuckyRollGift();
+            bool isFirstLuckyRollGift = player.IsFirstGetLuckyRollGift();
             bool isRated = player.IsPlayerRated();
             if (!isRated)
             {
                 // The rate dialog opens at most once, because the flag is marked right after it is
                 // shown.
-                if (privacyAccepted)
+                if (isFirstLuckyRollGift)
                 {
                     //弹出评价窗口
                     EvaluateRateDialogInfo info = new EvaluateRateDialogInfo(null);

@@ -82,17 +82,17 @@ namespace SolneDex.Bubble.Dialog
 				if (mItemInfo.rewardName == InventoryItemType.Name.Coin) {
 						AN_GameAnalytics.ExtraBonus (mItemInfo.rewardNumber, 3);
 				} else if (mItemInfo.rewardName != InventoryItemType.Name.None) {
-						ReplenishmentPropsInfoList replenishmentPropsInfo = SingletonMonoBehavior<ResourceManager>.Instance.getSalePropsInfo ();
+						ReplenishmentPropsInfoList propsList = SingletonMonoBehavior<ResourceManager>.Instance.getSalePropsInfo ();
 
-						ReplenishmentPropsInfo itemInfo = replenishmentPropsInfo.getInfoByName (mItemInfo.rewardName);
-						int gemQuantity = 1;
+						ReplenishmentPropsInfo itemInfo = propsList.getInfoByName (mItemInfo.rewardName);
+						int itemPrice = 1;
 						if (itemInfo != null) {
 								// Integer division: 100 coins for 3 items gives 33; it defaults to
 								// 1 when no sale info exists.
-								gemQuantity = itemInfo.spentCoin / itemInfo.replenishmentNumber;
+								itemPrice = itemInfo.spentCoin / itemInfo.replenishmentNumber;
 						}
 
-						AN_GameAnalytics.ExtraBonus (InventoryItemType.TypeToName (mItemInfo.rewardName), mItemInfo.rewardNumber, gemQuantity, 3);
+						AN_GameAnalytics.ExtraBonus (InventoryItemType.TypeToName (mItemInfo.rewardName), mItemInfo.rewardNumber, itemPrice, 3);
 				} 
 				doReceivedAnim ();
 		}

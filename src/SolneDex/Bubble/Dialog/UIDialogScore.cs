@@ -119,15 +119,15 @@ namespace SolneDex.Bubble.Dialog
                     yield return null;
                     continue;
                 }
-                int max = _score - _curDisplayScore;
+                int gap = _score - _curDisplayScore;
                 // The step is the speed times the frame time, truncated, with the sign of the gap;
                 // at 100 per second and 0.016 s it is 1.
-                int scoreStep = (int)(_curSpeed * Time.deltaTime * Mathf.Sign(max));
+                int scoreStep = (int)(_curSpeed * Time.deltaTime * Mathf.Sign(gap));
                 // A zero step, from small frames or a slow speed, jumps straight to the target so
                 // the loop cannot spin forever.
-                if (Mathf.Abs(max) <= Mathf.Abs(scoreStep) || scoreStep == 0)
+                if (Mathf.Abs(gap) <= Mathf.Abs(scoreStep) || scoreStep == 0)
                 {
-                    scoreStep = max;
+                    scoreStep = gap;
                 }
                 _curDisplayScore += scoreStep;
                 scoreText.text = _curDisplayScore.ToString();

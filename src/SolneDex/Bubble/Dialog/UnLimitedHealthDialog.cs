@@ -6,7 +6,7 @@ namespace SolneDex.Bubble.Dialog
 
 	public class UnLimitedHealthDialog : Dialog
 	{
-		UnLimitedHealthDialogInfo unLimitedHealthDialog;
+		UnLimitedHealthDialogInfo unLimitedHealthDialogInfo;
 		/// <summary>
 		/// The shop setting.
 		/// </summary>
@@ -23,7 +23,7 @@ namespace SolneDex.Bubble.Dialog
 		internal override void onAttachedToWindow()
 		{
 			base.onAttachedToWindow();
-			unLimitedHealthDialog = dialogInfo as UnLimitedHealthDialogInfo;
+			unLimitedHealthDialogInfo = dialogInfo as UnLimitedHealthDialogInfo;
 
 			gameResourceManager = SingletonMonoBehavior<ResourceManager>.Instance;
 		}
@@ -33,11 +33,11 @@ namespace SolneDex.Bubble.Dialog
 			SingletonMonoBehavior<AudioManager>.Instance.PlaySound(SfxSoundType.Sfx_Generic_Button_1);
 
 			// Ask for Facebook login
-			bool isLogined = AN_GamePushProxy.IsConnectToNet();
+			bool isConnected = AN_GamePushProxy.IsConnectToNet();
 			FacebookManager facebookManager = SingletonMonoBehavior<FacebookManager>.Instance;
 			// The login prompt is queued only when AN_GamePushProxy.IsConnectToNet() is true and
 			// FacebookManager reports no login. It goes out before the result event and dismiss().
-			if ( isLogined && !facebookManager.isLogin() )
+			if ( isConnected && !facebookManager.isLogin() )
 			{
 				LoginFacebookDialogInfo loginInfo = new LoginFacebookDialogInfo(10);
 				Dialog.Message<OnShowDialogUIEvent>.obtain( new OnShowDialogUIEvent(loginInfo) ).sendToTarget();

@@ -69,12 +69,12 @@ namespace SolneDex.Bubble.Dialog
             msg.data = null;
             Message<OnDialogResultEvent>.obtain(msg).sendToTarget();
 
-            int name = (int)mAnimalInfo.typeName;
+            int typeValue = (int)mAnimalInfo.typeName;
             // Only type values 1 to 4 are treated as friend types; any other value is logged and
             // nothing is unlocked.
-            if (name > 0 && name < 5)
+            if (typeValue > 0 && typeValue < 5)
             {
-                PipiFriendType friendType = (PipiFriendType)name;
+                PipiFriendType friendType = (PipiFriendType)typeValue;
                 PipiFriendHelper.Unlock(friendType);
             }
             else
@@ -112,13 +112,13 @@ namespace SolneDex.Bubble.Dialog
             string filename = PlotCharacterHead.CharacterName.TypeToName(name);
             // The prefab path is built from the character type name; a missing prefab ends quietly
             // and leaves the description unchanged.
-            PlotCharacterHead header = Resources.Load<PlotCharacterHead>("prefabs/CharacterHead/" + filename);
-            if (header == null)
+            PlotCharacterHead headPrefab = Resources.Load<PlotCharacterHead>("prefabs/CharacterHead/" + filename);
+            if (headPrefab == null)
             {
                 yield break;
             }
 
-            PlotCharacterHead instance = Instantiate<PlotCharacterHead>(header);
+            PlotCharacterHead instance = Instantiate<PlotCharacterHead>(headPrefab);
             instance.transform.SetParent(parent.transform, false);
             instance.canvasGroup.alpha = 1;
             // The description is set only after the head has been created.

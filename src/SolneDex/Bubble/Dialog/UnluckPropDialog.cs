@@ -14,7 +14,7 @@ namespace SolneDex.Bubble.Dialog
     /// </summary>
     public class UnluckPropDialog : Dialog
     {
-        private UnluckPropDialogInfo unlockPropDialog;
+        private UnluckPropDialogInfo unlockPropDialogInfo;
 
         public TextMeshProUGUI unlockPropDes;
 
@@ -30,7 +30,7 @@ namespace SolneDex.Bubble.Dialog
         {
             base.onAttachedToWindow();
             // A null result from the cast makes the layout below throw.
-            unlockPropDialog = dialogInfo as UnluckPropDialogInfo;
+            unlockPropDialogInfo = dialogInfo as UnluckPropDialogInfo;
 
             mBossterStarGift.Init();
         }
@@ -41,11 +41,11 @@ namespace SolneDex.Bubble.Dialog
             // prop's icon.
             RewardStarsSetting rewardSettingInfo = new RewardStarsSetting(0);
             rewardSettingInfo.rewardInfoList = new List<RewardStarInfo>();
-            RewardStarInfo info = new RewardStarInfo(unlockPropDialog.PropInfo.propsType, 0);
+            RewardStarInfo info = new RewardStarInfo(unlockPropDialogInfo.PropInfo.propsType, 0);
             rewardSettingInfo.rewardInfoList.Add(info);
             mBossterStarGift.updateRewardItem(rewardSettingInfo);
-            updateDesc(unlockPropDialog.PropInfo.propsName);
-            updateTitleName(unlockPropDialog.PropInfo.propsName);
+            updateDesc(unlockPropDialogInfo.PropInfo.propsName);
+            updateTitleName(unlockPropDialogInfo.PropInfo.propsName);
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace SolneDex.Bubble.Dialog
 
             PlayerInventory inventory = UserProfileManager.Instance.GetPlayer().m_inventory;
             // Clears the lock on the inventory item for this prop type before the dialog closes.
-            inventory.SetItemLock(unlockPropDialog.PropInfo.propsType, false);
+            inventory.SetItemLock(unlockPropDialogInfo.PropInfo.propsType, false);
             dismiss(true);
         }
     }
