@@ -67,11 +67,11 @@ namespace SolneDex.Bubble.Dialog
             dismiss(true);
         }
 
-        private IEnumerator exeAction(LinkedList<string>[] cmdes)
+        private IEnumerator exeAction(LinkedList<string>[] cmdList)
         {
-            for (int index = 0; index < cmdes.Length; ++index)
+            for (int index = 0; index < cmdList.Length; ++index)
             {
-                LinkedList<string> cmd = cmdes[index];
+                LinkedList<string> cmd = cmdList[index];
                 string cmdName = cmd.First.Value;
                 cmd.RemoveFirst();
                 yield return StartCoroutine(commandFunc[cmdName](cmd));                

@@ -43,8 +43,8 @@ namespace  SolneDex.Bubble.Dialog
 				return;
 
 			// Index 3 looks up the term "tutorial.3".
-			string tutorialSuffixKey = tutorialPrefix + index ;
-			string text = I2.Loc.LocalizationManager.GetTermTranslation(tutorialSuffixKey) ;
+			string tutorialKey = tutorialPrefix + index ;
+			string text = I2.Loc.LocalizationManager.GetTermTranslation(tutorialKey) ;
 
 			descText.text = text ;
 		}

@@ -99,15 +99,15 @@ namespace SolneDex.Bubble.Dialog
 
 		private void doReceivedAnim ()
 		{
-				Vector3[] vs = new Vector3[2];
+				Vector3[] path = new Vector3[2];
 
-				Vector3 sp = mPropItem.position;
+				Vector3 propPos = mPropItem.position;
 				// The path x values are world positions, so the fly-off ignores where the row sits
 				// horizontally.
-				vs [0] = new Vector3 (-2.8f, sp.y, sp.z);
-				vs [1] = new Vector3 (5.29f, sp.y, sp.z);
+				path [0] = new Vector3 (-2.8f, propPos.y, propPos.z);
+				path [1] = new Vector3 (5.29f, propPos.y, propPos.z);
 
-				mPropItem.DOPath (vs, 0.7f, PathType.CatmullRom, PathMode.Full3D).SetEase (Ease.OutQuart).OnComplete (delegate() {
+				mPropItem.DOPath (path, 0.7f, PathType.CatmullRom, PathMode.Full3D).SetEase (Ease.OutQuart).OnComplete (delegate() {
 						OnDestory ();
 				});
 		}

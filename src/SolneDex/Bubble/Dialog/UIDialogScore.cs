@@ -23,7 +23,7 @@ namespace SolneDex.Bubble.Dialog
             get { return _score; }
         }
 
-        private IEnumerator _c;
+        private IEnumerator _routine;
         private bool isPlaying;
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace SolneDex.Bubble.Dialog
             {
                 return;
             }
-            _c = ShowScoreAnim();
+            _routine = ShowScoreAnim();
         }
 
         private void UpdateSpeed()
@@ -88,16 +88,16 @@ namespace SolneDex.Bubble.Dialog
         {
             while (true)
             {
-                if (_c != null)
+                if (_routine != null)
                 {
-                    if (_c.MoveNext())
+                    if (_routine.MoveNext())
                     {
-                        yield return _c.Current;
+                        yield return _routine.Current;
                         yield return null;
                     }
                     else
                     {
-                        _c = null;
+                        _routine = null;
                     }
                 }
                 else

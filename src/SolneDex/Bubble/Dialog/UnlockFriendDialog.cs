@@ -35,7 +35,7 @@ namespace SolneDex.Bubble.Dialog
             unlockFriendDialogInfo = dialogInfo as UnlockFriendDialogInfo;
             mAnimalInfo = unlockFriendDialogInfo.info;
             // The head loading runs later through Start, one step per frame, not at attach time.
-            _c = loadCharacterHead(mFriendHeadImage.gameObject, mAnimalInfo.typeName);
+            _routine = loadCharacterHead(mFriendHeadImage.gameObject, mAnimalInfo.typeName);
         }
 
         internal override void OnLayout()
@@ -86,22 +86,22 @@ namespace SolneDex.Bubble.Dialog
             dismiss(true);
         }
 
-        private IEnumerator _c;
+        private IEnumerator _routine;
 
         IEnumerator Start()
         {
             while (true)
             {
-                if (_c != null)
+                if (_routine != null)
                 {
                     // A finished coroutine is dropped and the loop goes on at once, skipping the
                     // wait.
-                    if (!_c.MoveNext())
+                    if (!_routine.MoveNext())
                     {
-                        _c = null;
+                        _routine = null;
                         continue;
                     }
-                    yield return _c.Current;
+                    yield return _routine.Current;
                 }
                 yield return null;
             }

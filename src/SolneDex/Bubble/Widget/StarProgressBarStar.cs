@@ -29,9 +29,9 @@ namespace SolneDex.Bubble.Widget
 
 		public bool m_isReached { get; protected set; }
 
-		public void SetReached(bool r)
+		public void SetReached(bool reached)
 		{
-			m_isReached = r;
+			m_isReached = reached;
 		}
 
 		/// <summary>
