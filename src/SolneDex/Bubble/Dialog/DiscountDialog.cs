@@ -76,11 +76,11 @@ namespace SolneDex.Bubble.Dialog
             }
             else
             {
-                closeAndSendFailMsg();
+                sendFailMsg();
             }
         }
 
-        private void closeAndSendFailMsg()
+        private void sendFailMsg()
         {
             Message<OnShowDialogUIEvent>.obtain(new OnShowDialogUIEvent(new FailToBuyDialogInfo())).sendToTarget();
         }
@@ -111,7 +111,7 @@ namespace SolneDex.Bubble.Dialog
             }
             else
             {
-                closeAndSendFailMsg();
+                sendFailMsg();
             }
         }
 
@@ -123,7 +123,7 @@ namespace SolneDex.Bubble.Dialog
             }
             else
             {
-                closeAndSendFailMsg();
+                sendFailMsg();
             }
         }
 

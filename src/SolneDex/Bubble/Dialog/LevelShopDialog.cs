@@ -71,7 +71,7 @@ namespace SolneDex.Bubble.Dialog
         }
 
 
-        internal void closeAndSendFailMsg()
+        internal void sendFailMsg()
         {
             Message<OnShowDialogUIEvent>.obtain(new OnShowDialogUIEvent(new FailToBuyDialogInfo())).sendToTarget();
         }

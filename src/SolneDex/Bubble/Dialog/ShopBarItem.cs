@@ -72,7 +72,7 @@ namespace SolneDex.Bubble.Dialog
             }
             else
             {
-                curDialog.closeAndSendFailMsg();
+                curDialog.sendFailMsg();
             }
         }
 
@@ -96,7 +96,7 @@ namespace SolneDex.Bubble.Dialog
             }
             else
             {
-                curDialog.closeAndSendFailMsg();
+                curDialog.sendFailMsg();
             }
         }
 
@@ -113,7 +113,7 @@ namespace SolneDex.Bubble.Dialog
             }
             else
             {
-                curDialog.closeAndSendFailMsg();
+                curDialog.sendFailMsg();
             }
         }
 
