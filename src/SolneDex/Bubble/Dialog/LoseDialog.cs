@@ -107,8 +107,8 @@ namespace SolneDex.Bubble.Dialog
             if (offset > 0)
             {
                 var dialogPos = transform.position;
-                float topMostQAdPos = dialogPos.y + offset/100f; //convert dp to %
-                transform.position = new Vector2(dialogPos.x, topMostQAdPos);
+                float offsetY = dialogPos.y + offset/100f; //convert dp to %
+                transform.position = new Vector2(dialogPos.x, offsetY);
                 bottomScreenY = uiCamer.WorldToScreenPoint(mReplayBtn.transform.position).y;
             }
             AN_VungleAdProxy.showNativeAdConvertCoord(bottomScreenY, 0.9f, uiCamer.orthographicSize, 0f, false, true);
