@@ -303,7 +303,7 @@ namespace SolneDex.Bubble.Play
                     if (!itemHead.m_bubbleLogic.IsAttachedAndVisible)
                         continue;
 
-                    var render = (BubbleRender)itemHead.m_bubbleLogic.m_bubbleActor;
+                    var render = itemHead.m_bubbleLogic.m_bubbleActor;
 
                     // Any attached, visible head the flood fills did not reach is collected here;
                     // marking it stops a second add of the same head.

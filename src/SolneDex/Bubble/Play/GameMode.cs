@@ -101,7 +101,7 @@ namespace SolneDex.Bubble.Play
 		void AddMagicBottle()
 		{
 			GameObject prefab = Resources.Load<GameObject>("prefabs/MagicBottle");
-			GameObject go = GameObject.Instantiate(prefab) as GameObject;
+			GameObject go = GameObject.Instantiate(prefab);
 			go.transform.SetParent(m_playScene.objectRoot.transform, false);
 			go.transform.localPosition = Vector3.zero;
 			_currentMagicBottle = go.GetComponent<MagicBottleDaemon>();

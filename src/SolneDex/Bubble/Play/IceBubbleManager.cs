@@ -66,7 +66,7 @@ namespace SolneDex.Bubble.Play
 
                 var logicBubble = itt.Value;
                 if(logicBubble.IsAttachedAndVisible)
-                    this._tmpList1.Add((BubbleLogicEntity)logicBubble);
+                    this._tmpList1.Add(logicBubble);
             }
 
             var bubbleFinder = scene.bubbleFinder;
