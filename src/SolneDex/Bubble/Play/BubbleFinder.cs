@@ -237,11 +237,9 @@ namespace SolneDex.Bubble.Play
             var mr = data.gridList.GetRowAt(searchTopHeight);
             if (isNotWheelMode && mr != null)
             {
-                var temp = mr;
-                var row = temp;
-                for (var i = row.BufferStart; i < row.BufferEnd; i++)
+                for (var i = mr.BufferStart; i < mr.BufferEnd; i++)
                 {
-                    var itemHead = row.RowData[i];
+                    var itemHead = mr.RowData[i];
                     if (itemHead == null)
                         continue;
                     var head = itemHead.head;
@@ -341,8 +339,6 @@ namespace SolneDex.Bubble.Play
 
             searchStack.Push(startBubbleLogic.m_bubbleDef);
 
-            var topHeight = clampHeight;
-
             var data_levelData = m_playScene.gameLevel.levelData;
             while (searchStack.Count != 0)
             {
@@ -362,7 +358,7 @@ namespace SolneDex.Bubble.Play
 
                     // Cells above the clamp height are marked as seen but never expanded, so the
                     // fill cannot spread upward past the start row.
-                    if (neighborItemInfo.hexPoint.Y > topHeight) continue;
+                    if (neighborItemInfo.hexPoint.Y > clampHeight) continue;
                     searchStack.Push(neighborItemInfo);
                 }
             }

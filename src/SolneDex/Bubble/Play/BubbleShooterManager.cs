@@ -657,7 +657,7 @@ namespace SolneDex.Bubble.Play{
 		{
 			// The number shown on the label: the queue plus any bubble held by, or dropping into,
 			// the first two slots. The third slot is not counted.
-			int count = 0+m_ammoCount;
+			int count = m_ammoCount;
 			var slot1 =  GetBubbleAmmoSlot(BubbleSlotName.First);
 			var slot2 =  GetBubbleAmmoSlot(BubbleSlotName.Second);
 			if(slot1.m_bubble!=null || slot1.m_dropingBubble!=null)
@@ -777,12 +777,11 @@ namespace SolneDex.Bubble.Play{
 			m_typeColorRandom = new BubbleShuffleBag<BubbleTypeColor>();
 			foreach(BubbleColor.Color color in m_randomColorManager.usedColor)
 			{
-				var real = color;
-				if(real == BubbleColor.Color.None)
+				if(color == BubbleColor.Color.None)
 				{
 					continue;
 				}
-				m_typeColorRandom.Add(new BubbleTypeColor(BubbleType.Type.RegularBubble,real));		
+				m_typeColorRandom.Add(new BubbleTypeColor(BubbleType.Type.RegularBubble,color));		
 			}
 			m_typeColorRandom.Update();
 		}

@@ -62,9 +62,7 @@ namespace SolneDex.Bubble.Play
             // area surrounds the slot.
             pos.x   -=  width * 0.8f;
             pos.y   -=  height * 0.24f;
-            Rect rc = new Rect( pos, new Vector2( width, height ) );
-
-            _swap2Area  = rc;
+            _swap2Area  = new Rect( pos, new Vector2( width, height ) );
         }
 
         /// <summary> cacluate shooting direction </summary>
@@ -72,9 +70,8 @@ namespace SolneDex.Bubble.Play
         {
             BaseAmmoSlot bubbleSlot = _playScene.bubbleShooter.GetBubbleAmmoSlot( BubbleSlotName.First );
             Vector2 curPos   = bubbleSlot.m_position;
-            Vector2 srcPos   = m_touchPos;
             // The direction runs from the first ammo slot to the touch point in world space.
-            Vector2 dir      = ( srcPos - curPos ).normalized;
+            Vector2 dir      = ( m_touchPos - curPos ).normalized;
             
             // calculate rotation angle
             float angle  = Vector2.Angle(dir, Vector2.up);
@@ -120,9 +117,8 @@ namespace SolneDex.Bubble.Play
         
         bool IsTouchOutside()
         {
-            Vector2 cpos = m_touchPos;
             // A touch above the play area or below world y 0 is outside and cannot aim.
-            if ( cpos.y > _playScene.gameLevel.m_playArea.yMax || m_touchPos.y < 0.0f )
+            if ( m_touchPos.y > _playScene.gameLevel.m_playArea.yMax || m_touchPos.y < 0.0f )
             {
                 return true;
             }
@@ -329,8 +325,7 @@ namespace SolneDex.Bubble.Play
 
         void AddCollision()
         {
-            var ls = transform.localScale;
-            float spineScale  = ls.x;
+            float spineScale  = transform.localScale.x;
             // update play area using bulletin board bounds
             var playArea = _playScene.gameLevel.m_playArea;
             var bulletinboard = _playScene.bubbleCollector;

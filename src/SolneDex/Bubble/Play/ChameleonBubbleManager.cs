@@ -42,8 +42,7 @@ namespace SolneDex.Bubble.Play
                     continue;
                 }
                 
-                ChameleonBubbleLogic logic = bubble;      
-                logic.RandomColor();
+                bubble.RandomColor();
             }
             
             AudioManager.Instance.PlaySound(SfxSoundType.Sfx_Chameleon_Color, this.gameObject);
