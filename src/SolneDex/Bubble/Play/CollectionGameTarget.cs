@@ -101,8 +101,7 @@ namespace SolneDex.Bubble.Play
 			var boardTopY = playScene.gameLevel.m_roofPoint.Y;
 			if (boardTopY == item.hexPoint.Y)
 			{
-				var t =  targets.FirstOrDefault (c => c.hexPoint.X == item.hexPoint.X);
-				return t;
+				return targets.FirstOrDefault (c => c.hexPoint.X == item.hexPoint.X);
 			}
 
 			return null;

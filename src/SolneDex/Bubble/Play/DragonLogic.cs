@@ -161,8 +161,7 @@ namespace SolneDex.Bubble.Play
 			float offsetX = 0.0f;
 			if (Dest.Math.Rand.Instance.NextBool())
 			{
-				Rect gameRect = _playScene.playSceneUI.gameFrame;
-				offsetX = gameRect.xMin -0.5f;
+				offsetX = _playScene.playSceneUI.gameFrame.xMin -0.5f;
 			}
 			else
 			{

@@ -114,12 +114,10 @@ namespace SolneDex.Bubble.Play
             topWall.transform.localPosition = new Vector2(0f, topY);
             topWall.m_canBounce = _playScene.gameMode.m_roofCanBounce;
 
-            EdgeCollider2D topTriggerEdgeCollider = topTrigger;
-
             if (isWheel)
             {
                 topTrigger.enabled = true;
-                topTriggerEdgeCollider.points = new Vector2[]
+                topTrigger.points = new Vector2[]
                 {
                     new Vector2(xMin, 0f),
                     new Vector2(xMax, 0f)
@@ -133,8 +131,7 @@ namespace SolneDex.Bubble.Play
                 topTrigger.enabled = false;
             }
 
-            EdgeCollider2D levelBottomCollider = levelBottomTrigger;
-            levelBottomCollider.points = new Vector2[]
+            levelBottomTrigger.points = new Vector2[]
             {
                 new Vector2(xMin, 0f),
                 new Vector2(xMax, 0f)
@@ -143,9 +140,8 @@ namespace SolneDex.Bubble.Play
             // bubble has fully left the area.
             levelBottomTrigger.transform.localPosition = new Vector2(0f, r.yMin - 1f);
 
-            EdgeCollider2D bottomCollider = bottomTrigger;
             bottomTrigger.enabled = isWheel;
-            bottomCollider.points = new Vector2[]
+            bottomTrigger.points = new Vector2[]
             {
                 new Vector2(xMin, 0f),
                 new Vector2(xMax, 0f)

@@ -104,7 +104,6 @@ namespace SolneDex.Bubble.Play
             }
             this.UpdateImage();
             var p = PlayerActor.Instance.playerProfile;
-            var type = this.type;
             var inventory = p.m_inventory;
             var openMode = SingletonMonoBehavior<GameDataService>.Instance.GetBool("OpenMode", false);
             bool locked = false;

@@ -61,8 +61,7 @@ namespace SolneDex.Bubble.Play
 		/// </summary>
 		private InventoryItemType.Name GetInventoryType()
 		{
-			var t = m_levelIndex;
-			switch (t) {
+			switch (m_levelIndex) {
 			case 11:
 	    	case 12:
 	        case 13:
