@@ -10,7 +10,7 @@ namespace SolneDex.Bubble.Play
 
         public override void OnPlayerBubbleAttached(BubbleLogicEntity bubbleAmmo)
         {
-            if (!m_isAlive || HasAttrFlag(1u))
+            if (!m_isAlive || HasAttrFlag((uint)BubbleAttrType.Ice))
             {
                 return;
             }

@@ -74,8 +74,8 @@ namespace SolneDex.Bubble.Play
                 default: return false;
             }
             if (fromBubble.m_bubbleColor != toBubble.m_bubbleColor) return false;
-            // Bubbles with attribute flag 1 never match.
-            if (toBubble.HasAttrFlag(1u)) return false;
+            // Iced bubbles never match.
+            if (toBubble.HasAttrFlag((uint)BubbleAttrType.Ice)) return false;
 
             return true;
         }
@@ -83,7 +83,7 @@ namespace SolneDex.Bubble.Play
         {
             // Rainbow from a rainbow matches any regular or chameleon neighbour without a colour
             // check; a chain moving on from a regular bubble needs equal colours again.
-            if (toBubble.HasAttrFlag(1u)) return false;
+            if (toBubble.HasAttrFlag((uint)BubbleAttrType.Ice)) return false;
 
             switch (toBubble.m_bubbleType)
             {

@@ -23,7 +23,7 @@ namespace SolneDex.Bubble.Play
 
         /// <summary>
         /// Only plain and a few light special types can freeze. The bubble must also be attached
-        /// and visible, lack attribute flag 1, and not be the one the player just shot.
+        /// and visible, not be iced already, and not be the one the player just shot.
         /// </summary>
         private bool IsBubbleCanBeIce(BubbleLogicEntity bubbleLogic)
         {
@@ -39,7 +39,7 @@ namespace SolneDex.Bubble.Play
                 default:
                     return false;
             }
-            return bubbleLogic.IsAttachedAndVisible && !bubbleLogic.HasAttrFlag(1u) && PlayerActor.Instance.playerBubblleID != bubbleLogic.m_playerBubbleID;
+            return bubbleLogic.IsAttachedAndVisible && !bubbleLogic.HasAttrFlag((uint)BubbleAttrType.Ice) && PlayerActor.Instance.playerBubblleID != bubbleLogic.m_playerBubbleID;
         }
 
         private IEnumerator _DoAction()
