@@ -273,7 +273,7 @@ namespace SolneDex.Bubble.Play
                     if (has3Lose && curCount - lastShow >= 3)
                     {
                         Debug.Log("Show Ad");
-                        AN_VungleAdProxy.showGameAd(0);
+                        AN_VungleAdProxy.showGameAd(AN_VungleAdFlag.Start);
                         GameDataService.Instance.SetInt(GameDataService.Keys.LastShowAdPlayCount, curCount);
                         isOverTimes = true;
                     }
@@ -303,7 +303,7 @@ namespace SolneDex.Bubble.Play
                     // banner.
                     yield return new WaitForSeconds(0.5f);
 
-                    AN_VungleAdProxy.showGameAd(1);
+                    AN_VungleAdProxy.showGameAd(AN_VungleAdFlag.Lose);
                     if (!isSimpleDialog)
                     {
                         AN_VungleAdProxy.showBanner();

@@ -138,8 +138,8 @@ namespace SolneDex.Bubble.Play
             _retryLevel = false;
 
             int curLevel = LevelManagerService.Instance.getLastUnlockLevel();
-            // Ads are skipped for no-ads players and while the last unlocked level is 7 or lower.
-            bool noAd = player.m_IsNoneAdsPlayer || !(curLevel > 7);
+            // Ads are skipped for no-ads players and while the last unlocked level is at or below NONE_AD_LEVEL.
+            bool noAd = player.m_IsNoneAdsPlayer || !(curLevel > player.NONE_AD_LEVEL);
             if (!noAd)
             {
                 int count = IncreaseQuitCount();
