@@ -18,7 +18,7 @@ namespace SolneDex.Bubble.Play
         void onLevelLoaded(OnLevelLoadedEvent e)
         {
             // Fixed board width configuration applied before the target is set up.
-            m_playScene.gameLevel.levelData.configWidth(0,11);
+            m_playScene.gameLevel.levelData.configWidth(0,GameLevel.MAX_BUBBLE_IN_WIDTH);
 
             PlaySceneSettings.Instance.IsLevelCanScroll = true;
             m_gamePlayTarget.SetupTarget();

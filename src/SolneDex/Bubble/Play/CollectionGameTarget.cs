@@ -265,7 +265,7 @@ namespace SolneDex.Bubble.Play
 
 			// One mark per column from 0 to 10 along the roof row; the count starts full and drops
 			// for each cell that is already occupied.
-			int collectionCount = 11;
+			int collectionCount = GameLevel.MAX_BUBBLE_IN_WIDTH;
 			var roofPoint = playScene.gameLevel.m_roofPoint;
 			m_collectionCount = collectionCount;
 
