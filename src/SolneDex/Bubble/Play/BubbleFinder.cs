@@ -16,7 +16,7 @@ namespace SolneDex.Bubble.Play
 
         private Stack<BubbleItem> _tmpStack_BubbleItemHead;
         private Stack<BubbleLogicEntity> _tmpStack_BubbleLogic;
-        private List<BubbleRender> _tmpStack_MagicBubble;
+        private List<BubbleRender> _tmpList_HangRender;
         private HashSet<HexPoint> _tmpHasSet_Hexpoint;
 
         public BubbleFinder()
@@ -24,7 +24,7 @@ namespace SolneDex.Bubble.Play
             _bubbleSearchPoints = new LinkedList<BubbleItem>();
             _tmpStack_BubbleItemHead = new Stack<BubbleItem>(256);
             _tmpStack_BubbleLogic = new Stack<BubbleLogicEntity>(256);
-            _tmpStack_MagicBubble = new List<BubbleRender>(128);
+            _tmpList_HangRender = new List<BubbleRender>(128);
             _tmpHasSet_Hexpoint = new HashSet<HexPoint>();
         }
 
@@ -48,7 +48,7 @@ namespace SolneDex.Bubble.Play
             _bubbleSearchPoints.Clear();
             _tmpStack_BubbleItemHead.Clear();
             _tmpStack_BubbleLogic.Clear();
-            _tmpStack_MagicBubble.Clear();
+            _tmpList_HangRender.Clear();
             _tmpHasSet_Hexpoint.Clear();
         }
 
@@ -234,12 +234,12 @@ namespace SolneDex.Bubble.Play
 
             // Can be null when no row exists at that height; the marking from the top row is then
             // skipped and the hang scan starts at the first row.
-            var mr = data.gridList.GetRowAt(searchTopHeight);
-            if (isNotWheelMode && mr != null)
+            var topRow = data.gridList.GetRowAt(searchTopHeight);
+            if (isNotWheelMode && topRow != null)
             {
-                for (var i = mr.BufferStart; i < mr.BufferEnd; i++)
+                for (var i = topRow.BufferStart; i < topRow.BufferEnd; i++)
                 {
-                    var itemHead = mr.RowData[i];
+                    var itemHead = topRow.RowData[i];
                     if (itemHead == null)
                         continue;
                     var head = itemHead.head;
@@ -253,14 +253,14 @@ namespace SolneDex.Bubble.Play
 
             // Search points are also treated as anchors, so bubbles joined to them stay up even if
             // they do not reach the top row.
-            var tt = _bubbleSearchPoints.First;
+            var searchPointNode = _bubbleSearchPoints.First;
 
-            while (tt != null)
+            while (searchPointNode != null)
             {
-                var itemHead = tt.Value;
+                var itemHead = searchPointNode.Value;
                 // The next node is taken before the work on this one, so the loop keeps its place
                 // if the current node is removed from the list.
-                tt = tt.Next;
+                searchPointNode = searchPointNode.Next;
 
                 if (itemHead.lastSearchId == _markSearchId)
                     continue;
@@ -269,30 +269,30 @@ namespace SolneDex.Bubble.Play
             }
 
             // let hang begin
-            var sw = _tmpStack_MagicBubble;
-            if (sw.Count > 0) sw.Clear();
+            var hangRenders = _tmpList_HangRender;
+            if (hangRenders.Count > 0) hangRenders.Clear();
 
             LinkedListNode<GridListRow<BubbleItem>> it = null;
-            if (mr == null)
+            if (topRow == null)
             {
                 it = data.gridList.FirstRow.rowNode;
             }
             else
             {
-                it = mr.rowNode;
+                it = topRow.rowNode;
             }
 
             while (it != null)
             {
-                var k = it;
+                var rowNode = it;
                 // The next row is taken before this row is scanned.
                 it = it.Next;
 
-                var v = k.Value;
+                var row = rowNode.Value;
 
-                for (var i = v.BufferStart; i < v.BufferEnd; i++)
+                for (var i = row.BufferStart; i < row.BufferEnd; i++)
                 {
-                    var itemHead = v.RowData[i];
+                    var itemHead = row.RowData[i];
                     if (itemHead == null)
                         continue;
                     if (!itemHead.IsHead)
@@ -308,7 +308,7 @@ namespace SolneDex.Bubble.Play
                     if (itemHead.lastSearchId != _markSearchId)
                     {
                         itemHead.lastSearchId = _markSearchId;
-                        sw.Add(render);
+                        hangRenders.Add(render);
                         continue;
                     }
                 }
@@ -316,17 +316,17 @@ namespace SolneDex.Bubble.Play
 
             // Hang is called only after the scan is done, so the grid is not changed while its
             // rows are being walked.
-            for (int i = 0; i < sw.Count; i++)
+            for (int i = 0; i < hangRenders.Count; i++)
             {
-                var bubbleRender = sw[i];
+                var bubbleRender = hangRenders[i];
                 bubbleRender.m_logicDef.Hang();
             }
 
 
             _lastRemoveId = m_playScene.bubbleMananger.m_bubbleRemoveID;
 
-            var count = sw.Count;
-            if (count > 0) sw.Clear();
+            var count = hangRenders.Count;
+            if (count > 0) hangRenders.Clear();
             return count > 0;
         }
 
@@ -339,7 +339,7 @@ namespace SolneDex.Bubble.Play
 
             searchStack.Push(startBubbleLogic.m_bubbleDef);
 
-            var data_levelData = m_playScene.gameLevel.levelData;
+            var levelData = m_playScene.gameLevel.levelData;
             while (searchStack.Count != 0)
             {
                 var curBubble = searchStack.Pop();
@@ -348,7 +348,7 @@ namespace SolneDex.Bubble.Play
                 {
                     // check there are any uninspected neighbor item.
                     HexPoint np = curBubble.hexPoint + HexPoint.MainDirections[i];
-                    BubbleItem neighborItemInfo = data_levelData.GetLevelItemInfo(np);
+                    BubbleItem neighborItemInfo = levelData.GetLevelItemInfo(np);
 
                     if (neighborItemInfo == null)
                         continue;

@@ -104,8 +104,8 @@ namespace SolneDex.Bubble.Play
             }
             // A node that still belongs to a list means the bubble is in the render list; removing
             // an unlisted node would be an error.
-            bool isFromUpdate = bubbleLogic.m_renderListNode.List != null;
-            if (isFromUpdate)
+            bool isInRenderList = bubbleLogic.m_renderListNode.List != null;
+            if (isInRenderList)
                 RemoveFromRenderList(bubbleLogic);
             // Bumped before the detach event is published, so handlers already see the new value.
             m_bubbleRemoveID++;
@@ -252,14 +252,14 @@ namespace SolneDex.Bubble.Play
         }
 
         internal bool UpdateRows(
-            GridListRow<BubbleItem> FromNode, GridListRow<BubbleItem> toNode,
+            GridListRow<BubbleItem> fromNode, GridListRow<BubbleItem> toNode,
             Dest.Math.AAB2 spawnRange,
             Dest.Math.AAB2 visibleRange,
             bool isOutOfRange)
         {
-            // Walks the row list from FromNode down to toNode, inclusive; the next node is taken
+            // Walks the row list from fromNode down to toNode, inclusive; the next node is taken
             // before the row is processed.
-            var rowNode = FromNode.rowNode;
+            var rowNode = fromNode.rowNode;
             while (rowNode != null)
             {
                 var curRowNode = rowNode;
@@ -562,12 +562,12 @@ namespace SolneDex.Bubble.Play
         {
             // Linear scan of the render list, so only bubbles with an actor are found, in the
             // order they were added.
-            var curRowNode = _attachedBubbleRenderList.First;
-            while (curRowNode != null)
+            var nextNode = _attachedBubbleRenderList.First;
+            while (nextNode != null)
             {
-                var iterRow = curRowNode;
-                curRowNode = curRowNode.Next;
-                BubbleLogicEntity bubbleLogic = iterRow.Value;
+                var curNode = nextNode;
+                nextNode = nextNode.Next;
+                BubbleLogicEntity bubbleLogic = curNode.Value;
                 if (bubbleLogic.m_bubbleType == type)
                     return bubbleLogic.m_bubbleActor;
             }
@@ -581,14 +581,14 @@ namespace SolneDex.Bubble.Play
 
         public void TickBubbleFixedUpdate(float dt)
         {
-            var curRowNode = _attachedBubbleRenderList.First;
-            while (curRowNode != null)
+            var nextNode = _attachedBubbleRenderList.First;
+            while (nextNode != null)
             {
-                var iterRow = curRowNode;
+                var curNode = nextNode;
                 // The next node is fetched before Tick, so the current node can leave the list
                 // during the tick without breaking iteration.
-                curRowNode = curRowNode.Next;
-                BubbleLogicEntity bubbleLogic = iterRow.Value;
+                nextNode = nextNode.Next;
+                BubbleLogicEntity bubbleLogic = curNode.Value;
                 // Assumes every listed bubble has an actor; AddToRenderList refuses bubbles
                 // without one.
                 bubbleLogic.m_bubbleActor.Tick(dt);
