@@ -209,17 +209,17 @@ namespace SolneDex.Bubble.Play{
 			// Each queued bubble of the lost colour is turned back into a virtual count. A colour
 			// is drawn for it later, when it is popped.
 			RemoveAmmoInStack(e.typeColor);
-			var slot1 = GetBubbleAmmoSlot(BubbleSlotName.Second);
-			var slot2 = GetBubbleAmmoSlot(BubbleSlotName.First);
+			var slot2 = GetBubbleAmmoSlot(BubbleSlotName.Second);
+			var slot1 = GetBubbleAmmoSlot(BubbleSlotName.First);
 			var slot3 = GetBubbleAmmoSlot(BubbleSlotName.Third);
 
-			if(slot2!=null)
-			{
-				OnBubbleTypeRunOut(slot2, e.typeColor);
-			}
 			if(slot1!=null)
 			{
 				OnBubbleTypeRunOut(slot1, e.typeColor);
+			}
+			if(slot2!=null)
+			{
+				OnBubbleTypeRunOut(slot2, e.typeColor);
 			}
 			if(slot3!=null)
 			{
@@ -227,7 +227,7 @@ namespace SolneDex.Bubble.Play{
 			}
 
 			// The indicator colour follows the shooting slot, which may have just been recoloured.
-			if(slot2.m_bubble != null)
+			if(slot1.m_bubble != null)
 				UpdateIndicator();
 		}
 
@@ -458,21 +458,21 @@ namespace SolneDex.Bubble.Play{
 			}
 			else
 			{
-				var shooter = GetBubbleAmmoSlot(BubbleSlotName.Third);
+				var slot3 = GetBubbleAmmoSlot(BubbleSlotName.Third);
 				if(slot2.m_bubble == null && !slot2.IsBusy)
 				{
-					var bubble = shooter.ConsumeAmmo();
+					var bubble = slot3.ConsumeAmmo();
 					if(bubble!=null)
 						slot2.FillSlot(bubble);
 				}
-				if(shooter.m_bubble == null && !shooter.IsBusy)
+				if(slot3.m_bubble == null && !slot3.IsBusy)
 				{
 					var ammo = InstanceTopAmmoInQueue();
 					if(ammo != null)
 					{
 						ammo.transform.localScale = Vector3.zero;
-						ammo.transform.position = shooter.m_position;
-						shooter.FillSlot(ammo);
+						ammo.transform.position = slot3.m_position;
+						slot3.FillSlot(ammo);
 					}
 				}
 			}

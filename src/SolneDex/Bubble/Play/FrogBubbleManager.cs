@@ -37,11 +37,11 @@ namespace SolneDex.Bubble.Play
             var node = frogBubbleList.First;
             while (node != null)
             {
-                LinkedListNode<FrogBubbleLogic> anode = node;
+                LinkedListNode<FrogBubbleLogic> curNode = node;
                 // Next is taken before TriggerNextState, which might change the list.
                 node = node.Next;
 
-                FrogBubbleLogic bubble = anode.Value;
+                FrogBubbleLogic bubble = curNode.Value;
                 if (bubble.m_bubbleActor == null || bubble.m_isAlive == false)
                 {
                     continue;

@@ -12,8 +12,8 @@ namespace SolneDex.Bubble.Play
     public class IceBubbleManager : BaseGameService
     {
 
-        private List<BubbleLogicEntity> _tmpList1 = new List<BubbleLogicEntity>(16);
-        private List<BubbleLogicEntity> _tmpList2 = new List<BubbleLogicEntity>(6);
+        private List<BubbleLogicEntity> _iceSources = new List<BubbleLogicEntity>(16);
+        private List<BubbleLogicEntity> _iceCandidates = new List<BubbleLogicEntity>(6);
 
         public override void OnFinishSetup()
         {
@@ -54,19 +54,19 @@ namespace SolneDex.Bubble.Play
             {
                 yield break;
             }
-            this._tmpList1.Clear();
-            this._tmpList2.Clear();
+            this._iceSources.Clear();
+            this._iceCandidates.Clear();
             // The next node is read before the current one is used, so the list walk keeps working
             // even if the tracker list changes during it.
             var it = list.First;
             while (it != null)
             {
-                var itt = it;
+                var cur = it;
                 it = it.Next;
 
-                var logicBubble = itt.Value;
+                var logicBubble = cur.Value;
                 if(logicBubble.IsAttachedAndVisible)
-                    this._tmpList1.Add(logicBubble);
+                    this._iceSources.Add(logicBubble);
             }
 
             var bubbleFinder = scene.bubbleFinder;
@@ -76,36 +76,36 @@ namespace SolneDex.Bubble.Play
                 var rand = Dest.Math.Rand.Instance;
                 // Ice sources are drawn in random order without repeats. A neighbour shared by two
                 // sources is added once per source, which raises its chance of being picked.
-                while(this._tmpList1.Count > 0)
+                while(this._iceSources.Count > 0)
                 {
-                    int randomIndex = rand.NextInt(this._tmpList1.Count);
-                    var bubble = this._tmpList1[randomIndex];
-                    this._tmpList1.RemoveAt(randomIndex);
+                    int randomIndex = rand.NextInt(this._iceSources.Count);
+                    var bubble = this._iceSources[randomIndex];
+                    this._iceSources.RemoveAt(randomIndex);
                     tempList.Clear();
                     bubbleFinder.GetNeighborItem(bubble, tempList, false, true);
                     foreach(var neighbor in tempList)
                     {
                         if (this.IsBubbleCanBeIce(neighbor))
                         {
-                            this._tmpList2.Add(neighbor);
+                            this._iceCandidates.Add(neighbor);
                         }
                     }
                     // Stops collecting once 12 or more candidates are gathered, so not every ice
                     // bubble is scanned on a big board.
-                    if(this._tmpList2.Count >= 12)
+                    if(this._iceCandidates.Count >= 12)
                     {
                         break;
                     }
                 }
 
-                if(this._tmpList2.Count == 0)
+                if(this._iceCandidates.Count == 0)
                 {
                     yield break;
                 }
                 // Exactly one candidate freezes per run, whatever the count. For example, 12
                 // candidates each have a 1-in-12 chance if none are duplicated.
-                var tar = this._tmpList2[rand.NextInt(this._tmpList2.Count)];
-                tar.AddAttr(BubbleAttrType.Ice);
+                var target = this._iceCandidates[rand.NextInt(this._iceCandidates.Count)];
+                target.AddAttr(BubbleAttrType.Ice);
             }
             finally
             {
