@@ -69,9 +69,9 @@ namespace SolneDex.Bubble.Play
         void CaculateDirection( BaseEventData baseEventData )
         {
             BaseAmmoSlot bubbleSlot = _playScene.bubbleShooter.GetBubbleAmmoSlot( BubbleSlotName.First );
-            Vector2 curPos   = bubbleSlot.m_position;
+            Vector2 slotPos  = bubbleSlot.m_position;
             // The direction runs from the first ammo slot to the touch point in world space.
-            Vector2 dir      = ( m_touchPos - curPos ).normalized;
+            Vector2 dir      = ( m_touchPos - slotPos ).normalized;
             
             // calculate rotation angle
             float angle  = Vector2.Angle(dir, Vector2.up);
@@ -326,15 +326,15 @@ namespace SolneDex.Bubble.Play
         void AddCollision()
         {
             float spineScale  = transform.localScale.x;
-            // update play area using bulletin board bounds
+            // update play area using the collector bounds
             var playArea = _playScene.gameLevel.m_playArea;
-            var bulletinboard = _playScene.bubbleCollector;
-            var bounds = bulletinboard.getBounds();
+            var collector = _playScene.bubbleCollector;
+            var bounds = collector.getBounds();
             
             // Collector bounds are local, so they are moved to world space before their bottom
             // edge sets the play area's yMin.
-            bounds.center   = bulletinboard.transform.TransformPoint(bounds.center);
-            bounds.size     = bulletinboard.transform.TransformVector(bounds.size);
+            bounds.center   = collector.transform.TransformPoint(bounds.center);
+            bounds.size     = collector.transform.TransformVector(bounds.size);
 
             var y = bounds.min.y;
             playArea.yMin   = y;

@@ -59,13 +59,13 @@ namespace SolneDex.Bubble.Play
             downPos.x = ((pos.x - sourcePos.x) / 2) + sourcePos.x;
 
             float moveTimeLength = 2;
-            var da = this.transform.DOPath(new Vector3[] { sourcePos, downPos, pos }, moveTimeLength, PathType.CatmullRom).SetEase(Ease.OutSine);
-            var ds = this.transform.DOScale(gameTarget.TargetDefaultScale, moveTimeLength);
+            var pathTween = this.transform.DOPath(new Vector3[] { sourcePos, downPos, pos }, moveTimeLength, PathType.CatmullRom).SetEase(Ease.OutSine);
+            var scaleTween = this.transform.DOScale(gameTarget.TargetDefaultScale, moveTimeLength);
 
             var seq = DOTween.Sequence();
             // Move and scale run together; the target is notified and the entity despawned only
             // after both end.
-            seq.Append(da).Join(ds).OnComplete(onPathComplete);
+            seq.Append(pathTween).Join(scaleTween).OnComplete(onPathComplete);
         }
 
         void onPathComplete()

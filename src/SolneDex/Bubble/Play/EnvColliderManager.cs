@@ -66,16 +66,16 @@ namespace SolneDex.Bubble.Play
 
             // Side edges run from y = 50 down to y = -50, far enough past the screen that nothing
             // can slip round their ends.
-            float colliderHorizontalValue = 50f;
-            float colliderVerticalValue = -50f;
+            float sideEdgeTopY = 50f;
+            float sideEdgeBottomY = -50f;
 
             bool isWheel = _playScene.gameMode.mode == LevelDefinition.GameMode.WHEEL;
 
             EdgeCollider2D leftEdgeCollider = leftWall.m_edgeCollider2D;
             leftEdgeCollider.points = new Vector2[]
             {
-                new Vector2(0f, colliderHorizontalValue),
-                new Vector2(0f, colliderVerticalValue)
+                new Vector2(0f, sideEdgeTopY),
+                new Vector2(0f, sideEdgeBottomY)
             };
             leftWall.transform.localPosition = new Vector2(xMin, 0f);
 
@@ -84,24 +84,24 @@ namespace SolneDex.Bubble.Play
             leftTrigger.enabled = isWheel;
             leftTrigger.points = new Vector2[]
             {
-                new Vector2(0f, colliderHorizontalValue),
-                new Vector2(0f, colliderVerticalValue)
+                new Vector2(0f, sideEdgeTopY),
+                new Vector2(0f, sideEdgeBottomY)
             };
             leftTrigger.transform.localPosition = new Vector2(xMin, 0f);
 
             EdgeCollider2D rightEdgeCollider = rightWall.m_edgeCollider2D;
             rightEdgeCollider.points = new Vector2[]
             {
-                new Vector2(0f, colliderHorizontalValue),
-                new Vector2(0f, colliderVerticalValue)
+                new Vector2(0f, sideEdgeTopY),
+                new Vector2(0f, sideEdgeBottomY)
             };
             rightWall.transform.localPosition = new Vector2(xMax, 0f);
 
             rightTrigger.enabled = isWheel;
             rightTrigger.points = new Vector2[]
             {
-                new Vector2(0f, colliderHorizontalValue),
-                new Vector2(0f, colliderVerticalValue)
+                new Vector2(0f, sideEdgeTopY),
+                new Vector2(0f, sideEdgeBottomY)
             };
             rightTrigger.transform.localPosition = new Vector2(xMax, 0f);
 

@@ -269,9 +269,9 @@ namespace SolneDex.Bubble.Play
  
         }
 
-        public void UpdatePlayArea(ref Rect vf) {
-            UpdateBubbleGridMap(ref vf);
-            _playArea = vf;
+        public void UpdatePlayArea(ref Rect frame) {
+            UpdateBubbleGridMap(ref frame);
+            _playArea = frame;
 
             //notify whom would be interested
             playScene.Publish(new OnPlayAreaChangedEvent(), false);
@@ -542,12 +542,12 @@ namespace SolneDex.Bubble.Play
                 Debug.LogError("destroy all bubble while playing?");
                 return;
             }
-            LinkedListNode<BubbleLogicEntity> slot = _bubbleLists.First;
-            while(slot != null) {
-                LinkedListNode<BubbleLogicEntity> tmp = slot;
-                slot = slot.Next;
+            LinkedListNode<BubbleLogicEntity> nextNode = _bubbleLists.First;
+            while(nextNode != null) {
+                LinkedListNode<BubbleLogicEntity> curNode = nextNode;
+                nextNode = nextNode.Next;
                 
-                BubbleLogicEntity bubbleLogic = tmp.Value;
+                BubbleLogicEntity bubbleLogic = curNode.Value;
                 bubbleLogic.DestroyBubble(0.0f, 0.1f);
             }
  
