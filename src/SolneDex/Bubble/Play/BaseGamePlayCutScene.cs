@@ -60,7 +60,7 @@ namespace SolneDex.Bubble.Play
 
         protected virtual void OnStart() { }
 
-        protected virtual void OnFinish(bool m)
+        protected virtual void OnFinish(bool stoppedEarly)
         {
             if (m_OnCutSceneFinishEvent != null)
                 m_OnCutSceneFinishEvent(this);

@@ -171,10 +171,10 @@ namespace SolneDex.Bubble.Play
         /// Unsubscribing here pairs with the subscribe in OnStart so listeners never pile up across
         /// runs.
         /// </summary>
-        protected override void OnFinish(bool m)
+        protected override void OnFinish(bool stoppedEarly)
         {
             this.OnEvent<OnDialogResultEvent>().Unsubscribe(OnDialogResult);
-            base.OnFinish(m);
+            base.OnFinish(stoppedEarly);
         }
 
         protected override IEnumerator _cutScene()

@@ -117,7 +117,7 @@ namespace SolneDex.Bubble.Play
 		}
 
 		/// <summary>
-		/// Runs at the start and at the end of each menu open and close animation. _quiteCount
+		/// Runs at the start and at the end of each menu open and close animation. _menuOpenCount
 		/// counts menu opens: it is incremented only at the start of an open.
 		/// </summary>
 		void OnMenuBtnAnim(OnMenuBtnAnim e) {
@@ -128,8 +128,8 @@ namespace SolneDex.Bubble.Play
 			{
 				// Once past 2 at an open, the counter restarts. The sequence then runs 0,1,2,3 and
 				// wraps, so the full-screen ad condition below can recur.
-				if( isShowStatusBar && _quiteCount > 2) {
-					_quiteCount = 0;
+				if( isShowStatusBar && _menuOpenCount > 2) {
+					_menuOpenCount = 0;
 				}
 			}
 
@@ -144,7 +144,7 @@ namespace SolneDex.Bubble.Play
 					// open end with a count of 3 (the same open, after the increment below) shows
 					// the ad. Both phases of that one open therefore call showGameAd, with 0 and
 					// with 1.
-					bool isShowNextInterstitial = (_quiteCount == 2 && isAnimStart != false) || (_quiteCount == 3 && isAnimStart == false) ;
+					bool isShowNextInterstitial = (_menuOpenCount == 2 && isAnimStart != false) || (_menuOpenCount == 3 && isAnimStart == false) ;
 					if(isShowNextInterstitial) {
 						if(isAnimStart) {
 							AN_VungleAdProxy.showGameAd (0);
@@ -173,12 +173,12 @@ namespace SolneDex.Bubble.Play
 			//++
 			if(isAnimStart) {
 				if(isShowStatusBar) {
-					_quiteCount++;
+					_menuOpenCount++;
 				}
 			}
 		}
 			
-		int _quiteCount;
+		int _menuOpenCount;
 		bool _showNativeAd;
 
 		void setupNativeUI() {

@@ -92,10 +92,10 @@ namespace SolneDex.Bubble.Play
             OnEvent<OnDialogResultEvent>().Subscribe(OnDialogResult);
         }
 
-        protected override void OnFinish(bool m)
+        protected override void OnFinish(bool stoppedEarly)
         {
             OnEvent<OnDialogResultEvent>().Unsubscribe(OnDialogResult);
-            base.OnFinish(m);
+            base.OnFinish(stoppedEarly);
         }
 
         /// <summary>
