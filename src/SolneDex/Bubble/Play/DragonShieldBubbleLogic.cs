@@ -18,16 +18,16 @@ namespace SolneDex.Bubble.Play
         {
             m_playScene.bubbleFinder.removeSearchPoint(m_bubbleDef);
             HitGameMode mode = m_playScene.gameMode as HitGameMode;
-            DragonActorEntity dragon = mode != null ? mode.m_dragLogic.m_dragonEntity : null;
+            DragonActorEntity dragon = mode != null ? mode.m_dragonLogic.m_dragonEntity : null;
             if (dragon != null && dragon.transform.parent == m_cachedTransform)
             {
                 if (m_killable.killedReason == BubbleHitType.None)
                 {
-                    mode.m_dragLogic.OnShieldForceDestroy(this);
+                    mode.m_dragonLogic.OnShieldForceDestroy(this);
                 }
                 else
                 {
-                    mode.m_dragLogic.FlyToNextBubble(FlyDelay);
+                    mode.m_dragonLogic.FlyToNextBubble(FlyDelay);
                 }
             }
             base.OnBubbleDestroy();

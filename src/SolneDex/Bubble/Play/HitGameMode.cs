@@ -58,14 +58,14 @@ namespace SolneDex.Bubble.Play
 
 		#endregion
 
-		internal DragonLogic m_dragLogic;
+		internal DragonLogic m_dragonLogic;
 		public override void OnEarlySetup (GamePlayScene playScene)
 		{
 			base.OnEarlySetup (playScene);
 
 			GameObject go = playScene.levelTransform.targetObject;
 			m_gamePlayTarget = go.AddComponent<HitGameTarget>();
-			m_dragLogic = go.AddComponent<DragonLogic>();
+			m_dragonLogic = go.AddComponent<DragonLogic>();
 		}
 
 		/// <summary>
