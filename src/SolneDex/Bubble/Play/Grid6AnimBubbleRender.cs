@@ -13,16 +13,16 @@ namespace SolneDex.Bubble.Play
 		//------------------------------------
 		public override void UpdateRadius(float gridRadius)
 		{
-			float radiusX = gridRadius * 2;
+			float radius = gridRadius * 2;
 			// Target width is three cell diameters. With gridRadius 0.5 it is 3, and the stored
 			// radius is 1.5.
-			float radiusY = radiusX * 3;
+			float width = radius * 3;
 			m_bubbleRadius = gridRadius * 3;
 
 			Bounds bounds = GetBounds();
-			float scaleY = radiusY / bounds.size.x;
+			float scale = width / bounds.size.x;
 
-			rootObject.transform.localScale = new Vector3(scaleY, scaleY, rootObject.transform.localScale.z);
+			rootObject.transform.localScale = new Vector3(scale, scale, rootObject.transform.localScale.z);
 		}
 	}
 }

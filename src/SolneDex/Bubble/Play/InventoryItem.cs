@@ -71,9 +71,9 @@ namespace SolneDex.Bubble.Play
             }
         }
 
-        public void SetBlock(bool b)
+        public void SetBlock(bool blocked)
         {
-            this.m_blocked = b;
+            this.m_blocked = blocked;
             this._blockImage.enabled = this.m_blocked;
         }
 

@@ -43,10 +43,10 @@ namespace SolneDex.Bubble.Play
 			var go = GameObject.Instantiate (_holePrefab);
 			var highLightRoot = GameObject.FindGameObjectWithTag ("HighLightRoot");
 
-			var s = GamePlayScene.Instance.mainCamera.WorldToScreenPoint (item.transform.position);
+			var screenPoint = GamePlayScene.Instance.mainCamera.WorldToScreenPoint (item.transform.position);
 			Vector2 localpoint;
 			RectTransformUtility.ScreenPointToLocalPointInRectangle (highLightRoot.transform as RectTransform, 
-				s, GamePlayScene.Instance.mainCamera, out localpoint);
+				screenPoint, GamePlayScene.Instance.mainCamera, out localpoint);
 
 			go.transform.SetParent (highLightRoot.transform, false);
 			RectTransform r = go.GetComponent<RectTransform> ();

@@ -88,16 +88,16 @@ using System.Collections.Generic;
 
 			for (int i = 0; i < list.Count; i++)
 			{
-				var bubbleItem = list[i];
-				if (bubbleItem.m_bubbleType != BubbleType.Type.RegularBubble){
+				var bubble = list[i];
+				if (bubble.m_bubbleType != BubbleType.Type.RegularBubble){
 					
 					continue;
 				}
 				// Removed from the stock map before recolouring and added back afterwards, so the
 				// map is filed under the new colour.
-				bubbleItem.m_playScene.bubbleTracker.RemoveBubbleFromStockmap(bubbleItem.m_bubbleDef);
-				bubbleItem.SetColor(m_targetColor);
-				bubbleItem.m_playScene.bubbleTracker.AddBubbleToStockmap(bubbleItem.m_bubbleDef);
+				bubble.m_playScene.bubbleTracker.RemoveBubbleFromStockmap(bubble.m_bubbleDef);
+				bubble.SetColor(m_targetColor);
+				bubble.m_playScene.bubbleTracker.AddBubbleToStockmap(bubble.m_bubbleDef);
 			}
 
 			list.Clear();

@@ -32,9 +32,9 @@ namespace SolneDex.Bubble.Play
 				// node out of the list.
 				nextBubbleNode = nextBubbleNode.Next;
 				
-				var m_bubbleComponent = currBubbleNode.Value;
-				if (m_bubbleComponent.m_isAlive){
-					m_bubbleComponent.Hang();
+				var bubble = currBubbleNode.Value;
+				if (bubble.m_isAlive){
+					bubble.Hang();
 				}
 			}
 
