@@ -342,8 +342,7 @@ namespace SolneDex.Bubble.Play
             {
                 spawnRange = visibleRange = new Dest.Math.AAB2();
             }
-            Dest.Math.AAB2 newSpawnRange;
-            newSpawnRange = new Dest.Math.AAB2();
+            Dest.Math.AAB2 newSpawnRange = new Dest.Math.AAB2();
             if (hasPreviousRange)
             {
                 Dest.Math.AAB2 oldSpawnRange = Dest.Math.AAB2.CreateFromTwoPoints(
@@ -369,9 +368,8 @@ namespace SolneDex.Bubble.Play
             }
             else if (!hasPreviousRange)
             {
-                GridListRow<BubbleItem> fromRowNode, toRowNode;
-                fromRowNode = bubbleList.GetRowAt(newTopRow);
-                toRowNode = bubbleList.GetRowAt(newBottomRow);//toRowNode 最低生成的节点
+                GridListRow<BubbleItem> fromRowNode = bubbleList.GetRowAt(newTopRow);
+                GridListRow<BubbleItem> toRowNode = bubbleList.GetRowAt(newBottomRow);//toRowNode 最低生成的节点
                 if (fromRowNode == null || toRowNode == null)
                 {
                     Debug.LogError("Bug0");
@@ -482,8 +480,7 @@ namespace SolneDex.Bubble.Play
             int rowMaxHeight = levelData.topRowHeight;
             int rowMinHeight = levelData.bottomRowHeight;
             var rowBounds = Dest.Math.AAB2.CreateFromTwoPoints(new Vector2(0, rowMaxHeight), new Vector2(0, rowMinHeight));
-            Dest.Math.AAB2 rangeBound;
-            rangeBound = new Dest.Math.AAB2();
+            Dest.Math.AAB2 rangeBound = new Dest.Math.AAB2();
             // Clipping the view to the level's real rows; no overlap means no row is on screen.
             bool hasRow = Dest.Math.Intersection.FindAAB2AAB2(ref visibleBounds, ref rowBounds, out rangeBound);//找出合理的可视范围，因为可能当前是连续的
 
@@ -534,8 +531,7 @@ namespace SolneDex.Bubble.Play
         {
             if (m_topSpawnRowHeight == GameLevel.INVALID_HEIGHT)
                 return null;
-            GridListRow<BubbleItem> fromRowNode;
-            fromRowNode = playScene.gameLevel.levelData.gridList.GetRowAt(m_topVisibleSpawnRowHeight);
+            GridListRow<BubbleItem> fromRowNode = playScene.gameLevel.levelData.gridList.GetRowAt(m_topVisibleSpawnRowHeight);
             if (fromRowNode == null) return null;
             var curRowNode = fromRowNode.rowNode;
             while (curRowNode != null)

@@ -131,8 +131,7 @@ namespace SolneDex.Bubble.Play
         BubbleTypeColor ParseBubbleColor(LevelDefinition.BubbleDefinition bd) {
             RandomBubbleManager brm = playScene.randomBubbleManager;
             BubbleType.Type type = (BubbleType.Type)bd.type;
-            BubbleTypeColor ret;
-            ret = new BubbleTypeColor();
+            BubbleTypeColor ret = new BubbleTypeColor();
             int retColor;
             switch (type) {
                 case BubbleType.Type.IceBubble:
