@@ -129,7 +129,7 @@ namespace SolneDex.Bubble.Play
         /// a random color.
         /// </summary>
         BubbleTypeColor ParseBubbleColor(LevelDefinition.BubbleDefinition bd) {
-            RandomBubbleManager brm = playScene.randomBubbleManager;
+            RandomBubbleManager randomManager = playScene.randomBubbleManager;
             BubbleType.Type type = (BubbleType.Type)bd.type;
             BubbleTypeColor ret = new BubbleTypeColor();
             int retColor;
@@ -149,15 +149,15 @@ namespace SolneDex.Bubble.Play
                 case BubbleType.Type.Start:
                     //输入colorIndex，得到颜色
                     retColor = Mathf.Min(bd.color, 8); //限制范围为8
-                    ret.color = brm.getColor(retColor);
+                    ret.color = randomManager.getColor(retColor);
                     ret.type  = BubbleType.Type.RegularBubble;
                     break;
                 case  BubbleType.Type.RandomBubble2: // RandomBubble2: 随机不可交换的静态泡泡
                    ret.type = BubbleType.Type.RegularBubble;
-                   ret.color = brm.getRandomColor();
+                   ret.color = randomManager.getRandomColor();
                    break;
                 case BubbleType.Type.ChameleonBubble:
-                    ret.color = brm.getRandomColor();
+                    ret.color = randomManager.getRandomColor();
                     break;
                 default:
                     break;

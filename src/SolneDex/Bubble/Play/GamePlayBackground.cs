@@ -109,10 +109,10 @@ public class GamePlayBackground : MonoBehaviour
 		//Left right left and right
 
 		//왼쪽 사운드 박스 위치 조정
-		EnvColliderManager ECM = EnvColliderManager.Instance;
+		EnvColliderManager envCollider = EnvColliderManager.Instance;
 
-		float left = ECM.leftWall.transform.position.x;
-		float right = ECM.rightWall.transform.position.x;
+		float left = envCollider.leftWall.transform.position.x;
+		float right = envCollider.rightWall.transform.position.x;
 
 		Bounds leftTransBounds = _leftTransRender.bounds;
 		Vector3 leftTransP = _leftTransRender.transform.position;
