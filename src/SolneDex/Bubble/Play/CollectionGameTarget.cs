@@ -165,15 +165,15 @@ namespace SolneDex.Bubble.Play
 			DoCollection (target);
 		}
 
-		private void DoCollection(CollectionEntity item)
+		private void DoCollection(CollectionEntity mark)
 		{
-			CollectionEntity p = playScene.prefabFactory.SpawnEntity<CollectionEntity>(EntityType.Type.CollectionDiamond);
-			p.transform.parent = playScene.objectRoot.transform;
-			p.transform.position = item.transform.position;
-			p.Init (this, playScene);
-			p.DoCollection ();
+			CollectionEntity entity = playScene.prefabFactory.SpawnEntity<CollectionEntity>(EntityType.Type.CollectionDiamond);
+			entity.transform.parent = playScene.objectRoot.transform;
+			entity.transform.position = mark.transform.position;
+			entity.Init (this, playScene);
+			entity.DoCollection ();
 
-			SingletonMonoBehavior<AudioManager>.Instance.PlaySound(SfxSoundType.Sfx_Collect_Diamon, p.gameObject);
+			SingletonMonoBehavior<AudioManager>.Instance.PlaySound(SfxSoundType.Sfx_Collect_Diamon, entity.gameObject);
 		}
 
 		public override void OnDropToTarget ()
