@@ -9,7 +9,7 @@ using System;
     /// </summary>
     class LMBurnAction : LevelModifyAction
 	{
-		public int MatchRequiredNum;
+		public int MaxBubbleCount;
 		public List<BubbleLogicEntity> matchList;
 
 		BubbleLogicEntity m_bubbleLogic;
@@ -25,7 +25,7 @@ using System;
 		LMBurnAction()
 		{
 			// Defaults to 3; Create replaces it with the caller's count.
-			MatchRequiredNum = 3;
+			MaxBubbleCount = 3;
 		}
 
 		public override string ActionName
@@ -38,7 +38,7 @@ using System;
 		{
 			matchList = ListPool<BubbleLogicEntity>.Get();
 			// The list is pooled; OnComplete clears and releases it.
-			bubbleGame.bubbleFinder.FindBubbleCanbeLava(m_bubbleLogic, null, matchList, MatchRequiredNum, true);
+			bubbleGame.bubbleFinder.FindBubbleCanbeLava(m_bubbleLogic, null, matchList, MaxBubbleCount, true);
 			
 			if (this.onPreMatch!=null)
 			{
@@ -77,7 +77,7 @@ using System;
 		{
 			var lmAction = new LMBurnAction();
 			lmAction.m_bubbleLogic = bubbleAttached;
-			lmAction.MatchRequiredNum = maxBubbleCount;
+			lmAction.MaxBubbleCount = maxBubbleCount;
 
 			return lmAction;
 		}

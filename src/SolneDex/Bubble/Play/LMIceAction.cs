@@ -9,7 +9,7 @@ namespace SolneDex.Bubble.Play
     /// </summary>
     class LMIceAction : LevelModifyAction
     {
-        public int MatchRequiredNum = 3;
+        public int MaxBubbleCount = 3;
         public List<BubbleLogicEntity> matchList;
 
         private BubbleLogicEntity m_bubbleLogic;
@@ -28,7 +28,7 @@ namespace SolneDex.Bubble.Play
             // a pair.
             matchList = ListPool<BubbleLogicEntity>.Get();
             // Passing null as the hit item is the only difference from the lava search.
-            bubbleGame.bubbleFinder.FindBubbleCanbeLava(m_bubbleLogic, null, matchList, MatchRequiredNum, true);
+            bubbleGame.bubbleFinder.FindBubbleCanbeLava(m_bubbleLogic, null, matchList, MaxBubbleCount, true);
             if (OnPreMatchEvent != null)
                 OnPreMatchEvent();
             if (matchList.Count > 0)
@@ -63,7 +63,7 @@ namespace SolneDex.Bubble.Play
         {
             var action = new LMIceAction();
             action.m_bubbleLogic = bubbleAttached;
-            action.MatchRequiredNum = maxBubbleCount;
+            action.MaxBubbleCount = maxBubbleCount;
             return action;
         }
     }

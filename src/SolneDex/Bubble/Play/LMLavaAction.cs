@@ -9,7 +9,7 @@ namespace SolneDex.Bubble.Play
     /// </summary>
     class LMLavaAction : LevelModifyAction
     {
-        public int MatchRequiredNum = 3;
+        public int MaxBubbleCount = 3;
         public List<BubbleLogicEntity> matchList;
 
         private BubbleLogicEntity m_bubbleLogic;
@@ -28,7 +28,7 @@ namespace SolneDex.Bubble.Play
             // Taken from the pool here and released in OnComplete; a missed OnComplete leaks the
             // list from the pool.
             matchList = ListPool<BubbleLogicEntity>.Get();
-            bubbleGame.bubbleFinder.FindBubbleCanbeLava(m_bubbleLogic, m_hitItem, matchList, MatchRequiredNum, true);
+            bubbleGame.bubbleFinder.FindBubbleCanbeLava(m_bubbleLogic, m_hitItem, matchList, MaxBubbleCount, true);
             if (OnPreMatchEvent != null)
                 OnPreMatchEvent();
 
@@ -63,7 +63,7 @@ namespace SolneDex.Bubble.Play
         {
             var action = new LMLavaAction();
             action.m_bubbleLogic = bubbleAttached;
-            action.MatchRequiredNum = maxBubbleCount;
+            action.MaxBubbleCount = maxBubbleCount;
             action.m_hitItem = hitItem;
             return action;
         }

@@ -27,7 +27,7 @@ namespace SolneDex.Bubble.Play
 			void OnLevelLoaded(OnLevelLoadedEvent e)
 		{
 			// 세로 11칸
-			m_playScene.gameLevel.levelData.configWidth(0, 11);
+			m_playScene.gameLevel.levelData.configWidth(0, GameLevel.MAX_BUBBLE_IN_WIDTH);
 			PlaySceneSettings.Instance.IsLevelCanScroll = true; 
 
 			m_gamePlayTarget.SetupTarget();

@@ -72,9 +72,9 @@ namespace SolneDex.Bubble.Play
 		public virtual void UpdateRender()
 		{
 			// Cover wins over ice when both bits are set; with neither, the bubble is idle.
-			if (_logicDef.HasAttrFlag(2u)) {
+			if (_logicDef.HasAttrFlag((uint)BubbleAttrType.Cloud)) {
 				TriggerState(State.Cover);
-			}else if (_logicDef.HasAttrFlag(1u)) {
+			}else if (_logicDef.HasAttrFlag((uint)BubbleAttrType.Ice)) {
 				TriggerState(State.Ice);
 			}else {
 				TriggerState(State.Idle);
