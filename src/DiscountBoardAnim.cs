@@ -8,7 +8,7 @@ public class DiscountBoardAnim : MonoBehaviour
 	{
 	    if (DiscountBoardAnimation == null)
 	    {
-	        DiscountBoardAnimation = this.GetComponent<Animation>() as Animation;
+	        DiscountBoardAnimation = this.GetComponent<Animation>();
 	        if (DiscountBoardAnimation == null)
 	        {
 	            return;

@@ -108,7 +108,7 @@ public class MapBackground : MonoBehaviour {
 	public bool haveTexture() {
 		if ( !isMeshRenderer ) return false;
 
-		MeshRenderer mscreen = (MeshRenderer) gameObject.GetComponent<MeshRenderer>();
+		MeshRenderer mscreen = gameObject.GetComponent<MeshRenderer>();
 
 		return ( mscreen.material.mainTexture != null );
 	}
@@ -126,7 +126,7 @@ public class MapBackground : MonoBehaviour {
             image.filterMode = FilterMode.Bilinear;
 		}
 
-		MeshRenderer mscreen = (MeshRenderer) gameObject.GetComponent<MeshRenderer>();
+		MeshRenderer mscreen = gameObject.GetComponent<MeshRenderer>();
 		mscreen.material.mainTexture = image;
 	}
 }

@@ -80,7 +80,7 @@ namespace SolneDex
                     Vector3 curPos = this.transform.position;
                     // The plugin's offset is divided by 100 before it is added to the world y. For
                     // example, padY 20 moves the service up 0.2 units.
-                    float tmpPadY = (float)curPos.y + (float)padY / 100f;
+                    float tmpPadY = curPos.y + padY / 100f;
                     this.transform.position = new Vector2(curPos.x, tmpPadY);
                     shiftY = this.transform.position.y - 1.4F;
                 }
@@ -125,7 +125,7 @@ namespace SolneDex
                 }
             }
 
-            var loadingUi = (GameObject)GameObject.Instantiate(_loadingPrefab);
+            var loadingUi = GameObject.Instantiate(_loadingPrefab);
             loadingUi.transform.SetParent(_uiRoot.transform, false);
             var canvasGroup = loadingUi.GetComponent<CanvasGroup>();
             // Starting at alpha 0 and fading to 1 over fadeinSpeed seconds; with 0, the UI appears

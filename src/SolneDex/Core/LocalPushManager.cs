@@ -100,7 +100,7 @@ namespace SolneDex.Core {
                     long subtractTime = currentTimeMillis()-AN_GamePushProxy.GetRecordTime((int)PushType.Heart);
                     // Counts the whole 30-minute periods since the heart record time. Example: 95
                     // minutes elapsed gives 3 lives back.
-                    int recoveryCount = (int)((long)subtractTime/PerDelayTime);
+                    int recoveryCount = (int)(subtractTime/PerDelayTime);
                     // Lives are restored from elapsed periods only after a focus event. mIsFocused
                     // is cleared on any pause callback, whatever pauseStatus is.
                     if(mIsFocused && recoveryCount>0)
