@@ -38,9 +38,8 @@ public class DiscountBoard : SolneDex.Bubble.StatusBarItem
     {
         if(e.type == DialogType.Type.DiscountDialog)
         {
-            int resultCode = e.resultCode;
             // A result of -1 from the discount dialog hides the board.
-            if (resultCode == -1)
+            if (e.resultCode == -1)
             {
                 gameObject.SetActive(false);
             }

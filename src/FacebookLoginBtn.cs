@@ -27,21 +27,20 @@ public class FacebookLoginBtn : MonoBehaviour
 
     public void updateFacebookBtn(bool isLogined)
     {
-        var loggedIn = isLogined;
 		if (isHideMode)
 		{
 			showFacebookBtn(!isLogined);
 		}
 		else
 		{
-			loginStatus.text = (!loggedIn) ? "Connect" : "Log out";
+			loginStatus.text = (!isLogined) ? "Connect" : "Log out";
 			if (loginReward != null) {
 				bool isFirstLogin = SingletonMonoBehavior< SolneDex.GameDataService>.Instance.GetBool ("IsFirstLogin", true);
 				// The reward badge shows only while logged out and "IsFirstLogin" is still true
 				// (true when unset).
-				loginReward.gameObject.SetActive (loggedIn ? false : isFirstLogin);
+				loginReward.gameObject.SetActive (isLogined ? false : isFirstLogin);
 			}
-			showGiftImage (!loggedIn);
+			showGiftImage (!isLogined);
 		}
     }
 

@@ -422,9 +422,7 @@ public class FacebookManager : SolneDex.SystemService
 		}
 		internal  bool isLogin ()
 		{
-				bool res = false;
-				res = SPFacebook.instance.IsLoggedIn;
-				return res;
+				return SPFacebook.instance.IsLoggedIn;
 		}
 		
 		/// <summary>

@@ -36,10 +36,8 @@ public class LevelBackgroudLoader : MonoBehaviour {
     /// Requests a load only when the texture manager has no cached texture for the path; if one is
     /// cached, nothing is requested and the callback never runs.
     /// </summary>
-    void loadBackgroudByIndex(string path,SolneDex.TextureManagerService tcm,object obj)
+    void loadBackgroudByIndex(string path,SolneDex.TextureManagerService tm,object obj)
     {
-        SolneDex.TextureManagerService tm = tcm;
-
         Texture2D bgTexture = tm.GetTexture(path);
         if (bgTexture == null)
         {

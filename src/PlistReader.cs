@@ -79,20 +79,16 @@ public class PlistReader
             // them when needed.
             case "real":
             case "integer":
-                string v3 = elementNode.Text;
-                v.setValue(v3);
+                v.setValue(elementNode.Text);
                 break;
             case "string":
-                string vs = elementNode.Text;
-                v.setValue(vs);
+                v.setValue(elementNode.Text);
                 break;
             case "date":
-                string vd = elementNode.Text;
-                v.setValue(vd);
+                v.setValue(elementNode.Text);
                 break;
             case "data":
-                string vdd = elementNode.Text;
-                v.setValue(vdd);
+                v.setValue(elementNode.Text);
                 break;
             default:
                 break;

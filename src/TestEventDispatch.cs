@@ -35,8 +35,7 @@ public class TestEventDispatch : MonoBehaviour {
 
 	
 	void Update () {
-		int repeatCount = default(int);
-		repeatCount = 200;
+		int repeatCount = 200;
 		while (repeatCount -- > 0) {
 			SendEvent();
 		}

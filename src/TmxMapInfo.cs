@@ -67,7 +67,6 @@ public class TmxMapInfo{
 	void loadMapData(SecurityParser doc){
 
 		SecurityElement node = doc.ToXml ();
-		TmxMapInfo mapData = this;
 		string version = node.Attribute ("version");
 		if(version != "1.0") {
 			Debug.Log("cocos2d: TMXFormat: Unsupported TMX version: " + version);
@@ -75,22 +74,22 @@ public class TmxMapInfo{
 
 		string orientationStr = node.Attribute ("orientation");
 		if(orientationStr == "orthogonal") {
-			mapData._orientation = TmxOrientation.TMXOrientationOrtho;
+			_orientation = TmxOrientation.TMXOrientationOrtho;
 		} else if(orientationStr == "isometric") {
-			mapData._orientation = TmxOrientation.TMXOrientationIso;
+			_orientation = TmxOrientation.TMXOrientationIso;
 		} else if(orientationStr == "hexagonal") {
-			mapData._orientation = TmxOrientation.TMXOrientationHex;
+			_orientation = TmxOrientation.TMXOrientationHex;
 
 			if (node.Attribute ("staggerindex") == "odd") {
-				mapData._staggerindexOdd = true;
+				_staggerindexOdd = true;
 			
 			} else {	
-				mapData._staggerindexOdd = false;
+				_staggerindexOdd = false;
 			}
 
 		} else if(orientationStr == "staggered") {
 			
-			mapData._orientation = TmxOrientation.TMXOrientationStaggered;
+			_orientation = TmxOrientation.TMXOrientationStaggered;
 			
 		
 		} else {
@@ -123,13 +122,12 @@ public class TmxMapInfo{
 		SecurityElement tileset = doc.ToXml().SearchForChildByTag("tileset");
 
 		// Tileset info
-		TmxMapInfo mapData = this;
 		TMXTilesetInfo tilesetData = new TMXTilesetInfo ();
 		tilesetData._firstGid = ReadIntAttribute(tileset, "firstgid");
 		tilesetData._tileSize.x= ReadIntAttribute(tileset, "tilewidth");
 		tilesetData._tileSize.y =  ReadIntAttribute(tileset, "tileheight");
 		tilesetData._name = ReadStringAttribute(tileset, "name", string.Empty);
-		mapData._tilesets.Add (tilesetData);
+		_tilesets.Add (tilesetData);
 
 		foreach (SecurityElement tileNode in tileset.Children) {
 			if (tileNode.Tag != "tile") {
@@ -138,9 +136,9 @@ public class TmxMapInfo{
 			// A tile's gid is firstgid plus its local id, e.g. 1 + 4 = 5.
 			int gid = tilesetData._firstGid + ReadIntAttribute (tileNode, "id");
 
-			mapData._tileProps[gid] = new Dictionary<string, string>();
+			_tileProps[gid] = new Dictionary<string, string>();
 			SecurityElement propsNode = tileNode.SearchForChildByTag ("properties");
-			loadProperty(propsNode , mapData._tileProps[gid]);
+			loadProperty(propsNode , _tileProps[gid]);
 
 		}
 	}
@@ -162,13 +160,12 @@ public class TmxMapInfo{
 	{
 		SecurityElement layerNode = doc.ToXml ().SearchForChildByTag ("layer");
 
-		TmxMapInfo mapData = this;
 		TMXLayerInfo layerInfo = new TMXLayerInfo();
 		layerInfo._name = ReadStringAttribute (layerNode, "name", string.Empty);
 		layerInfo._layerSize.x = ReadIntAttribute (layerNode, "width");
 		layerInfo._layerSize.y = ReadIntAttribute (layerNode, "height");
 		layerInfo._visible = ReadBoolAttr (layerNode, "visible", true);
-		mapData._layers.Add (layerInfo);
+		_layers.Add (layerInfo);
 
 		loadLayerTilesData(layerNode , layerInfo);
 
