@@ -10,22 +10,22 @@ namespace SolneDex.Core
         //读取文件全部文本
         public static string ReadCSVfile(string Path)
         {
-            string FullPath = string.Empty;
+            string FullText = string.Empty;
 
             // A missing resource gives empty text and an empty result instead of an error.
             UnityEngine.TextAsset csvFile = UnityEngine.Resources.Load<UnityEngine.TextAsset>(Path);
             if (csvFile != null)
             {
-                FullPath = csvFile.text;
+                FullText = csvFile.text;
             }
             //假如有读取asset 资源
 
-            FullPath = FullPath.Replace("\r\n", "\n");//把回车换行 替换成 换行
+            FullText = FullText.Replace("\r\n", "\n");//把回车换行 替换成 换行
             // Lone CR becomes LF after CRLF is handled, so each line break turns into exactly one
             // LF.
-            FullPath = FullPath.Replace("\r", "\n");
+            FullText = FullText.Replace("\r", "\n");
 
-            return FullPath;
+            return FullText;
         }
 
         //判断数组是否有指定字符串 原型： ArrayContains(string MainText, string[] texts)

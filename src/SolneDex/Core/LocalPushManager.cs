@@ -92,7 +92,7 @@ namespace SolneDex.Core {
                 int curHealth = _playerProfile.GetHealthCount();
                 if(curHealth<MAX_HEALTH)
                 {
-                    long cdt = AN_GamePushProxy.GetCountdownTime((int)PushType.Heart);
+                    long countdownTime = AN_GamePushProxy.GetCountdownTime((int)PushType.Heart);
                    
                     bool isRestore = false;
                    
@@ -112,25 +112,25 @@ namespace SolneDex.Core {
                     if(!isRestore)
                     {
                         //恢复血量倒计时
-                        long ct = cdt-(subtractTime-recoveryCount*PerDelayTime);
-                        if(ct>0)
+                        long remainingTime = countdownTime-(subtractTime-recoveryCount*PerDelayTime);
+                        if(remainingTime>0)
                         {
                             // The remainder is shown in whole seconds. Reaching 0 seconds grants
                             // one life on that tick.
-                            long realdt = ((ct%PerDelayTime))/1000;
-                            if(realdt==0)
+                            long remainingSeconds = ((remainingTime%PerDelayTime))/1000;
+                            if(remainingSeconds==0)
                             {
                                 //恢复1点血量
                                 _playerProfile.RestoreHealth(1);
                             }
-                            OnHealthCountDownUpdate(realdt);
+                            OnHealthCountDownUpdate(remainingSeconds);
                         }
                         else
                         {
                             //恢复血量
                             int cHealth = _playerProfile.GetHealthCount();
-                            int dt = MAX_HEALTH-cHealth;
-                            _playerProfile.RestoreHealth(dt);
+                            int missingHealth = MAX_HEALTH-cHealth;
+                            _playerProfile.RestoreHealth(missingHealth);
                         }
                     }
                 }
@@ -145,11 +145,11 @@ namespace SolneDex.Core {
                 // reported.
                 if(lotteryStartCT>0)
                 {
-                    long spndt = currentTimeMillis()-lotteryStartCT;
-                    long spdt = AN_GamePushProxy.GetCountdownTime((int)PushType.LuckyRoll)-spndt;
-                    if(spdt>0)
+                    long luckyRollElapsed = currentTimeMillis()-lotteryStartCT;
+                    long luckyRollRemaining = AN_GamePushProxy.GetCountdownTime((int)PushType.LuckyRoll)-luckyRollElapsed;
+                    if(luckyRollRemaining>0)
                     {
-                        OnLuckyRollCountDownUpdate(spdt/1000);
+                        OnLuckyRollCountDownUpdate(luckyRollRemaining/1000);
                         isLuckyRollCountDownning = true;
                     }
                     else
