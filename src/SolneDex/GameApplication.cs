@@ -44,11 +44,11 @@ namespace SolneDex
         public void DisableMouse()
         {
             Camera[] sceneCameras = Camera.allCameras;
-            foreach (Camera currentObject in sceneCameras)
+            foreach (Camera sceneCamera in sceneCameras)
             {
                 // An event mask of 0 makes the camera send no mouse events to any layer. Only the
                 // cameras that exist when this runs are affected.
-                currentObject.eventMask = 0;
+                sceneCamera.eventMask = 0;
             }
         }
 

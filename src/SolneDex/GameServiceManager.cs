@@ -154,9 +154,9 @@ namespace SolneDex
             var services = serviceHolder.GetComponents<SystemService>().Where(s => s.enabled);
 
             
-            var sl = new List<SystemService>();
-            sl.AddRange(services);
-            yield return StartCoroutine(SetupGameService(sl));
+            var serviceList = new List<SystemService>();
+            serviceList.AddRange(services);
+            yield return StartCoroutine(SetupGameService(serviceList));
 
             CachedData();
 

@@ -328,10 +328,10 @@ namespace SolneDex
 
         public GridListRow<TCell> GetRowAt(int y)
         {
-            var offity = GetOffsetY(y);
+            var offsetY = GetOffsetY(y);
             // This lookup bounds-checks the index, so heights outside the buffer window give null.
-            if (offity >= _buffer.Length || offity < 0) return null;
-            var row = this._buffer[offity];
+            if (offsetY >= _buffer.Length || offsetY < 0) return null;
+            var row = this._buffer[offsetY];
             return row;
         }
 

@@ -60,12 +60,12 @@ namespace SolneDex
             get { return m_loadingSceneType != SceneInfo.Type.None; }
         }
 
-        public void LoadScene(SceneInfo.Type n, SceneSettings settings = null, float fadeInDuration = 0.25f)
+        public void LoadScene(SceneInfo.Type sceneType, SceneSettings settings = null, float fadeInDuration = 0.25f)
         {
             // A zero duration skips both the loading overlay and the wait before the switch.
             if (fadeInDuration != 0)
                 SingletonMonoBehavior<LoadingSceneService>.Instance.ShowLoading(fadeInDuration);
-            StartCoroutine(LoadSceneAsync(n, settings, fadeInDuration));
+            StartCoroutine(LoadSceneAsync(sceneType, settings, fadeInDuration));
         }
 
         private IEnumerator LoadSceneAsync(SceneInfo.Type sceneType, SceneSettings settings = null, float fadeInDuration = 0.25f)
@@ -177,8 +177,8 @@ namespace SolneDex
         public void DestroyScene(BaseScene scene)
         {
             // The name is used only for the log.
-            string newSceneName = SceneInfo.SceneTypeToName(scene.SceneType);
-            Debug.Log("UnloadScene scene " + newSceneName);
+            string sceneName = SceneInfo.SceneTypeToName(scene.SceneType);
+            Debug.Log("UnloadScene scene " + sceneName);
             // Destroys the scene root at once so its objects are gone before the next scene loads,
             // then releases assets nothing references.
             UnityEngine.Object.DestroyImmediate(scene.gameObject);
