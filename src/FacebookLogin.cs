@@ -65,10 +65,10 @@ public class FBLoginLayout : MonoBehaviour
         int index = 0;
         // The player entry can sit anywhere in the list. Friends fill the panels in list order,
         // and friends beyond the third are skipped.
-        for (LinkedListNode<FBUserDataInfor> player = infoList.First; player!=null;)
+        for (LinkedListNode<FBUserDataInfor> nextNode = infoList.First; nextNode!=null;)
         {
-            LinkedListNode<FBUserDataInfor> node = player;
-            player = node.Next;
+            LinkedListNode<FBUserDataInfor> node = nextNode;
+            nextNode = node.Next;
             FBUserDataInfor info = node.Value;
             if (info.isPlayer)
             {

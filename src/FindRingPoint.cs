@@ -194,12 +194,12 @@ public sealed class FindRingPoint
     /// </summary>
     public static List<Vector2Int>[] groupWindmillNeighbor(List<Vector2Int> windmillList)
     {
-        List<List<Vector2Int>> testLinkList = new List<List<Vector2Int>>();
+        List<List<Vector2Int>> groupList = new List<List<Vector2Int>>();
 
         int count = 1;
         if (windmillList.Count == 0)
         {
-            return testLinkList.ToArray();
+            return groupList.ToArray();
         }
             
         List<Vector2Int> copyWindmillList = new List<Vector2Int>(windmillList);
@@ -216,7 +216,7 @@ public sealed class FindRingPoint
             
             if (collect.Count != 0)
             {
-                testLinkList.Add(collect);
+                groupList.Add(collect);
             }
             else
             {
@@ -231,7 +231,7 @@ public sealed class FindRingPoint
             count++;
         }
 
-        return testLinkList.ToArray();
+        return groupList.ToArray();
         
     }
 

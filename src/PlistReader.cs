@@ -46,26 +46,26 @@ public class PlistReader
                 // count would index past the end.
                 while (elementNode.Children != null && i < elementNode.Children.Count)
                 {
-                    SecurityElement k = elementNode.Children[i++] as SecurityElement;
-                    SecurityElement v2 = elementNode.Children[i++] as SecurityElement;
-                    PlistValue v2v = readDict(v2);
-                    string kk = k.Text;
+                    SecurityElement keyElement = elementNode.Children[i++] as SecurityElement;
+                    SecurityElement valueElement = elementNode.Children[i++] as SecurityElement;
+                    PlistValue childValue = readDict(valueElement);
+                    string key = keyElement.Text;
                     // A non-key tag in a key position aborts the whole parse by returning null up
                     // the call chain.
-                    if (k.Tag != "key")
+                    if (keyElement.Tag != "key")
                     {
                         return null;
                     }
-                    dict.Add(kk, v2v);
+                    dict.Add(key, childValue);
                 }
                 v.setValue(dict);
                 break;
             case "array":
                 List<PlistValue> arrList = new List<PlistValue>();
-                foreach (SecurityElement i2 in elementNode.Children ?? new System.Collections.ArrayList())
+                foreach (SecurityElement childElement in elementNode.Children ?? new System.Collections.ArrayList())
                 {
-                    PlistValue t = readDict(i2);
-                    arrList.Add(t);
+                    PlistValue childValue = readDict(childElement);
+                    arrList.Add(childValue);
                 }
                 v.setValue(arrList);
                 break;

@@ -40,10 +40,10 @@ using SolneDex.Bubble.Audio;
         settingList = gameResourceManager.getChallengeGameStarsInfo().challengeSettingList;
         // This is the total stars earned across levels, compared with the stored count of claimed
         // stars.
-        int levelShowStars = levelManager.getTotalStars();
+        int totalStars = levelManager.getTotalStars();
 
         int receivedStars = playerProfile.GetReceivedChallengeStar();
-        ChallengeDialogInfo info = new ChallengeDialogInfo(levelShowStars,receivedStars, settingList);
+        ChallengeDialogInfo info = new ChallengeDialogInfo(totalStars,receivedStars, settingList);
         mStatusbar.sendStatusbarMessage(new OnShowDialogUIEvent(info));
         // The flag value is passed as it stands to the hide event.
         int featureFlag = 14;

@@ -37,9 +37,8 @@ public class WrapChildrenElement : LayoutElement {
 
     public override void CalculateLayoutInputVertical()
     {
-        // The roles are swapped here: minY tracks the top edge and maxY tracks the bottom edge.
-        var minY = float.MinValue;
-        var maxY = float.MaxValue;
+        var maxY = float.MinValue;
+        var minY = float.MaxValue;
         //获取孩子高度最大值
         foreach (object childObj in transform)
         {
@@ -48,16 +47,16 @@ public class WrapChildrenElement : LayoutElement {
                 continue;
             var childMinY = childRectTrans.anchoredPosition.y - childRectTrans.rect.size.y * childRectTrans.pivot.y;
             var childMaxY = childMinY + childRectTrans.rect.size.y;
-            if (maxY > childMinY)
+            if (minY > childMinY)
             {
-                maxY = childMinY;
+                minY = childMinY;
             }
-            if (minY < childMaxY)
+            if (maxY < childMaxY)
             {
-                minY = childMaxY;
+                maxY = childMaxY;
             }
         }
-        var height = (minY - maxY);
+        var height = (maxY - minY);
         preferredHeight = height;
         minHeight = height;
     }
