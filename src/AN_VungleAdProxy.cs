@@ -177,8 +177,7 @@ public class AN_VungleAdProxy : MonoBehaviour
     /// <returns></returns>
     public static bool NeedShowNativeAd(bool haveNgs)
     {
-        bool isNative = false;
-        isNative = AN_VungleAdProxy.getNativeLoaded();
+        bool isNative = AN_VungleAdProxy.getNativeLoaded();
         // With haveNgs, the banner is always hidden, and the result also requires
         // getNativeWithNgs.
         if (haveNgs)

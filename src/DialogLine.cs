@@ -38,15 +38,13 @@ public class DialogLine : MonoBehaviour
 
     private IEnumerator ShowText(Text text, string textStr)
     {
-        string orgText = textStr;
-        int lenght = orgText.Length;
+        int lenght = textStr.Length;
         int index = 0;
-        string curString = string.Empty;
-        text.text = curString;
+        text.text = string.Empty;
         int index1 = 0;
         while (index < lenght)
         {
-            text.text += orgText[index++];
+            text.text += textStr[index++];
             if (index1 >= skipCharNumber)
             {
                 index1 = 0;
