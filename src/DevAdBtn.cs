@@ -23,11 +23,11 @@ public class DevAdBtn : SolneDex.Bubble.StatusBarItem
 
     private bool IsShowDevAd()
     {
-        int lastUnlockLevel = levelManager.getLastUnlockLevel();
-        bool isAdFree = playerProfile.m_IsNoneAdsPlayer
-            || lastUnlockLevel <= playerProfile.NONE_AD_LEVEL;
+        int levelName = levelManager.getLastUnlockLevel();
+        bool isUnlockLevel = playerProfile.m_IsNoneAdsPlayer
+            || levelName <= playerProfile.NONE_AD_LEVEL;
         bool onAdsSwitcher = AN_VungleAdProxy.getDevAdSwtich();
-        return isAdFree ? false : onAdsSwitcher;
+        return isUnlockLevel ? false : onAdsSwitcher;
     }
 
     public override void Init(SolneDex.Bubble.StatusBar sb)

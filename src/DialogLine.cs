@@ -41,16 +41,16 @@ public class DialogLine : MonoBehaviour
         int lenght = textStr.Length;
         int index = 0;
         text.text = string.Empty;
-        int index1 = 0;
+        int charsThisFrame = 0;
         while (index < lenght)
         {
             text.text += textStr[index++];
-            if (index1 >= skipCharNumber)
+            if (charsThisFrame >= skipCharNumber)
             {
-                index1 = 0;
+                charsThisFrame = 0;
                 yield return null;
             }
-            index1++;
+            charsThisFrame++;
         }
     }
 }

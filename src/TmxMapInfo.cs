@@ -183,11 +183,11 @@ public class TmxMapInfo{
 
 			// Gids are stored in bytes, so values above 255 wrap.
 			byte gid =  (byte)ReadIntAttribute (tileNode, "gid");
-			float capInfo = layerInfo._layerSize.x * layerInfo._layerSize.y;
+			float capacity = layerInfo._layerSize.x * layerInfo._layerSize.y;
 
 			// Tiles beyond the width × height capacity are dropped instead of overflowing the
 			// buffer.
-			if (layerInfo._xmlTileIndex < capInfo) {				
+			if (layerInfo._xmlTileIndex < capacity) {				
 				
 				layerInfo._tiles [layerInfo._xmlTileIndex++] = gid;			
 			
