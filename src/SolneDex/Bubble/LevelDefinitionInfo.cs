@@ -40,12 +40,12 @@ namespace SolneDex.Bubble
                     public int lockType;
                     public int unlockCoin;
                     public DefinitionItem() { }
-                    public DefinitionItem(string m, int ep, int l, int ul)
+                    public DefinitionItem(string mode, int episode, int lockType, int unlockCoin)
                     {
-                        mode = m;
-                        episode = ep;
-                        lockType = l;
-                        unlockCoin = ul;
+                        this.mode = mode;
+                        this.episode = episode;
+                        this.lockType = lockType;
+                        this.unlockCoin = unlockCoin;
                     }
                     /// <summary>
                     /// Writes this item's settings into the given level status.
@@ -82,9 +82,9 @@ namespace SolneDex.Bubble
                 {
                     this.id = id;
                 }
-                public void initDefinitionItem(string m, int ep, int l, int ul)
+                public void initDefinitionItem(string mode, int episode, int lockType, int unlockCoin)
                 {
-                    definitionItem = new DefinitionItem(m, ep, l, ul);
+                    definitionItem = new DefinitionItem(mode, episode, lockType, unlockCoin);
                 }
                 public void readDefinitionItem(ref LevelStatus ls)
                 {
@@ -132,7 +132,7 @@ namespace SolneDex.Bubble
             /// Refuses a second entry for the same level, logging an error and keeping the first
             /// one.
             /// </summary>
-            public void addDefinitionInfo(int level, string m, int ep, int l, int ul)
+            public void addDefinitionInfo(int level, string mode, int episode, int lockType, int unlockCoin)
             {
                 foreach (DefinitionInfo dp in definitionInfo)
                 {
@@ -144,7 +144,7 @@ namespace SolneDex.Bubble
                     }
                 }
                 DefinitionInfo d = new DefinitionInfo(level);
-                d.initDefinitionItem(m, ep, l, ul);
+                d.initDefinitionItem(mode, episode, lockType, unlockCoin);
                 definitionInfo.Add(d);
             }
             //to serialize the obj

@@ -12,11 +12,11 @@ namespace SolneDex.Bubble.Dialog
         public int buyCount;
 
         public DiscountBillingItem(InventoryItemType.Name type, string price, int skuIndex,
-                                 string sc, int buyCount)
+                                 string saveNumber, int buyCount)
         {
             this.type = type;
             this.price = price;
-            this.saveNumber = sc;
+            this.saveNumber = saveNumber;
             this.skuIndex = skuIndex;
             this.buyCount = buyCount;
         }

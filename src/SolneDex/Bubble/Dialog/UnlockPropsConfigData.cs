@@ -13,10 +13,10 @@ namespace SolneDex.Bubble.Dialog
         /// </summary>
         public int unluckLevel;
 
-        public UnlockPropInfo(InventoryItemType.Name rn, int level, string pn)
+        public UnlockPropInfo(InventoryItemType.Name propsType, int level, string propsName)
         {
-            propsName = pn;
-            propsType = rn;
+            this.propsName = propsName;
+            this.propsType = propsType;
             unluckLevel = level;
         }
     }
