@@ -13,10 +13,10 @@ namespace SolneDex.Bubble.Play
 		//------------------------------------
 		public override void UpdateRadius(float gridRadius)
 		{
-			float radius = gridRadius * 2;
+			float diameter = gridRadius * 2;
 			// Target width is three cell diameters. With gridRadius 0.5 it is 3, and the stored
 			// radius is 1.5.
-			float width = radius * 3;
+			float width = diameter * 3;
 			m_bubbleRadius = gridRadius * 3;
 
 			Bounds bounds = GetBounds();
